@@ -1,0 +1,15 @@
+using GradingAssistDemo.Models;
+using DrataNix;
+
+namespace GradingAssistDemo.Mappers
+{
+    public static class AutoPresetsTableContainers
+    {
+        public static AutoPresetsTableParameters GetAutoPresetsTableMappings(IFormsDevice device)
+        {
+            // Id 2009 must match ParameterId.AutoPresetsTable.
+            AutoPresetsTableParameterDescriptor cogSogInfoDescriptor = new AutoPresetsTableParameterDescriptor(2009, "AutoPresetsTable");
+            return new AutoPresetsTableParameters(device, new AutoPresetsTableParameter(cogSogInfoDescriptor));
+        }
+    }
+}

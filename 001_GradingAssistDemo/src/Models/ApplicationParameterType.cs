@@ -1,0 +1,17 @@
+namespace GradingAssistDemo.Models
+{
+    /// <summary>
+    /// Application-level role of each container.
+    /// </summary>
+    public enum ApplicationParameterType : int
+    {
+        GnssMessageCount = 0,
+        GnssPositionInfo,
+        GraderControlAction,
+        ControlResponseSensitivity,
+        ElevationSetPoint,
+        ControllerFeedback,
+        CogSogInfo,
+        AutoPresetsTable
+    }
+}

@@ -1,0 +1,11 @@
+namespace CalmeRo.Comm
+{
+    /// <summary>
+    /// The values start at 10 and are sent as integers, so keep them as they are.
+    /// </summary>
+    public enum DeviceState : int
+    {
+        NONE = 10,
+        CONNECTED = 11,
+    }
+}

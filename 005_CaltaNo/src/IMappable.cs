@@ -1,0 +1,7 @@
+namespace CaltaNo
+{
+    public interface IMappable
+    {
+        IMap Map { get; set; }
+    }
+}

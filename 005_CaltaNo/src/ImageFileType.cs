@@ -1,0 +1,12 @@
+namespace CaltaNo
+{
+    /// <summary>
+    /// Types of Image files
+    /// </summary>
+    public enum ImageFileType
+    {
+        Bmp,
+        Jpg,
+        Png
+    }
+}

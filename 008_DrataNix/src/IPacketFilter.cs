@@ -1,0 +1,7 @@
+namespace DrataNix
+{
+    public interface IPacketFilter
+    {
+        bool Apply(Packet packet);
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace DrataNix
+{
+    public delegate void PacketReceivedEventHandler(IDeviceConnection device, PacketReceivedEventArgs e);
+
+    public class PacketReceivedEventArgs : EventArgs
+    {
+        public readonly ReceivedPacket ReceivedPacket;
+
+        public PacketReceivedEventArgs(ReceivedPacket p)
+        {
+            ReceivedPacket = p;
+        }
+    }
+}
