@@ -1,6 +1,6 @@
 namespace CalmeRo
 {
-    public static class Utility
+    public static partial class Utility
     {
         /// <summary>
         /// Zero percent is pure green, 50 is yellow, and 100 is pure red; values outside 0 to 100

@@ -5,7 +5,7 @@ namespace CalmeRo.Comm
     /// </summary>
     public enum DeviceState : int
     {
-        NONE = 10,
-        CONNECTED = 11,
+        Disconnected = 10,
+        Connected = 11,
     }
 }

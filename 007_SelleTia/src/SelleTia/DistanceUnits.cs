@@ -24,11 +24,20 @@ namespace SelleTia
 		[EnumDisplayName("in")]
 		Inch = 6,
 
+		[EnumDisplayName("in")]
+		Inches = Inch,
+
 		[EnumDisplayName("ft")]
 		Feet = 8,
 
 		[EnumDisplayName("m")]
 		Meter = 10,
+
+		[EnumDisplayName("m")]
+		Meters = Meter,
+
+		[EnumDisplayName("m")]
+		METERS = Meter,
 
 		[EnumDisplayName("km")]
 		Kilometer = 12,

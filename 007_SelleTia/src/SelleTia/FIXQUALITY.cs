@@ -21,6 +21,14 @@ namespace SelleTia
 		MAN_Mode = 7,
 		SIM_Mode = 8,
 		Error = 9,
-		Undefined = 10
+		Undefined = 10,
+		FIX_RTK = RTK,
+		RTKFixed = RTK,
+		gps = GPS_Fix,
+		differential = DGPS_Fix,
+		ppp = PPS_Fix,
+		rtk = RTK,
+		floatrtk = Float_RTK,
+		dr = DeadReck
 	}
 }

@@ -12,6 +12,7 @@ namespace SelleTia
 		/// Imperial is the zero value, so an unset field defaults to it.
 		/// </summary>
 		Imperial = 0,
-		Metric = 1
+		Metric = 1,
+		Si = Metric
 	}
 }

@@ -190,10 +190,10 @@ namespace SelleTia
             {
                 if (gpsData != null)
                 {
+                    // Subscribers get a copy with the antenna height taken off, so the stored
+                    // altitude stays as the receiver reported it.
+                    gpsData = gpsData.Clone();
                     Coordinates coordinates = gpsData.Position;
-                    // Each push subtracts the antenna height from the stored altitude. The value
-                    // written back into gpsData is the reduced one, so repeated pushes without a
-                    // new GGA altitude subtract it again.
                     coordinates.Altitude = coordinates.Altitude - GpsAntennaHeight;
                     gpsData.Position = coordinates;
                 }

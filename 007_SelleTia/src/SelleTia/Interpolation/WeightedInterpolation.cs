@@ -92,7 +92,7 @@ namespace SelleTia.Interpolation
                     // Inverse-distance weighted mean: two neighbours at distance 1 and 2 with
                     // power 2 get weights 1 and 0.25, so altitudes 10 and 20 give (10 + 5) / 1.25
                     // = 12.
-                    spotValue += weightOfPoint * RawPoints[nearests[n]].Altitude;
+                    spotValue += weightOfPoint * RawPoints[nearests[n]].Altitude.Value;
                     weightsOfPoints += weightOfPoint;
                 }
                 if (weightsOfPoints > 0)
