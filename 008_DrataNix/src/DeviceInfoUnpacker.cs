@@ -37,7 +37,7 @@ namespace DrataNix
         {
             ConfirmPacketType(packet);
             ArraySegment<Byte> data = packet.GetPayload();
-            return Encoding.UTF8.GetString(data.Array, data.Offset + SerialNumberOffset, Math.Max(data.Count - SerialNumberOffset, SerialNumberLength));
+            return Encoding.UTF8.GetString(data.Array, data.Offset + SerialNumberOffset, Math.Min(data.Count - SerialNumberOffset, SerialNumberLength));
         }
 
         public static UInt32? GetHardwareRevision(Packet packet)

@@ -4,7 +4,7 @@ namespace DrataNix
 {
     public static class EventsHelper
     {
-        public static void Fire(Delegate del, object sender, EventArgs e)
+        public static void Fire(this Delegate del, object sender, EventArgs e)
         {
             if (del == null)
             {

@@ -31,8 +31,10 @@ namespace DrataNix
 
         public const byte ReadParameter             = 30;
         public const byte ReadParameterResult       = 31;
+        public const byte ParameterReadResponse     = ReadParameterResult;
 
         public const byte SetParameter              = 32;
         public const byte SetParameterResult        = 33;
+        public const byte ParameterSetResponse      = SetParameterResult;
     }
 }

@@ -34,7 +34,12 @@ namespace DrataNix
         SignedFixed64Bit        = 15,
         String                  = 16,
         Boolean                 = 17,
-        Enumeration             = 18
+        Enumeration             = 18,
+        U8                      = Unsigned8Bit,
+        S32                     = Signed32Bit,
+        MonitoringInfo          = 19,
+        RawDataParam            = 20,
+        GnssPosition            = 21
     }
 
     public enum ParameterResultCode
