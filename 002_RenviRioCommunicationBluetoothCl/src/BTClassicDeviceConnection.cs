@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using Android.Bluetooth;
 using Common.Tools.Background;
+using DrataNix;
 using Common.Logging;
 using System.Linq;
 

@@ -48,7 +48,8 @@ namespace GradingAssistDemo.Communication
             }
             else if (args.ReceivedPacket.Packet.Type == PacketType.ParameterSetResponse)
             {
-                foreach (var fragment in parameters)
+                index = 0;
+                foreach (var fragment in ParameterSetParser.GetParameterResults(args.ReceivedPacket.Packet, ref index))
                 {
                     var parameter = _parameters.SelectMany(x => x.Parameters)
                                                .FirstOrDefault(y => y.Descriptor.Id == fragment.ParameterId);

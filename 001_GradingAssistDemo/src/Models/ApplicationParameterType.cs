@@ -12,6 +12,7 @@ namespace GradingAssistDemo.Models
         ElevationSetPoint,
         ControllerFeedback,
         CogSogInfo,
-        AutoPresetsTable
+        AutoPresetsTable,
+        PositionInfo = GnssPositionInfo, GradingImplementControl = GraderControlAction, SetPointControl = ElevationSetPoint
     }
 }

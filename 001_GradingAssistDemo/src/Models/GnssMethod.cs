@@ -15,7 +15,8 @@ namespace GradingAssistDemo.Models
         ManualInput = 7,
         SimulateMode = 8,
         Error = 9,
-        Undefined = 10
+        Undefined = 10,
+        StandAlone = GnssFix, DGNSS = DgnssFix, SBAS = DgnssFix, PPS = PreciseGnss, RTKFixed = RtkFixedInteger, RTKFloat = RtkFloat
 
     }
 }

@@ -10,6 +10,8 @@ namespace GradingAssistDemo.Models
         ValveRaise,
         ValveLower,
         AutoMode,
-        None
+        None,
+        // The app's screens name the actions so; WifiService parses them by name.
+        STOP = SystemHalt, MANUAL_STOP = ValveHold, MANUAL_RAISE = ValveRaise, MANUAL_LOWER = ValveLower, TARGET = AutoMode
     }
 }

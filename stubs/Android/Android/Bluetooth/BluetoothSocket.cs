@@ -1,0 +1,111 @@
+// Stand-in for the Android platform: Android.Bluetooth.BluetoothSocket of Mono.Android.
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+namespace Android.Bluetooth
+{
+    /// <summary>
+    /// An RFCOMM link to a remote device, carried by a TCP connection to 127.0.0.1 on the
+    /// device's port.
+    /// </summary>
+    public sealed class BluetoothSocket
+    {
+        private readonly int _Port;
+        private readonly object _Lock = new object();
+        private TcpClient _Client;
+        private bool _Closed;
+
+        internal BluetoothSocket(int port)
+        {
+            _Port = port;
+        }
+
+        /// <summary>
+        /// True from a successful connect until Close; a drop by the remote side shows only when
+        /// a read or write fails, as on Android.
+        /// </summary>
+        public bool IsConnected
+        {
+            get
+            {
+                lock (_Lock)
+                {
+                    return !_Closed && _Client != null && _Client.Connected;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A stream of the bytes the device sends, or null before a connect. Each call returns a
+        /// new stream; disposing it leaves the connection open.
+        /// </summary>
+        public Stream InputStream => GetStream();
+
+        /// <summary>
+        /// A stream of the bytes sent to the device, or null before a connect. Each call returns
+        /// a new stream; disposing it leaves the connection open.
+        /// </summary>
+        public Stream OutputStream => GetStream();
+
+        /// <summary>
+        /// Connects to the device's port on 127.0.0.1; throws Java.IO.IOException when nothing
+        /// listens there or the socket was closed.
+        /// </summary>
+        public async Task ConnectAsync()
+        {
+            lock (_Lock)
+            {
+                if (_Closed)
+                {
+                    throw new Java.IO.IOException("socket closed");
+                }
+            }
+            TcpClient client = new TcpClient();
+            try
+            {
+                await client.ConnectAsync(IPAddress.Loopback, _Port).ConfigureAwait(false);
+            }
+            catch (System.Exception ex) when (ex is SocketException || ex is System.ArgumentOutOfRangeException)
+            {
+                client.Dispose();
+                throw new Java.IO.IOException("read failed, socket might closed or timeout (127.0.0.1:" + _Port + ": " + ex.Message + ")");
+            }
+            lock (_Lock)
+            {
+                if (_Closed)
+                {
+                    client.Dispose();
+                    throw new Java.IO.IOException("socket closed");
+                }
+                _Client = client;
+            }
+        }
+
+        /// <summary>
+        /// Closes the connection; reads and writes still in progress fail.
+        /// </summary>
+        public void Close()
+        {
+            lock (_Lock)
+            {
+                _Closed = true;
+                _Client?.Dispose();
+                _Client = null;
+            }
+        }
+
+        private Stream GetStream()
+        {
+            lock (_Lock)
+            {
+                if (_Closed || _Client == null)
+                {
+                    return null;
+                }
+                return new NetworkStream(_Client.Client, false);
+            }
+        }
+    }
+}

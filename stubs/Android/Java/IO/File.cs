@@ -1,0 +1,24 @@
+// Stand-in for the Android platform: java.io.File as Mono.Android binds it.
+namespace Java.IO
+{
+    /// <summary>
+    /// A path in the file system; the stand-in's paths are the host's.
+    /// </summary>
+    public class File
+    {
+        private readonly string _Path;
+
+        /// <summary>
+        /// Wraps the given path; the file need not exist.
+        /// </summary>
+        public File(string pathname)
+        {
+            _Path = pathname;
+        }
+
+        /// <summary>
+        /// The path made absolute.
+        /// </summary>
+        public string AbsolutePath => System.IO.Path.GetFullPath(_Path);
+    }
+}
