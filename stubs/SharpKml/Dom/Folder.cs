@@ -1,0 +1,11 @@
+// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the Folder
+// element.
+namespace SharpKml.Dom
+{
+    /// <summary>
+    /// A Folder container that groups features.
+    /// </summary>
+    public sealed class Folder : Container
+    {
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the base of
+// the geometries.
+namespace SharpKml.Dom
+{
+    /// <summary>
+    /// A placemark's shape.
+    /// </summary>
+    public abstract class Geometry : Element
+    {
+        internal Geometry()
+        {
+        }
+    }
+}
