@@ -20,9 +20,9 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using CalmeRo.Grading;
+using CalmeRo.Extensions;
 using static Android.Icu.Text.ListFormatter;
 using Fragment = Android.App.Fragment;
-using CalmeRo.Comm.Gps;
 using Android.Media;
 
 namespace CaltaNo
@@ -689,7 +689,7 @@ namespace CaltaNo
                 {
                     // Beeps while within one arrow of the target. With 2 in per arrow, -1.5 in
                     // beeps and -2 in does not.
-                    if (Math.Abs(diffElev) < UnitPerArrow) { _MediaPlayer.Start(Resource.Raw.beep_ok); }
+                    if (diffElev.Absolute() < UnitPerArrow) { _MediaPlayer.Start(Resource.Raw.beep_ok); }
                 }
 
                 if (DoDrawOnMap && isOffsetReached)

@@ -1,4 +1,3 @@
-using CalmeRo.Models;
 
 namespace CaltaNo
 {

@@ -15,7 +15,6 @@ using CaltaNo.General;
 using CaltaNo.Layers;
 using System.IO;
 using System.Linq;
-using Layers;
 using Uri = Android.Net.Uri;
 
 namespace CaltaNo

@@ -18,8 +18,6 @@ using AndroidX.Core.Location;
 using SelleTia;
 using SelleTia.Interpolation;
 using CaltaNo.Layers;
-using CaltaNo.Survey;
-using Layers;
 using Log = Android.Util.Log;
 
 namespace CaltaNo

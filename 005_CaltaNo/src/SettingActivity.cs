@@ -1,6 +1,7 @@
 using System;
 using Android.App;
 using Android.Content;
+using Android.OS;
 using Android.Preferences;
 using Android.Widget;
 using Android.Views;
@@ -93,6 +94,13 @@ namespace CaltaNo
         #endregion
 
         #region Protected Methods
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            AddPreferencesFromResource(Resource.Xml.preferences);
+            LoadPreferences();
+        }
 
         protected override void OnResume()
         {

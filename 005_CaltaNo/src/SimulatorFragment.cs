@@ -47,10 +47,10 @@ namespace CaltaNo
         private static string UserSimNmeaFile = "UserSimNmea";
         public SelleTia.Simulator.Simulator Simulator => _Simulator;
 
-        public event EventHandler<(DeviceState deviceState, string deviceModel)> OnDeviceStateChanged;
+        public event EventHandler<(DeviceState DeviceState, string Message)> OnDeviceStateChanged;
         public event EventHandler<GPSData> OnGnssUpdated;
-        public event EventHandler<(string data, string dataSourceName)> OnAutoPresetsTableUpated;
-        public event EventHandler<(string version, string files)> OnFirmwareVersionUpdate;
+        public event EventHandler<(string presetUUID, string message)> OnAutoPresetsTableUpated;
+        public event EventHandler<(string version, string json)> OnFirmwareVersionUpdate;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container,
             Bundle savedInstanceState)

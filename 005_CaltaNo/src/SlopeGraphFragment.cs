@@ -7,7 +7,6 @@ using Android.Widget;
 using AndroidX.ConstraintLayout.Widget;
 using AndroidX.Core.Content;
 using SelleTia;
-using CaltaNo.Controllers;
 using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Axes;

@@ -21,7 +21,7 @@ namespace CaltaNo.Comms
     /// </summary>
     public class AlrenoWifiService : IControllerCommService, IDisposable
     {
-        private static readonly string Ip = "192.168.4.1";
+        private readonly string Ip = "192.168.4.1";
         private static readonly int Port = 2000;
 
         private IAnalyticsLogger _Logger;
@@ -36,6 +36,7 @@ namespace CaltaNo.Comms
             _Context = context;
             _TcpClient = new TcpClient();
             _Wifi = (WifiManager)context.GetSystemService(Context.WifiService);
+            Ip = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(context).GetString("pref_AlrenoControllerIp", Ip);
         }
 
         public bool Connect()

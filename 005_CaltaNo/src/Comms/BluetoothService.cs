@@ -14,6 +14,19 @@ using Java.IO;
 using Java.Lang;
 
 using IOException = Java.IO.IOException;
+using SelleTia;
+using Android.App;
+using Android.Graphics.Drawables;
+using CalmeRo.Comm;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Views;
+using GradingAssistDemo.Communication;
+using GradingAssistDemo.Droid;
+using GradingAssistDemo.Models;
+using DrataNix;
+using GradingAssistDemo.Mappers;
+using GradingAssistDemo.Common;
 
 namespace CaltaNo.Comms
 {
@@ -55,7 +68,7 @@ namespace CaltaNo.Comms
 			this._State = state;
             // Every state change is posted to the UI handler as STATE_CHANGE with the new state in
             // arg1.
-            _Handler.ObtainMessage((int)ReturnMessages.STATE_CHANGE, (int)state, -1).SendToTarget();
+            _Handler.ObtainMessage((int)UiMessage.STATE_CHANGE, (int)state, -1).SendToTarget();
 
 		}
 
@@ -154,7 +167,7 @@ namespace CaltaNo.Comms
 			connectedThread.Start();
 
 			//Send Device name back to UI Activity
-			var msg = _Handler.ObtainMessage((int)ReturnMessages.DEVICE_INFORMATION);
+			var msg = _Handler.ObtainMessage((int)UiMessage.DEVICE_INFORMATION);
 			var bundle = new Bundle();
 			bundle.PutString(UiMessage.DEVICE_NAME.ToString(), device.Name);
 			msg.Data = bundle;
@@ -218,7 +231,7 @@ namespace CaltaNo.Comms
 		{
 
 			//Send a failure message back to the Activity
-			var msg = _Handler.ObtainMessage((int)ReturnMessages.CONNECTION_FAILED);
+			var msg = _Handler.ObtainMessage((int)UiMessage.CONNECTION_FAILED);
 			var bundle = new Bundle();
 			bundle.PutString(UiMessage.TOAST.ToString(), "Unable to connect device");
 			msg.Data = bundle;
@@ -232,7 +245,7 @@ namespace CaltaNo.Comms
 		public void ConnectionLost()
 		{
 			//Send a failure message back to the Activity
-			var msg = _Handler.ObtainMessage((int)ReturnMessages.CONNECTION_FAILED);
+			var msg = _Handler.ObtainMessage((int)UiMessage.CONNECTION_FAILED);
 			var bundle = new Bundle();
 			bundle.PutString(UiMessage.TOAST.ToString(), "Device connection Terminated");
 			msg.Data = bundle;
@@ -385,7 +398,7 @@ namespace CaltaNo.Comms
 						// Read from the InputStream
 						var bytes = _InStream.Read(buffer, 0, buffer.Length);
 						// Send the obtained bytes to the UI Activity
-                        _Service._Handler.ObtainMessage((int)ReturnMessages.READ_DATA, bytes, -1, buffer)
+                        _Service._Handler.ObtainMessage((int)UiMessage.READ_DATA, bytes, -1, buffer)
 								.SendToTarget();
 
 					}
@@ -410,7 +423,7 @@ namespace CaltaNo.Comms
 					_OutStream.Write(buffer, 0, buffer.Length);
 
 					// Share the sent message back to the UI Activity
-                    _Service._Handler.ObtainMessage((int)ReturnMessages.SEND_DATA, -1, -1, buffer)
+                    _Service._Handler.ObtainMessage((int)UiMessage.SEND_DATA, -1, -1, buffer)
 							.SendToTarget();
 				}
 				catch (IOException e)
@@ -432,4 +445,31 @@ namespace CaltaNo.Comms
 			}
 		}
 	}
+
+    /// <summary>
+    /// Enum UiMessage
+    /// </summary>
+    public enum UiMessage
+    {
+        STATE_CHANGE = 1,
+        READ = 2,
+        WRITE = 3,
+        DEVICE_NAME = 4,
+        TOAST = 5,
+
+        // The service posts and MainActivity2's handler reads the same messages under these names.
+        READ_DATA = READ, SEND_DATA = WRITE, DEVICE_INFORMATION = DEVICE_NAME, CONNECTION_FAILED = TOAST,
+        MESSAGE_STATE_CHANGE = STATE_CHANGE, MESSAGE_READ = READ, MESSAGE_WRITE = WRITE, MESSAGE_DEVICE_NAME = DEVICE_NAME, MESSAGE_TOAST = TOAST
+    }
+
+    /// <summary>
+    /// Enum BlueToothState
+    /// </summary>
+    public enum BlueToothState
+    {
+        NONE = 0,
+        LISTEN = 1,
+        CONNECTING = 2,
+        CONNECTED = 3
+    }
 }

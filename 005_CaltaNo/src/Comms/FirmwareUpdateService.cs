@@ -30,6 +30,14 @@ namespace CaltaNo.Comms
         private const string FirmwareServerUrl = "http://firmware.example/api/firmware/";
 
         /// <summary>
+        /// The server addresses can be set in the preferences.
+        /// </summary>
+        private static Android.Content.ISharedPreferences Preferences
+        {
+            get { return Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(App.Context); }
+        }
+
+        /// <summary>
         /// The client
         /// </summary>
         private readonly HttpClient _client;
@@ -40,7 +48,7 @@ namespace CaltaNo.Comms
         public FirmwareUpdateService()
         {
             _client = new HttpClient();
-            _client.BaseAddress = new Uri(FirmwareServerSslUrl);
+            _client.BaseAddress = new Uri(Preferences.GetString("pref_FirmwareServerSslUrl", FirmwareServerSslUrl));
         }
 
         /// <summary>
@@ -81,7 +89,7 @@ namespace CaltaNo.Comms
         /// <returns>System.String.</returns>
         public string GetUpdateUrl(string id)
         {
-            var url = $"{FirmwareServerUrl}update/{id}";
+            var url = $"{Preferences.GetString("pref_FirmwareServerUrl", FirmwareServerUrl)}update/{id}";
             return url;
         }
     }

@@ -42,7 +42,7 @@ namespace CaltaNo.Comms
         /// Wifi checker for single communications
         /// </summary>
         private DrataNix.IDeviceConnectionManager _deviceConnectionManager;
-        public event EventHandler<(CalmeRo.Comm.DeviceState newstate, string name)> OnDeviceStateChanged;
+        public event EventHandler<(CalmeRo.Comm.DeviceState DeviceState, string Message)> OnDeviceStateChanged;
         /// <summary>
         /// Parsing and sending engines and parameters for the controller data
         /// </summary>
@@ -112,11 +112,11 @@ namespace CaltaNo.Comms
         /// <summary>
         /// Occurs when [on automatic presets table upated].
         /// </summary>
-        public event EventHandler<(string min, string max)> OnAutoPresetsTableUpated;
+        public event EventHandler<(string presetUUID, string message)> OnAutoPresetsTableUpated;
         /// <summary>
         /// Occurs when [on firmware version update].
         /// </summary>
-        public event EventHandler<(string version, string min)> OnFirmwareVersionUpdate;
+        public event EventHandler<(string version, string json)> OnFirmwareVersionUpdate;
         /// <summary>
         /// Gets a value indicating whether this instance is connected.
         /// </summary>
@@ -139,6 +139,7 @@ namespace CaltaNo.Comms
             _GpsData = new GPSData(false);
             _Logger = logger;
             _SharedPrefs = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(context);
+            _Ip = _SharedPrefs.GetString("pref_ControllerIp", _Ip);
 
             //build items that are needed for the creation of the _deviceConnectionManager
             var socket = new SocketWrapper(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
