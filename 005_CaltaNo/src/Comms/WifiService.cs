@@ -323,6 +323,7 @@ namespace CaltaNo.Comms
         /// </summary>
         public void Disconnect()
         {
+            _connectionEngine.Dispose();
             _deviceConnection.Close();
 
             OnDeviceStateChanged?.Invoke(null, (CalmeRo.Comm.DeviceState.Disconnected, ""));
