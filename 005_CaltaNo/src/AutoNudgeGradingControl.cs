@@ -1,6 +1,7 @@
 using System;
 using Android.Content;
 using Android.Util;
+using Android.Views;
 using Android.Widget;
 
 namespace CaltaNo;

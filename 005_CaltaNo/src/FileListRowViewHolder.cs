@@ -6,7 +6,7 @@ namespace CaltaNo
     /// <summary>
     /// Derives from Java.Lang.Object so it can be stored in View.Tag.
     /// </summary>
-    public class FileListRowViewHolder : Object
+    public class FileListRowViewHolder : Java.Lang.Object
     {
         public FileListRowViewHolder(TextView textView, ImageView imageView)
         {

@@ -14,6 +14,7 @@ using Java.IO;
 using Java.Lang;
 
 using IOException = Java.IO.IOException;
+using Thread = Java.Lang.Thread;
 using SelleTia;
 using Android.App;
 using Android.Graphics.Drawables;

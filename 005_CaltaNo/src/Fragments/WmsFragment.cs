@@ -14,6 +14,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.XPath;
+using Uri = Android.Net.Uri;
 
 namespace CaltaNo.Fragments
 {

@@ -14,6 +14,12 @@ namespace Android.Bluetooth
     /// </summary>
     public sealed class BluetoothAdapter
     {
+        /// <summary>
+        /// Activity action: ask the user to turn Bluetooth on; the stand-in turns it on and
+        /// answers Ok.
+        /// </summary>
+        public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
+
         private static readonly BluetoothAdapter _DefaultAdapter = new BluetoothAdapter();
 
         private volatile bool _Enabled = true;
@@ -66,6 +72,22 @@ namespace Android.Bluetooth
                 }
                 return devices;
             }
+        }
+
+        /// <summary>
+        /// The device with the address: the bonded device of the host setting with it, or
+        /// otherwise a device that nothing answers for.
+        /// </summary>
+        public BluetoothDevice GetRemoteDevice(string address)
+        {
+            foreach (BluetoothDevice device in BondedDevices)
+            {
+                if (string.Equals(device.Address, address, System.StringComparison.OrdinalIgnoreCase))
+                {
+                    return device;
+                }
+            }
+            return new BluetoothDevice(address, address, 0);
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace Android.Bluetooth
     /// A remote device bonded to the adapter. Each one comes from the host setting
     /// CALTANO_BT_DEVICES, with the TCP port on 127.0.0.1 that stands in for its serial port.
     /// </summary>
-    public sealed class BluetoothDevice
+    public sealed class BluetoothDevice : Java.Lang.Object
     {
         /// <summary>
         /// Broadcast action: discovery found a device (extra ExtraDevice).
@@ -23,6 +23,11 @@ namespace Android.Bluetooth
         /// Broadcast action: a low-level connection to a device was closed.
         /// </summary>
         public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
+
+        /// <summary>
+        /// Broadcast action: a low-level disconnect from a device was requested.
+        /// </summary>
+        public const string ActionAclDisconnectRequested = "android.bluetooth.device.action.ACL_DISCONNECT_REQUESTED";
 
         /// <summary>
         /// Name of the intent extra that holds the BluetoothDevice.
@@ -52,6 +57,23 @@ namespace Android.Bluetooth
         /// Always Bonded: the stand-in knows only the bonded devices.
         /// </summary>
         public Bond BondState => Bond.Bonded;
+
+        /// <summary>
+        /// The device's service ids: the Serial Port Profile's, which every stand-in device
+        /// offers.
+        /// </summary>
+        public Android.OS.ParcelUuid[] GetUuids()
+        {
+            return new[] { new Android.OS.ParcelUuid(UUID.FromString("00001101-0000-1000-8000-00805f9b34fb")) };
+        }
+
+        /// <summary>
+        /// The address, as Android prints a device.
+        /// </summary>
+        public override string ToString()
+        {
+            return Address;
+        }
 
         /// <summary>
         /// Creates an unconnected RFCOMM socket to the device; whatever the service id, it

@@ -4,7 +4,7 @@ namespace Android.Bluetooth
     /// <summary>
     /// The Bluetooth system service, as Context.GetSystemService returns it.
     /// </summary>
-    public sealed class BluetoothManager
+    public sealed class BluetoothManager : Java.Lang.Object
     {
         internal BluetoothManager()
         {

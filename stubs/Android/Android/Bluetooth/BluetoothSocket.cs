@@ -10,7 +10,7 @@ namespace Android.Bluetooth
     /// An RFCOMM link to a remote device, carried by a TCP connection to 127.0.0.1 on the
     /// device's port.
     /// </summary>
-    public sealed class BluetoothSocket
+    public sealed class BluetoothSocket : Java.Lang.Object
     {
         private readonly int _Port;
         private readonly object _Lock = new object();
@@ -39,13 +39,15 @@ namespace Android.Bluetooth
 
         /// <summary>
         /// A stream of the bytes the device sends, or null before a connect. Each call returns a
-        /// new stream; disposing it leaves the connection open.
+        /// new stream; disposing it leaves the connection open. Failures throw
+        /// Java.IO.IOException, as the streams of Mono.Android do.
         /// </summary>
         public Stream InputStream => GetStream();
 
         /// <summary>
         /// A stream of the bytes sent to the device, or null before a connect. Each call returns
-        /// a new stream; disposing it leaves the connection open.
+        /// a new stream; disposing it leaves the connection open. Failures throw
+        /// Java.IO.IOException.
         /// </summary>
         public Stream OutputStream => GetStream();
 
@@ -84,6 +86,15 @@ namespace Android.Bluetooth
         }
 
         /// <summary>
+        /// Connects and waits for the connection; throws Java.IO.IOException as ConnectAsync
+        /// does.
+        /// </summary>
+        public void Connect()
+        {
+            ConnectAsync().GetAwaiter().GetResult();
+        }
+
+        /// <summary>
         /// Closes the connection; reads and writes still in progress fail.
         /// </summary>
         public void Close()
@@ -104,7 +115,7 @@ namespace Android.Bluetooth
                 {
                     return null;
                 }
-                return new NetworkStream(_Client.Client, false);
+                return new SocketStream(new NetworkStream(_Client.Client, false));
             }
         }
     }

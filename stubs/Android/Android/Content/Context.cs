@@ -1,15 +1,21 @@
 // Stand-in for the Android platform: Android.Content.Context of Mono.Android.
 using System.Collections.Generic;
+using Android.App;
 using Android.Bluetooth;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.Locations;
 using Android.Net.Wifi;
+using Android.Runtime;
+using Android.Views;
 
 namespace Android.Content
 {
     /// <summary>
-    /// Access to the device's system services and to broadcasts. Registered receivers are kept
-    /// for the whole process, as the system keeps them.
+    /// Access to the app's resources, the device's system services and broadcasts. Registered
+    /// receivers are kept for the whole process, as the system keeps them.
     /// </summary>
-    public abstract class Context
+    public abstract class Context : Java.Lang.Object
     {
         /// <summary>
         /// Name of the Wi-Fi service, a WifiManager.
@@ -20,6 +26,16 @@ namespace Android.Content
         /// Name of the Bluetooth service, a BluetoothManager.
         /// </summary>
         public const string BluetoothService = "bluetooth";
+
+        /// <summary>
+        /// Name of the layout inflater service, a LayoutInflater for this context.
+        /// </summary>
+        public const string LayoutInflaterService = "layout_inflater";
+
+        /// <summary>
+        /// Name of the notification service, a NotificationManager.
+        /// </summary>
+        public const string NotificationService = "notification";
 
         private static readonly object _RegistrationsLock = new object();
         private static readonly List<Registration> _Registrations = new List<Registration>();
@@ -32,9 +48,30 @@ namespace Android.Content
         }
 
         /// <summary>
-        /// Returns the service of the given name, or null for a service the stand-in lacks.
+        /// The app's resources, read from its resource files.
         /// </summary>
-        public virtual object GetSystemService(string name)
+        public virtual Resources Resources => ActivityThread.Resources;
+
+        /// <summary>
+        /// Opens the content that Uris name.
+        /// </summary>
+        public virtual ContentResolver ContentResolver => ContentResolver.Instance;
+
+        /// <summary>
+        /// The device's package manager.
+        /// </summary>
+        public virtual PackageManager PackageManager => PackageManager.Instance;
+
+        /// <summary>
+        /// The app's cache folder: "cache" in the host's data folder, created when asked for.
+        /// </summary>
+        public virtual Java.IO.File CacheDir => new Java.IO.File(HostSettings.CacheDirectory);
+
+        /// <summary>
+        /// Returns the service of the given name ("wifi", "bluetooth", "layout_inflater",
+        /// "notification", "location"), or null for a service the stand-in lacks.
+        /// </summary>
+        public virtual Java.Lang.Object GetSystemService(string name)
         {
             switch (name)
             {
@@ -42,9 +79,33 @@ namespace Android.Content
                     return new WifiManager();
                 case BluetoothService:
                     return new BluetoothManager();
+                case LayoutInflaterService:
+                    return LayoutInflater.From(this);
+                case NotificationService:
+                    return NotificationManager.Instance;
+                case "location":
+                    return LocationManager.Instance;
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// Granted when the app has asked for the permission and its manifest declares it;
+        /// otherwise denied.
+        /// </summary>
+        public virtual Permission CheckSelfPermission(string permission)
+        {
+            return ActivityThread.CheckPermission(permission);
+        }
+
+        /// <summary>
+        /// Starts the activity the intent names; throws ActivityNotFoundException when nothing
+        /// handles it.
+        /// </summary>
+        public virtual void StartActivity(Intent intent)
+        {
+            ActivityThread.StartActivity(this as Activity, intent, -1, null);
         }
 
         /// <summary>

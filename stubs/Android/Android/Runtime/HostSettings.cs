@@ -28,6 +28,12 @@ namespace Android.Runtime
         public const string WifiSsidVariable = "CALTANO_WIFI_SSID";
 
         /// <summary>
+        /// The screen: "large" for a large portrait tablet; anything else, or unset, for a
+        /// landscape phone.
+        /// </summary>
+        public const string ScreenVariable = "CALTANO_SCREEN";
+
+        /// <summary>
         /// The full path of the device's storage folder.
         /// </summary>
         public static string DataDirectory
@@ -56,6 +62,29 @@ namespace Android.Runtime
                 return dir;
             }
         }
+
+        /// <summary>
+        /// The app's cache folder: "cache" in the data folder, created when first asked for.
+        /// </summary>
+        public static string CacheDirectory
+        {
+            get
+            {
+                string dir = Path.Combine(DataDirectory, "cache");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        /// <summary>
+        /// The folder of the shared preferences files: "shared_prefs" in the data folder.
+        /// </summary>
+        public static string SharedPreferencesDirectory => Path.Combine(DataDirectory, "shared_prefs");
+
+        /// <summary>
+        /// True when the screen setting asks for a large tablet.
+        /// </summary>
+        public static bool LargeScreen => string.Equals(System.Environment.GetEnvironmentVariable(ScreenVariable), "large", StringComparison.OrdinalIgnoreCase);
 
         /// <summary>
         /// The raw bonded-devices setting, or an empty string.

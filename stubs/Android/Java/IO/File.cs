@@ -4,7 +4,7 @@ namespace Java.IO
     /// <summary>
     /// A path in the file system; the stand-in's paths are the host's.
     /// </summary>
-    public class File
+    public class File : Java.Lang.Object
     {
         private readonly string _Path;
 
@@ -20,5 +20,21 @@ namespace Java.IO
         /// The path made absolute.
         /// </summary>
         public string AbsolutePath => System.IO.Path.GetFullPath(_Path);
+
+        /// <summary>
+        /// The file's "file:" URI.
+        /// </summary>
+        public Java.Net.URI ToURI()
+        {
+            return new Java.Net.URI(new System.Uri(AbsolutePath).AbsoluteUri);
+        }
+
+        /// <summary>
+        /// The path as given.
+        /// </summary>
+        public override string ToString()
+        {
+            return _Path;
+        }
     }
 }

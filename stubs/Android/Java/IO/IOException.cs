@@ -4,7 +4,7 @@ namespace Java.IO
     /// <summary>
     /// Thrown when a stream or socket operation fails.
     /// </summary>
-    public class IOException : System.Exception
+    public class IOException : Java.Lang.Exception
     {
         /// <summary>
         /// Creates the exception with a message.

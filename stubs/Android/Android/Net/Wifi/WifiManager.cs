@@ -7,7 +7,7 @@ namespace Android.Net.Wifi
     /// The Wi-Fi system service. Wi-Fi is on; the network is the one of the host setting
     /// CALTANO_WIFI_SSID.
     /// </summary>
-    public sealed class WifiManager
+    public sealed class WifiManager : Java.Lang.Object
     {
         internal WifiManager()
         {

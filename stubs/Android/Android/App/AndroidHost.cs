@@ -1,0 +1,37 @@
+// Stand-in for the Android platform: the start of the app's process, which the app's
+// generated Main calls.
+using System;
+using System.Linq;
+using System.Reflection;
+using Android.OS;
+
+namespace Android.App
+{
+    /// <summary>
+    /// Starts the app on the stand-in: creates the Application, then the activity marked
+    /// [Activity(MainLauncher = true)] with its lifecycle on the UI thread, printing each step
+    /// as "host: ..." on standard output.
+    /// </summary>
+    public static class AndroidHost
+    {
+        /// <summary>
+        /// Runs the app of the assembly until its start-up work on the UI thread is done.
+        /// </summary>
+        public static void Run(Assembly app, string[] args)
+        {
+            ActivityThread.Trace = step => Console.WriteLine("host: " + step);
+            ActivityThread.Init(app);
+            Console.WriteLine("host: application " + app.GetName().Name + " created");
+            Type launcher = app.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            if (launcher == null)
+            {
+                Console.WriteLine("host: no activity has MainLauncher = true");
+                return;
+            }
+            Console.WriteLine("host: starting " + launcher.FullName);
+            ActivityThread.Launch(launcher);
+            Looper.MainLooper.WaitUntilIdle(10000);
+            Console.WriteLine("host: " + launcher.Name + " is running");
+        }
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for the Android platform: the streams of a Bluetooth socket as Mono.Android wraps
+// them (InputStreamInvoker and OutputStreamInvoker), which report failures as Java exceptions.
+using System;
+using System.IO;
+
+namespace Android.Bluetooth
+{
+    /// <summary>
+    /// A stream over a socket's network stream whose failures (a closed or broken connection)
+    /// throw Java.IO.IOException.
+    /// </summary>
+    internal sealed class SocketStream : Stream
+    {
+        private readonly Stream _Inner;
+
+        public SocketStream(Stream inner)
+        {
+            _Inner = inner;
+        }
+
+        public override bool CanRead => _Inner.CanRead;
+
+        public override bool CanSeek => false;
+
+        public override bool CanWrite => _Inner.CanWrite;
+
+        public override long Length => throw new NotSupportedException();
+
+        public override long Position
+        {
+            get => throw new NotSupportedException();
+            set => throw new NotSupportedException();
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            try
+            {
+                return _Inner.Read(buffer, offset, count);
+            }
+            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
+            {
+                throw new Java.IO.IOException(ex.Message);
+            }
+        }
+
+        public override void Write(byte[] buffer, int offset, int count)
+        {
+            try
+            {
+                _Inner.Write(buffer, offset, count);
+            }
+            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
+            {
+                throw new Java.IO.IOException(ex.Message);
+            }
+        }
+
+        public override void Flush()
+        {
+            try
+            {
+                _Inner.Flush();
+            }
+            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
+            {
+                throw new Java.IO.IOException(ex.Message);
+            }
+        }
+
+        public override long Seek(long offset, SeekOrigin origin)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void SetLength(long value)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _Inner.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the Android platform: Android.Preferences.CheckBoxPreference of Mono.Android.
+namespace Android.Preferences
+{
+    /// <summary>
+    /// A setting shown as a check box; a change of Checked is stored, as on Android.
+    /// </summary>
+    public class CheckBoxPreference : Preference
+    {
+        private bool _Checked;
+
+        internal CheckBoxPreference(string key)
+            : base(key)
+        {
+        }
+
+        /// <summary>
+        /// Whether the box is checked.
+        /// </summary>
+        public bool Checked
+        {
+            get
+            {
+                return _Checked;
+            }
+            set
+            {
+                if (_Checked != value)
+                {
+                    _Checked = value;
+                    Persist(value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes the stored value, storing the default when there is none.
+        /// </summary>
+        internal override void Attach()
+        {
+            if (Key != null && Store.All.ContainsKey(Key))
+            {
+                _Checked = Store.GetBoolean(Key, false);
+            }
+            else if (DefaultValue != null)
+            {
+                _Checked = DefaultValue == "true";
+                Persist(_Checked);
+            }
+        }
+    }
+}
