@@ -306,8 +306,8 @@ namespace CaltaNo
                 this.AddTab("Map", mapFragment);
 
                 // In the Large branch _SlopeGraph, _LaySlopeGraph and the layout frames stay null.
-                // GraphSlope and ClearGraphSlope would throw there, and the frames looked up only
-                // in the other branch are used by LoadPrefrences for Large devices.
+                // GraphSlope and ClearGraphSlope would throw there; LoadPrefrences uses the frames
+                // only on the other devices.
                 this.Map = mapFragment;
                 this._ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait;
             }
@@ -990,7 +990,7 @@ namespace CaltaNo
             // semi-major unit.
             Distance.DefaultUnits = App.SemiMajorUnit;
 
-            if (App.DeviceType == DeviceType.Large)
+            if (App.DeviceType != DeviceType.Large)
             {
                 var flag = sPref.GetBoolean("pref_ShowGnssFrag", true);
                 var reCreateFlag1 = this.ShowHideView(this._LayGps, flag);
