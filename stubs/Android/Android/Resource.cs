@@ -48,6 +48,11 @@ namespace Android
         public sealed class Id
         {
             /// <summary>
+            /// The list of ListActivity and ListFragment.
+            /// </summary>
+            public const int List = 16908298;
+
+            /// <summary>
             /// The text view of the platform's simple layouts.
             /// </summary>
             public const int Text1 = 16908308;

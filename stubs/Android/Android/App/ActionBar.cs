@@ -31,6 +31,11 @@ namespace Android.App
         internal IReadOnlyList<Tab> Tabs => _Tabs;
 
         /// <summary>
+        /// The selected tab, or null.
+        /// </summary>
+        internal Tab SelectedTab => _Selected;
+
+        /// <summary>
         /// A new tab, not yet added.
         /// </summary>
         public Tab NewTab()

@@ -116,8 +116,9 @@ namespace Android.App
         }
 
         /// <summary>
-        /// Takes the app's assembly: its resources and manifest are read from now on, and the
-        /// application is created.
+        /// Takes the app's assembly: its resources and manifest are read from now on, the
+        /// application is created, and what an earlier run left (activities, dialogs, granted
+        /// permissions, popup, document request) is forgotten.
         /// </summary>
         public static void Init(Assembly app)
         {
@@ -128,6 +129,11 @@ namespace Android.App
                 _Resources = new Resources();
                 _Declared = null;
                 _Application = new Application();
+                _Stack.Clear();
+                _Dialogs.Clear();
+                _Granted.Clear();
+                OpenPopup = null;
+                PendingDocumentRequest = null;
             }
         }
 

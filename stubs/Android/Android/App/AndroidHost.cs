@@ -10,28 +10,45 @@ namespace Android.App
     /// <summary>
     /// Starts the app on the stand-in: creates the Application, then the activity marked
     /// [Activity(MainLauncher = true)] with its lifecycle on the UI thread, printing each step
-    /// as "host: ..." on standard output.
+    /// as "host: ..." on standard output; then prints the screen and runs the commands read from
+    /// standard input (HostCommands).
     /// </summary>
     public static class AndroidHost
     {
         /// <summary>
-        /// Runs the app of the assembly until its start-up work on the UI thread is done.
+        /// Runs the app of the assembly until the input says quit or ends, when the activities are
+        /// finished, or until the app has finished its last activity.
         /// </summary>
         public static void Run(Assembly app, string[] args)
         {
             ActivityThread.Trace = step => Console.WriteLine("host: " + step);
-            ActivityThread.Init(app);
-            Console.WriteLine("host: application " + app.GetName().Name + " created");
-            Type launcher = app.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-            if (launcher == null)
+            try
             {
-                Console.WriteLine("host: no activity has MainLauncher = true");
-                return;
+                ActivityThread.Init(app);
+                Console.WriteLine("host: application " + app.GetName().Name + " created");
+                Type launcher = app.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+                if (launcher == null)
+                {
+                    Console.WriteLine("host: no activity has MainLauncher = true");
+                    return;
+                }
+                Console.WriteLine("host: starting " + launcher.FullName);
+                ActivityThread.Launch(launcher);
+                Looper.MainLooper.WaitUntilIdle(10000);
+                Console.WriteLine("host: " + launcher.Name + " is running");
+                HostCommands.Show();
+                HostCommands.Run(Console.In);
+                if (ActivityThread.Activities.Count > 0)
+                {
+                    Looper.MainLooper.Post(ActivityThread.FinishAll, 0);
+                    Looper.MainLooper.WaitUntilIdle(10000);
+                }
             }
-            Console.WriteLine("host: starting " + launcher.FullName);
-            ActivityThread.Launch(launcher);
-            Looper.MainLooper.WaitUntilIdle(10000);
-            Console.WriteLine("host: " + launcher.Name + " is running");
+            finally
+            {
+                Console.Out.Flush();
+                ActivityThread.Trace = null;
+            }
         }
     }
 }

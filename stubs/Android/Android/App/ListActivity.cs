@@ -42,7 +42,7 @@ namespace Android.App
             {
                 if (_ListView == null)
                 {
-                    _ListView = new ListView(this);
+                    _ListView = new ListView(this) { Id = Android.Resource.Id.List };
                     _ListView.ItemClick += (sender, e) => OnListItemClick(_ListView, e.View, e.Position, e.Id);
                     SetContentView(_ListView);
                 }

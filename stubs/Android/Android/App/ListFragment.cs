@@ -49,7 +49,7 @@ namespace Android.App
         /// </summary>
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            _ListView = new ListView(Activity) { Adapter = _ListAdapter };
+            _ListView = new ListView(Activity) { Id = Android.Resource.Id.List, Adapter = _ListAdapter };
             _ListView.ItemClick += (sender, e) => OnListItemClick(_ListView, e.View, e.Position, e.Id);
             return _ListView;
         }
