@@ -40,7 +40,7 @@ namespace Tests
             Assert.Contains("txtNoSatellites TextView", start);
             Assert.Contains("viewSwitcher ViewSwitcher displayed=0", start);
             Assert.Contains("surveyFragTablet LinearLayout fragment=SurveyModeFragment", start);
-            Assert.DoesNotContain("surveyFragLarge", start);
+            Assert.Contains("surveyFragLarge LinearLayout gone", start);
             Assert.Contains("mapFrag LinearLayout fragment=MapModeFragment", start);
             Assert.Contains("menu:\n  mnu_connect_bt: Connect GNSS (Bluetooth)", start.Replace("\r\n", "\n"));
             Assert.Contains("  action_settings: Settings", start);
