@@ -37,7 +37,7 @@ namespace Tests
         /// <summary>
         /// Builds a framed packet, as a controller would send it.
         /// </summary>
-        private static byte[] Frame(byte type, byte[] payload)
+        internal static byte[] Frame(byte type, byte[] payload)
         {
             var packet = new Packet(type);
             packet.InitializeHeader();

@@ -84,20 +84,6 @@ namespace Tests
             }
         }
 
-        private static byte[] Frame(byte type, byte[] payload)
-        {
-            var packet = new Packet(type);
-            packet.InitializeHeader();
-            foreach (byte b in payload)
-            {
-                packet.Append(b);
-            }
-            packet.UpdateLength();
-            byte[] buffer = packet.GetCompletePortion().Array;
-            packet.Append(Crc32.calculate_crc32(0xFFFFFFFF, ref buffer, 0, packet.GetCompletePortion().Count));
-            return packet.GetCompletePortion().ToArray();
-        }
-
         private static byte[] LittleEndian(Action<BinaryWriter> write)
         {
             var stream = new MemoryStream();
@@ -213,7 +199,7 @@ namespace Tests
                     BitConverter.GetBytes(0x01020003u).CopyTo(info, DeviceInfoUnpacker.SoftwareVersionOffset);
                     Encoding.ASCII.GetBytes("SN-7").CopyTo(info, DeviceInfoUnpacker.SerialNumberOffset);
                     Encoding.ASCII.GetBytes("Grader").CopyTo(info, DeviceInfoUnpacker.DeviceNameOffset);
-                    return Frame(PacketType.DeviceInfoResponse, info);
+                    return DrataNixTests.Frame(PacketType.DeviceInfoResponse, info);
                 }
                 if (type == PacketType.ReadParameter)
                 {
@@ -224,14 +210,14 @@ namespace Tests
                         reply.AddRange(new[] { p[i], p[i + 1], (byte)(known ? ParameterResultCode.Okay : ParameterResultCode.InvalidParameter), (byte)value.Length });
                         reply.AddRange(value);
                     }
-                    return Frame(PacketType.ParameterReadResponse, reply.ToArray());
+                    return DrataNixTests.Frame(PacketType.ParameterReadResponse, reply.ToArray());
                 }
                 for (int i = 0; type == PacketType.SetParameter && i + 2 < p.Length; i += 3 + p[i + 2])
                 {
                     Sets[(ushort)(p[i] | p[i + 1] << 8)] = p.Skip(i + 3).Take(p[i + 2]).ToArray();
                     reply.AddRange(new byte[] { p[i], p[i + 1], (byte)ParameterResultCode.Okay });
                 }
-                return Frame(PacketType.ParameterSetResponse, reply.ToArray());
+                return DrataNixTests.Frame(PacketType.ParameterSetResponse, reply.ToArray());
             }
 
             public void Dispose()
