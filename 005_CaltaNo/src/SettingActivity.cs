@@ -1,7 +1,6 @@
 using System;
 using Android.App;
 using Android.Content;
-using Android.OS;
 using Android.Preferences;
 using Android.Widget;
 using Android.Views;
