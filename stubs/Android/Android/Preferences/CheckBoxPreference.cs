@@ -33,6 +33,11 @@ namespace Android.Preferences
         }
 
         /// <summary>
+        /// The default (android:defaultValue read as a boolean), or null.
+        /// </summary>
+        internal bool? DefaultChecked { get; set; }
+
+        /// <summary>
         /// Takes the stored value, storing the default when there is none.
         /// </summary>
         internal override void Attach()
@@ -41,9 +46,9 @@ namespace Android.Preferences
             {
                 _Checked = Store.GetBoolean(Key, false);
             }
-            else if (DefaultValue != null)
+            else if (DefaultChecked != null)
             {
-                _Checked = DefaultValue == "true";
+                _Checked = DefaultChecked.Value;
                 Persist(_Checked);
             }
         }

@@ -68,7 +68,7 @@ namespace Android.Preferences
                 switch (element.Name.LocalName)
                 {
                     case "CheckBoxPreference":
-                        preference = new CheckBoxPreference(key);
+                        preference = new CheckBoxPreference(key) { DefaultChecked = attributes.GetBoolean("defaultValue") };
                         break;
                     case "EditTextPreference":
                         preference = new EditTextPreference(key);
