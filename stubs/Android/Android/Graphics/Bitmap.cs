@@ -2,7 +2,7 @@
 namespace Android.Graphics
 {
     /// <summary>
-    /// An image of a known size; the stand-in keeps no pixels.
+    /// An image of a known size; the stand-in keeps no pixels, only what was drawn on it as text.
     /// </summary>
     public sealed class Bitmap : Java.Lang.Object
     {
@@ -24,6 +24,11 @@ namespace Android.Graphics
         /// The height in pixels.
         /// </summary>
         public int Height { get; }
+
+        /// <summary>
+        /// What was drawn on the bitmap, as text, or null.
+        /// </summary>
+        internal string Drawing { get; set; }
 
         /// <summary>
         /// The bytes the pixels would take: four a pixel.

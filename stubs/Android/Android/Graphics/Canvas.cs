@@ -2,15 +2,19 @@
 namespace Android.Graphics
 {
     /// <summary>
-    /// Draws on a bitmap; the stand-in's bitmaps keep no pixels, so drawing changes nothing.
+    /// Draws on a bitmap; the stand-in's bitmaps keep no pixels, only what was drawn on them as
+    /// text ("gguideArrowUp + 2\"").
     /// </summary>
     public class Canvas : Java.Lang.Object
     {
+        private readonly Bitmap _Bitmap;
+
         /// <summary>
         /// Creates a canvas that draws on the bitmap.
         /// </summary>
         public Canvas(Bitmap bitmap)
         {
+            _Bitmap = bitmap;
         }
 
         /// <summary>
@@ -18,6 +22,7 @@ namespace Android.Graphics
         /// </summary>
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
         {
+            Draw(bitmap.Drawing);
         }
 
         /// <summary>
@@ -25,6 +30,15 @@ namespace Android.Graphics
         /// </summary>
         public void DrawText(string text, float x, float y, Paint paint)
         {
+            Draw(text);
+        }
+
+        private void Draw(string drawing)
+        {
+            if (drawing != null)
+            {
+                _Bitmap.Drawing = _Bitmap.Drawing == null ? drawing : _Bitmap.Drawing + " + " + drawing;
+            }
         }
     }
 }

@@ -222,7 +222,10 @@ namespace Android.Views
         private ViewGroup.LayoutParams LayoutParamsOf(LayoutAttributes attributes)
         {
             float density = Context.Resources.DisplayMetrics.Density;
-            return new ViewGroup.LayoutParams(attributes.GetLayoutSize("layout_width", density), attributes.GetLayoutSize("layout_height", density));
+            return new ViewGroup.LayoutParams(attributes.GetLayoutSize("layout_width", density), attributes.GetLayoutSize("layout_height", density))
+            {
+                Weighted = attributes.Get("layout_weight") != null
+            };
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the Android platform: Android.Views.View of Mono.Android.
 using System;
+using System.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -12,7 +13,9 @@ namespace Android.Views
     /// A view on the screen. It keeps its state (id, tag, visibility, enabled, selected,
     /// pressed, background, layout parameters) and raises Click, LongClick and Touch when
     /// PerformClick, PerformLongClick and DispatchTouchEvent are called, as the host does for the
-    /// user. The stand-in never lays views out, so their size is 0.
+    /// user. Its laid-out size is its layout size when fixed, or else its parent's (as Android's
+    /// default measure gives a view all the room it may take, the stand-in having no content to
+    /// measure); a window's content has the window's size and a view on no window size 0.
     /// </summary>
     public class View : Java.Lang.Object
     {
@@ -129,9 +132,14 @@ namespace Android.Views
         public int MeasuredHeight { get; private set; }
 
         /// <summary>
-        /// The laid-out height: 0, as the stand-in never lays views out.
+        /// The laid-out width.
         /// </summary>
-        public int Height => 0;
+        public int Width => LaidOutSize(true);
+
+        /// <summary>
+        /// The laid-out height.
+        /// </summary>
+        public int Height => LaidOutSize(false);
 
         /// <summary>
         /// The vertical scroll offset.
@@ -291,11 +299,44 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The view's drawing: null, as on Android for a view of size 0.
+        /// The view's drawing: a bitmap of its laid-out size; null for a view of size 0, as on
+        /// Android.
         /// </summary>
         public Bitmap GetDrawingCache(bool autoScale)
         {
-            return null;
+            if (Width <= 0 || Height <= 0)
+            {
+                return null;
+            }
+            Bitmap bitmap = Bitmap.CreateBitmap(Width, Height, Bitmap.Config.Argb8888);
+            bitmap.Drawing = Drawing;
+            return bitmap;
+        }
+
+        /// <summary>
+        /// What the view draws, as text, or null; a plain view draws nothing.
+        /// </summary>
+        internal virtual string Drawing => null;
+
+        private int LaidOutSize(bool width)
+        {
+            ViewGroup.LayoutParams parameters = LayoutParameters;
+            int size = parameters == null ? ViewGroup.LayoutParams.MatchParent : width ? parameters.Width : parameters.Height;
+            if (size > 0 || (size == 0 && !parameters.Weighted))
+            {
+                return size;
+            }
+            if (ParentView != null)
+            {
+                return ParentView.LaidOutSize(width);
+            }
+            Android.App.Dialog dialog = Android.App.ActivityThread.Dialogs.FirstOrDefault(d => d.ContentView == this);
+            if (dialog != null && dialog.Window.Width > 0)
+            {
+                return width ? dialog.Window.Width : dialog.Window.Height;
+            }
+            bool content = dialog != null || Android.App.ActivityThread.Activities.Any(a => a.Content == this);
+            return !content ? 0 : width ? Resources.DisplayMetrics.WidthPixels : Resources.DisplayMetrics.HeightPixels;
         }
 
         /// <summary>

@@ -143,6 +143,11 @@ namespace Android.Views
             /// The height.
             /// </summary>
             public int Height { get; set; }
+
+            /// <summary>
+            /// Whether the view has a layout_weight, so that a size of 0 takes room from the parent.
+            /// </summary>
+            internal bool Weighted { get; set; }
         }
     }
 }

@@ -39,6 +39,12 @@ namespace Android.Widget
         internal Bitmap ImageBitmap { get; private set; }
 
         /// <summary>
+        /// What the view shows, as text: the drawable's resource name, or what was drawn on the
+        /// bitmap.
+        /// </summary>
+        internal override string Drawing => Image?.ToString() ?? ImageBitmap?.Drawing;
+
+        /// <summary>
         /// Shows the drawable resource.
         /// </summary>
         public void SetImageResource(int resId)
@@ -54,6 +60,19 @@ namespace Android.Widget
         {
             ImageBitmap = bm;
             Image = null;
+        }
+
+        /// <summary>
+        /// Takes the common attributes and the drawable of android:src.
+        /// </summary>
+        internal override void ApplyAttributes(LayoutAttributes attributes)
+        {
+            base.ApplyAttributes(attributes);
+            string source = attributes.Get("src");
+            if (source != null && source.StartsWith("@drawable/", System.StringComparison.Ordinal))
+            {
+                Image = new Drawable(source.Substring("@drawable/".Length));
+            }
         }
     }
 }
