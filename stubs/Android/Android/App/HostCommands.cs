@@ -19,12 +19,14 @@ namespace Android.App
 {
     /// <summary>
     /// Reads commands, one a line, and runs each on the UI thread as the user would act, then
-    /// waits until the UI thread is idle: show, click ID, longclick ID, press ID, release ID,
-    /// type ID TEXT, check ID on|off, select ID N, progress ID N, menu ID,
-    /// dialog positive|negative|neutral|N, back, pick PATH..., pref KEY VALUE, wait MS, quit.
+    /// waits until the UI thread is idle: show, click ID, longclick ID, press ID [X Y],
+    /// move ID X Y, release ID [X Y], type ID TEXT, check ID on|off, select ID N, progress ID N,
+    /// menu ID, dialog positive|negative|neutral|N, tab N, back, pick PATH..., pref KEY [VALUE],
+    /// wait MS, quit.
     /// An ID is the resource name of a view or menu item (Android's own as "list", "text1"), or
-    /// the type name of a view without id ("SeekBar"). Each command is echoed as "> COMMAND";
-    /// a mistake prints one "host: ..." line; empty lines and "#" comments are skipped.
+    /// the type name of a view without id ("SeekBar"); "ID@N" is the view in row N of a list.
+    /// Each command is echoed as "> COMMAND"; a mistake prints one "host: ..." line; empty lines
+    /// and "#" comments are skipped.
     /// </summary>
     internal static class HostCommands
     {
@@ -108,10 +110,13 @@ namespace Android.App
                     OnView(words, 1, "longclick ID", view => view.PerformLongClick() ? null : "host: " + words[0] + " did not take the long click");
                     break;
                 case "press":
-                    OnView(words, 1, "press ID", view => Touch(view, MotionEventActions.Down));
+                    OnView(words, 1, "press ID [X Y]", view => Touch(view, MotionEventActions.Down, words));
+                    break;
+                case "move":
+                    OnView(words, 3, "move ID X Y", view => Touch(view, MotionEventActions.Move, words));
                     break;
                 case "release":
-                    OnView(words, 1, "release ID", view => Touch(view, MotionEventActions.Up));
+                    OnView(words, 1, "release ID [X Y]", view => Touch(view, MotionEventActions.Up, words));
                     break;
                 case "type":
                     string typed = words.Length < 1 ? string.Empty : rest.Substring(words[0].Length).TrimStart();
@@ -132,6 +137,9 @@ namespace Android.App
                 case "dialog":
                     OnUiThread(() => PressDialog(Argument(words, 1, 1, "dialog positive|negative|neutral|N")));
                     break;
+                case "tab":
+                    OnUiThread(() => SelectTab(Number(Argument(words, 1, 1, "tab N"))));
+                    break;
                 case "back":
                     OnUiThread(Back);
                     break;
@@ -140,7 +148,7 @@ namespace Android.App
                     break;
                 case "pref":
                     string value = words.Length < 1 ? string.Empty : rest.Substring(words[0].Length).TrimStart();
-                    OnUiThread(() => Pref(Argument(words, 2, int.MaxValue, "pref KEY VALUE"), value));
+                    OnUiThread(() => Pref(Argument(words, 1, int.MaxValue, "pref KEY [VALUE]"), value));
                     break;
                 case "wait":
                     int millis;
@@ -153,7 +161,7 @@ namespace Android.App
                     WaitUntilIdle();
                     break;
                 default:
-                    Console.WriteLine("host: unknown command " + command + " (show, click, longclick, press, release, type, check, select, progress, menu, dialog, back, pick, pref, wait, quit)");
+                    Console.WriteLine("host: unknown command " + command + " (show, click, longclick, press, move, release, type, check, select, progress, menu, dialog, tab, back, pick, pref, wait, quit)");
                     break;
             }
         }
@@ -237,10 +245,13 @@ namespace Android.App
         /// <summary>
         /// The shown view with the id in the top dialog's content or the top activity; a view
         /// that is there but hidden is a mistake. A view without id is named by its type name
-        /// ("SeekBar") when no id has that name.
+        /// ("SeekBar") when no id has that name. "ID@N" names the view in row N of a shown list.
         /// </summary>
         private static View FindView(string name)
         {
+            int at = name.IndexOf('@');
+            int row = at < 0 ? -1 : Number(name.Substring(at + 1));
+            name = at < 0 ? name : name.Substring(0, at);
             int id = ResourceTable.GetIdFromReference("@id/" + name);
             if (id == 0)
             {
@@ -251,12 +262,12 @@ namespace Android.App
             Dialog dialog = HostScreen.Dialogs().LastOrDefault();
             if (dialog?.ContentView != null)
             {
-                Collect(dialog.ContentView, match, found);
+                Collect(dialog.ContentView, match, found, row);
             }
             Activity activity = ActivityThread.Activities.LastOrDefault();
             if (activity != null)
             {
-                Collect(activity.Content, match, found);
+                Collect(activity.Content, match, found, row);
             }
             if (found.Count == 0 && id == 0)
             {
@@ -288,24 +299,38 @@ namespace Android.App
             return id;
         }
 
-        private static void Collect(View view, Func<View, bool> match, List<View> found)
+        /// <summary>
+        /// Collects the matching views of the tree; with a row (not -1), those in that row of the
+        /// shown lists instead.
+        /// </summary>
+        private static void Collect(View view, Func<View, bool> match, List<View> found, int row)
         {
-            if (match(view))
+            if (row < 0 && match(view))
             {
                 found.Add(view);
             }
-            if (view is ViewGroup group)
+            if (row >= 0 && view is AdapterView list && !(view is Spinner) && HostScreen.IsShown(list) && row < list.Count)
+            {
+                Collect(list.GetRowView(row), match, found, -1);
+            }
+            else if (view is ViewGroup group)
             {
                 for (int i = 0; i < group.ChildCount; i++)
                 {
-                    Collect(group.GetChildAt(i), match, found);
+                    Collect(group.GetChildAt(i), match, found, row);
                 }
             }
         }
 
-        private static string Touch(View view, MotionEventActions action)
+        /// <summary>
+        /// Touches the view at the position of the words after the id (pixels from its top left
+        /// corner), or at its centre.
+        /// </summary>
+        private static string Touch(View view, MotionEventActions action, string[] words)
         {
-            view.DispatchTouchEvent(new MotionEvent(action));
+            float x = words.Length > 2 ? Number(words[1]) : view.Width / 2;
+            float y = words.Length > 2 ? Number(words[2]) : view.Height / 2;
+            view.DispatchTouchEvent(new MotionEvent(action, x, y));
             return null;
         }
 
@@ -358,7 +383,7 @@ namespace Android.App
             }
             else
             {
-                list.PerformItemClick(list.RawAdapter.GetView(position, null, list), position, list.RawAdapter.GetItemId(position));
+                list.PerformItemClick(list.GetRowView(position), position, list.RawAdapter.GetItemId(position));
             }
         }
 
@@ -454,6 +479,20 @@ namespace Android.App
         }
 
         /// <summary>
+        /// Taps tab N of the top activity's action bar.
+        /// </summary>
+        private static string SelectTab(int position)
+        {
+            ActionBar bar = ActivityThread.Activities.LastOrDefault()?.ActionBar;
+            if (bar == null || position < 0 || position >= bar.Tabs.Count)
+            {
+                throw new CommandException("no tab " + position + " (" + (bar?.Tabs.Count ?? 0) + " tabs)");
+            }
+            bar.SetSelectedNavigationItem(position);
+            return null;
+        }
+
+        /// <summary>
         /// The back key: closes the popup menu or cancels the top dialog, or else goes to the top
         /// activity's OnBackPressed.
         /// </summary>
@@ -502,9 +541,9 @@ namespace Android.App
         }
 
         /// <summary>
-        /// Stores the preference in the default shared preferences: as a string, or as a boolean
-        /// or number when the stored value is one, or as a boolean for the key of a
-        /// CheckBoxPreference in the app's preference files.
+        /// Stores the preference in the default shared preferences: as a string (empty without a
+        /// value), or as a boolean or number when the stored value is one, or as a boolean for
+        /// the key of a CheckBoxPreference in the app's preference files.
         /// </summary>
         private static string Pref(string key, string value)
         {

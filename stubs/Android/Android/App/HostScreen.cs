@@ -14,9 +14,10 @@ namespace Android.App
 {
     /// <summary>
     /// Describes the screen, one line an item: the top activity's shown views indented by depth
-    /// ("ID Type "text" state", "-" for a view without id), with the maps and plots under their
-    /// views; the action bar's tabs, the settings of a preference screen, the options menu, the
-    /// open dialogs, the popup menu and a waiting document picker. Runs on the UI thread.
+    /// ("ID Type "text" state", "-" for a view without id), with a list's rows ("[N] " before the
+    /// row's view) and the maps and plots under their views; the action bar's tabs, the settings
+    /// of a preference screen, the options menu, the open dialogs, the popup menu and a waiting
+    /// document picker. Runs on the UI thread.
     /// </summary>
     internal static class HostScreen
     {
@@ -137,7 +138,7 @@ namespace Android.App
             List<string> texts = new List<string>();
             try
             {
-                AddTexts(texts, adapter.GetView(position, null, list));
+                AddTexts(texts, list.GetRowView(position));
             }
             catch (Exception)
             {
@@ -154,9 +155,9 @@ namespace Android.App
             }
         }
 
-        private static void AddView(StringBuilder text, View view, int depth, List<Fragment> fragments)
+        private static void AddView(StringBuilder text, View view, int depth, List<Fragment> fragments, string row = "")
         {
-            string indent = new string(' ', 2 * depth);
+            string indent = new string(' ', 2 * depth) + row;
             if (view.Visibility != ViewStates.Visible)
             {
                 // A hidden view with an id is named, without what it holds.
@@ -175,7 +176,11 @@ namespace Android.App
             {
                 line.Append(button.Checked ? " checked" : " unchecked");
             }
-            if (view is ProgressBar bar)
+            if (view is ImageView image && (image.Image != null || image.ImageBitmap != null))
+            {
+                line.Append(" image=" + (image.Drawing ?? "bitmap " + image.ImageBitmap.Width + "x" + image.ImageBitmap.Height));
+            }
+                        if (view is ProgressBar bar)
             {
                 line.Append(" progress=" + bar.Progress + "/" + bar.Max);
             }
@@ -207,12 +212,27 @@ namespace Android.App
                 line.Append(" fragment=" + fragment.GetType().Name);
             }
             text.AppendLine(line.ToString());
-            indent += "  ";
+            indent = new string(' ', 2 * depth + 2);
             if (view is AdapterView rows && !(view is Spinner))
             {
                 for (int i = 0; i < Math.Min(rows.Count, MaxRows); i++)
                 {
-                    text.AppendLine(indent + "[" + i + "] " + Quote(RowText(rows, i)));
+                    View rowView = null;
+                    try
+                    {
+                        rowView = rows.GetRowView(i);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    if (rowView != null)
+                    {
+                        AddView(text, rowView, depth + 1, fragments, "[" + i + "] ");
+                    }
+                    else
+                    {
+                        text.AppendLine(indent + "[" + i + "] " + Quote(RowText(rows, i)));
+                    }
                 }
                 if (rows.Count > MaxRows)
                 {

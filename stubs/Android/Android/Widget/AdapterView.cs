@@ -1,5 +1,6 @@
 // Stand-in for the Android platform: Android.Widget.AdapterView of Mono.Android.
 using System;
+using System.Collections.Generic;
 using Android.Content;
 using Android.Util;
 using Android.Views;
@@ -12,6 +13,8 @@ namespace Android.Widget
     /// </summary>
     public abstract class AdapterView : ViewGroup
     {
+        private readonly Dictionary<int, View> _Rows = new Dictionary<int, View>();
+        private IAdapter _RowsAdapter;
         private int _SelectedItemPosition = -1;
 
         /// <summary>
@@ -59,6 +62,22 @@ namespace Android.Widget
         /// The adapter, whatever its kind.
         /// </summary>
         internal abstract IAdapter RawAdapter { get; }
+
+        /// <summary>
+        /// The row's view as the adapter gives it, handed the view it gave last for the row to
+        /// reuse, as a list recycles its rows.
+        /// </summary>
+        internal View GetRowView(int position)
+        {
+            if (_RowsAdapter != RawAdapter)
+            {
+                _Rows.Clear();
+                _RowsAdapter = RawAdapter;
+            }
+            View old;
+            _Rows.TryGetValue(position, out old);
+            return _Rows[position] = RawAdapter.GetView(position, old, this);
+        }
 
         /// <summary>
         /// Selects the row; a change raises ItemSelected.

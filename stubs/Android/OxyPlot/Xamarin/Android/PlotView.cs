@@ -4,13 +4,15 @@ namespace OxyPlot.Xamarin.Android
 {
     /// <summary>
     /// A view that shows an OxyPlot model. The stand-in draws nothing: it attaches the model and
-    /// has it update its data when invalidated, so the host's screen can report the model.
+    /// has it update its data when invalidated, so the host's screen can report the model. A
+    /// touch goes to the model through its controller, the model laid out at the view's size.
     /// </summary>
     public class PlotView : global::Android.Views.View, IPlotView
     {
         private readonly object _Lock = new object();
         private PlotModel _Model;
         private IController _Controller;
+        private ScreenPoint _LastTouch;
 
         /// <summary>
         /// Creates the view.
@@ -69,13 +71,43 @@ namespace OxyPlot.Xamarin.Android
             }
         }
 
+        /// <summary>
+        /// Lays the model out at the view's size (rendering it nowhere, so that positions map to
+        /// data as on the drawn plot), then passes the touch down, move or up to the controller.
+        /// </summary>
+        public override bool DispatchTouchEvent(global::Android.Views.MotionEvent e)
+        {
+            PlotModel model = _Model;
+            if (model == null || !Enabled)
+            {
+                return false;
+            }
+            lock (model.SyncRoot)
+            {
+                ((IPlotModel)model).Render(new PdfRenderContext(Width, Height, OxyColors.Undefined), new OxyRect(0, 0, Width, Height));
+            }
+            ScreenPoint point = new ScreenPoint(e.GetX(), e.GetY());
+            OxyTouchEventArgs args = new OxyTouchEventArgs(new[] { point }, new[] { e.Action == global::Android.Views.MotionEventActions.Down ? point : _LastTouch });
+            _LastTouch = point;
+            IController controller = ((IView)this).ActualController;
+            switch (e.Action)
+            {
+                case global::Android.Views.MotionEventActions.Down:
+                    return controller.HandleTouchStarted(this, args);
+                case global::Android.Views.MotionEventActions.Move:
+                    return controller.HandleTouchDelta(this, args);
+                default:
+                    return controller.HandleTouchCompleted(this, args);
+            }
+        }
+
         PlotModel IPlotView.ActualModel => _Model;
 
         global::OxyPlot.Model IView.ActualModel => _Model;
 
         IController IView.ActualController => _Controller ??= new PlotController();
 
-        OxyRect IView.ClientArea => new OxyRect(0, 0, 0, 0);
+        OxyRect IView.ClientArea => new OxyRect(0, 0, Width, Height);
 
         void IPlotView.HideTracker()
         {
