@@ -303,11 +303,12 @@ namespace CaltaNo
                 ditchFragment = new DitchModeFragment();
 
                 this.AddTab("Survey Mode", surveyFragment);
+                this.AddTab("Grading Mode", ditchFragment);
                 this.AddTab("Map", mapFragment);
 
                 // In the Large branch _SlopeGraph, _LaySlopeGraph and the layout frames stay null.
-                // GraphSlope and ClearGraphSlope would throw there; LoadPrefrences uses the frames
-                // only on the other devices.
+                // GraphSlope returns there and ClearGraphSlope would throw; LoadPrefrences uses the
+                // frames only on the other devices.
                 this.Map = mapFragment;
                 this._ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait;
             }
@@ -1141,6 +1142,7 @@ namespace CaltaNo
 
         public void GraphSlope(List<PointD> profile, List<Coordinates> track, List<PointD> terrainProfile)
         {
+            if (this._SlopeGraph == null) return;
             this._SlopeGraph.TargetProfile = profile;
             this._SlopeGraph.Track = track;
             this._SlopeGraph.TerrainProfile = terrainProfile;
