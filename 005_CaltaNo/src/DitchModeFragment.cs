@@ -497,7 +497,7 @@ namespace CaltaNo
 
             //Check if we have a target elevation input
             double targetInput = 0;
-            if (!Double.TryParse(edtTarget.Text, out targetInput))
+            if (_Interpolator == null && !Double.TryParse(edtTarget.Text, out targetInput))
             {
                 _Notifier.MakeToast("A valid numeric value is required.", ToastLength.Long, NotificationType.Error);
                 return;
@@ -629,8 +629,8 @@ namespace CaltaNo
         Distance currTargetElev = 0;
 
         // The target text is locked while ditching, so this parse matches the one done at start.
-        // If it fails, the fix is skipped silently.
-        if (!Double.TryParse(edtTarget.Text, out double targetInput)) return; //We should have this since ditching started
+        // An implemented design needs no target, so only without one is the fix skipped.
+        if (!Double.TryParse(edtTarget.Text, out double targetInput) && _Interpolator == null) return; //We should have this since ditching started
 
         try
         {
