@@ -569,6 +569,7 @@ namespace CaltaNo
 
             btnReset.Text = "Reset";
             btnReset.Background = Resources.GetDrawable(Resource.Drawable.my_button_primary_selector, null);
+            btnReset.Tag = false;
 
             _Notifier.MakeToast("Auto Grading Stopped", ToastLength.Short, NotificationType.Information);
             _Notifier.Speak("Auto Grading Stopped");
