@@ -99,7 +99,7 @@ namespace CaltaNo
             {
                 foreach (var item in _Simulator.Waypoints)
                 {
-                    AppendWaypointToText(item.Position.Latitude.ToString(), item.Position.Longitude.ToString(), item.Position.Altitude.ToString(), item.Speed.ToString());
+                    AppendWaypointToText(item.Position.Latitude.ToString(), item.Position.Longitude.ToString(), item.Position.Altitude.ConvertTo(Distance.DefaultUnits).ToString(), item.Speed.ToString());
                 }
             }
             // Interval is held in milliseconds but shown in seconds; integer division is not
