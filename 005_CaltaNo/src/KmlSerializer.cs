@@ -23,9 +23,7 @@ namespace CaltaNo
             var sh = new Folder();
             sh.Name = "Points";
             var cc = new CoordinateCollection();
-            // The loop stops one short of the end, so the last point of the track gets no
-            // placemark and is left out of the line string as well.
-            for (int i = 0; i < track.Points.Count - 1; i++)
+            for (int i = 0; i < track.Points.Count; i++)
             {
                 Coordinates crd = track.Points[i].Position;
                 var p1 = track.Points[i].Position.Vector();
