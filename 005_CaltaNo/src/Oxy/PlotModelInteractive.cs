@@ -137,9 +137,9 @@ namespace CaltaNo.Oxy
         {
             if (CurrentAnchor != null)
             {
-                // A new anchor that has not been committed is taken off the plot; an existing
-                // anchor stays.
-                if (AnchorMode == Oxy.AnchorMode.New) Annotations.Remove(CurrentAnchor);
+                // A new anchor that has not been committed is taken off the plot and out of the
+                // series' anchors; an existing anchor stays.
+                if (AnchorMode == Oxy.AnchorMode.New) { Annotations.Remove(CurrentAnchor); ActiveSeriesAnchors.Remove(CurrentAnchor); }
             }
             AnchorMode = Oxy.AnchorMode.Select;
             CurrentAnchor = null;
