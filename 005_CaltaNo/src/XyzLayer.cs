@@ -101,7 +101,7 @@ namespace CaltaNo
                 if (yxz != null && yxz.Length >= 3)
                 {
                     var center = new LatLng(Convert.ToDouble(yxz[0]), Convert.ToDouble(yxz[1]));
-                    var elev = new Distance(Convert.ToDouble(yxz[2]));
+                    var elev = new Distance(Convert.ToDouble(yxz[2]), IsRaw ? DistanceUnits.METERS : Distance.DefaultUnits);
                     var col = new CircleOptions();
                     col.InvokeCenter(center);
                     // A 0.3 m radius circle is drawn for each point.
