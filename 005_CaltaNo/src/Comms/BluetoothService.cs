@@ -238,6 +238,7 @@ namespace CaltaNo.Comms
 			msg.Data = bundle;
 
 			_Handler.SendMessage(msg);
+			SetState(BlueToothState.NONE);
 		}
 
 		/// <summary>
