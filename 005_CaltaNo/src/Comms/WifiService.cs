@@ -277,7 +277,7 @@ namespace CaltaNo.Comms
                     case CalmeRo.Comm.ControllerCommand.SetAbsolute:
                                                
                         _ImplementControl.ControlAction = (GraderControlAction)Enum.Parse(typeof(GraderControlAction), paras[0].ToString());
-                        _SetPoint.SetPoint = Convert.ToDouble(paras[1]);
+                        if (paras.Length > 1) _SetPoint.SetPoint = Convert.ToDouble(paras[1]);
 
                         break;
                     case CalmeRo.Comm.ControllerCommand.StopMachine:
