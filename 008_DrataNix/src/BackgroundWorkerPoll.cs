@@ -40,7 +40,7 @@ namespace DrataNix
                 while (_keepGoing)
                 {
                     await Task.Delay(_sleepMs);
-                    this.PollMethod();
+                    if (_keepGoing) this.PollMethod();
                 }
             });
         }
