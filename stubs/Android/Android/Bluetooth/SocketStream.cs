@@ -7,7 +7,8 @@ namespace Android.Bluetooth
 {
     /// <summary>
     /// A stream over a socket's network stream whose failures (a closed or broken connection)
-    /// throw Java.IO.IOException.
+    /// throw Java.IO.IOException, as does a read at the end of the stream (the device closed
+    /// the link).
     /// </summary>
     internal sealed class SocketStream : Stream
     {
@@ -34,14 +35,20 @@ namespace Android.Bluetooth
 
         public override int Read(byte[] buffer, int offset, int count)
         {
+            int read;
             try
             {
-                return _Inner.Read(buffer, offset, count);
+                read = _Inner.Read(buffer, offset, count);
             }
             catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
             {
                 throw new Java.IO.IOException(ex.Message);
             }
+            if (read == 0 && count > 0)
+            {
+                throw new Java.IO.IOException("bt socket closed, read return: -1");
+            }
+            return read;
         }
 
         public override void Write(byte[] buffer, int offset, int count)
