@@ -428,8 +428,8 @@ namespace CaltaNo
 
 		private void AddDefaultWmsLayers()
 		{
-			// add custom urls here 
-			var uri = Android.Net.Uri.Parse("https://gis.example/geoserver/ows");
+			// add custom urls here; the built-in layer's server can be set in the preferences
+			var uri = Android.Net.Uri.Parse(Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(App.Context).GetString("pref_WmsServerUrl", "https://gis.example/geoserver/ows"));
 			var FullName = "CaltaNo_IDM";
 			WmsLayer wmsLayer = new WmsLayer(App.LogAnalytics) {
 				Name = FullName, FullName = FullName, IsEnabled = true,
