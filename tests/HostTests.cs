@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Host")]
     public class HostTests
     {
         [Fact]
