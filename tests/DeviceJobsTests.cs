@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
-using Android.App;
 using Devices;
 using Xunit;
 
@@ -18,11 +17,10 @@ namespace Tests
         {
             var receiver = new GnssReceiver(0, East, 200, 4, 14, 0.8, TextWriter.Null);
             receiver.Start();
-            Environment.SetEnvironmentVariable("CALTANO_BT_DEVICES", "Receiver|00:11:22:33:44:55|" + receiver.Port);
-            string text = Run(NewDataDir(), "menu mnu_connect_bt\nwait 500\nshow\nselect list 0\nwait 2500\nshow\nclick btnToggle\nwait 2000\nclick btnToggle\nshow\n"
-                + "# stop\nwait 6500\nmenu mnu_connect_bt\nshow\nquit\n", "large", receiver.Dispose);
+            string text = HostRun.Run("menu mnu_connect_bt\nwait 500\nshow\nselect list 0\nwait 2500\nshow\nclick btnToggle\nwait 2000\nclick btnToggle\nshow\n"
+                + "# stop\nwait 6500\nmenu mnu_connect_bt\nshow", null, "large", "Receiver|00:11:22:33:44:55|" + receiver.Port, receiver.Dispose);
 
-            Assert.Contains("[0] \"Receiver\\n00:11:22:33:44:55\"", text);
+            Assert.Contains("text1 TextView \"Receiver\\n00:11:22:33:44:55\"", text);
             Assert.Contains("txtStatus TextView \"Connected to: Receiver\"", text);
             foreach (string shown in new[] { "txtGpsValid TextView \"True\"", "txtFixQuality TextView \"RTK\"", "txtLat TextView \"49.710", "txtLong TextView \"-98.52",
                 "txtElev TextView \"820.21 ft\"", "txtSpeed TextView \"6.71\"", "txtCourse TextView \"90.00\"", "txtNoSatellites TextView \"14\"", "txtFinalElevation TextView \"820.21 ft\"" })
@@ -41,7 +39,7 @@ namespace Tests
         {
             var log = new StringWriter();
             using var controller = OnControllerPort(() => new GradeController(2000, East, 250, 600, log));
-            string text = Run(NewDataDir(), "pref pref_UseAlrenoHw false\npref pref_ControllerIp 127.0.0.1\nmenu mnu_connect_wifi\nwait 5000\nshow\n" + Grading + "menu mnu_connect_wifi\nwait 500\nshow\nquit\n");
+            string text = HostRun.Run("pref pref_UseAlrenoHw false\npref pref_ControllerIp 127.0.0.1\nmenu mnu_connect_wifi\nwait 5000\nshow\n" + Grading + "menu mnu_connect_wifi\nwait 500\nshow");
 
             Assert.Contains("txtGpsValid TextView \"True\"", text);
             Assert.Contains("txtFixQuality TextView \"RTK\"", text);
@@ -61,7 +59,7 @@ namespace Tests
         {
             var log = new StringWriter();
             using var controller = OnControllerPort(() => new AlrenoController(2000, East, 300, "rtk", "1.7", "Alreno", log));
-            string text = Run(NewDataDir(), "pref pref_AlrenoControllerIp 127.0.0.1\nmenu mnu_connect_wifi\nwait 1500\nshow\nmenu menu_firmware\nback\n" + Grading + "wait 1000\nmenu mnu_connect_wifi\nwait 500\nshow\nquit\n");
+            string text = HostRun.Run("pref pref_AlrenoControllerIp 127.0.0.1\nmenu mnu_connect_wifi\nwait 1500\nshow\nmenu menu_firmware\nback\n" + Grading + "wait 1000\nmenu mnu_connect_wifi\nwait 500\nshow");
 
             Assert.Contains("txtGpsValid TextView \"True\"", text);
             Assert.Contains("txtFixQuality TextView \"RTK\"", text);
@@ -81,7 +79,7 @@ namespace Tests
         {
             var log = new StringWriter();
             using var controller = OnControllerPort(() => new AlrenoController(2000, East, 300, "floatrtk", "1.7", "Alreno", log));
-            string text = Run(NewDataDir(), "pref pref_AlrenoControllerIp 127.0.0.1\nmenu mnu_connect_wifi\nwait 1500\nclick btnNext\ntype edtTarget 2\nclick btnDitchToggle\nwait 1500\nshow\nquit\n");
+            string text = HostRun.Run("pref pref_AlrenoControllerIp 127.0.0.1\nmenu mnu_connect_wifi\nwait 1500\nclick btnNext\ntype edtTarget 2\nclick btnDitchToggle\nwait 1500\nshow");
 
             Assert.Contains("sound: nortk", text);
             Assert.Contains("toast: wrn:Disabling commands to Hardware Controller", text);
@@ -92,11 +90,6 @@ namespace Tests
 
         private const string Grading = "click btnNext\nwait 300\npress btnRaiseGrader\nwait 200\nrelease btnRaiseGrader\nwait 200\npress btnLowerGrader\nwait 200\nrelease btnLowerGrader\n"
             + "type edtTarget 2\nclick btnDitchToggle\nwait 1500\nclick btnDitchToggle\nwait 1500\n";
-
-        internal static string NewDataDir()
-        {
-            return Path.Combine(Path.GetTempPath(), "caltano-" + Guid.NewGuid().ToString("N"));
-        }
 
         /// <summary>
         /// Starts a stand-in on the app's fixed controller port, waiting while another run holds it.
@@ -115,50 +108,6 @@ namespace Tests
                 {
                     Thread.Sleep(1000);
                 }
-            }
-        }
-
-        /// <summary>
-        /// Runs the app on the host with the typed script; a line "# ..." calls the hook when read.
-        /// </summary>
-        internal static string Run(string dataDir, string script, string screen = null, Action hook = null)
-        {
-            Environment.SetEnvironmentVariable("CALTANO_DATA_DIR", dataDir);
-            Environment.SetEnvironmentVariable("CALTANO_SCREEN", screen);
-            TextReader stdin = Console.In;
-            TextWriter stdout = Console.Out;
-            var output = new StringWriter();
-            try
-            {
-                Console.SetIn(new Script(script, hook));
-                Console.SetOut(TextWriter.Synchronized(output));
-                AndroidHost.Run(typeof(CaltaNo.MainActivity2).Assembly, new string[0]);
-            }
-            finally
-            {
-                Console.SetIn(stdin);
-                Console.SetOut(stdout);
-            }
-            return output.ToString().Replace("\r\n", "\n");
-        }
-
-        private sealed class Script : StringReader
-        {
-            private readonly Action _Hook;
-
-            public Script(string text, Action hook) : base(text)
-            {
-                _Hook = hook;
-            }
-
-            public override string ReadLine()
-            {
-                string line = base.ReadLine();
-                if (line != null && line.StartsWith("#", StringComparison.Ordinal))
-                {
-                    _Hook();
-                }
-                return line;
             }
         }
     }

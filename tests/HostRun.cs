@@ -14,9 +14,10 @@ namespace Tests
     {
         /// <summary>
         /// Runs the script in a new data folder (or the one given, to keep preferences and files
-        /// between runs), with the screen and bonded Bluetooth devices given.
+        /// between runs), with the screen and bonded Bluetooth devices given; a script line
+        /// "# ..." calls the hook when the host reads it.
         /// </summary>
-        public static string Run(string script, string dataDir = null, string screen = null, string bluetoothDevices = null)
+        public static string Run(string script, string dataDir = null, string screen = null, string bluetoothDevices = null, Action hook = null)
         {
             Environment.SetEnvironmentVariable("CALTANO_DATA_DIR", dataDir ?? NewDataDir());
             Environment.SetEnvironmentVariable("CALTANO_SCREEN", screen);
@@ -26,8 +27,8 @@ namespace Tests
             StringWriter output = new StringWriter();
             try
             {
-                Console.SetIn(new StringReader(script.Replace("\r\n", "\n") + "\nquit\n"));
-                Console.SetOut(output);
+                Console.SetIn(new Script(script.Replace("\r\n", "\n") + "\nquit\n", hook));
+                Console.SetOut(TextWriter.Synchronized(output));
                 AndroidHost.Run(typeof(CaltaNo.MainActivity2).Assembly, new string[0]);
             }
             finally
@@ -56,6 +57,26 @@ namespace Tests
             int at = output.IndexOf("> " + command, StringComparison.Ordinal);
             Assert.True(at >= 0, "no '" + command + "' in:\n" + output);
             return output.Substring(at);
+        }
+
+        private sealed class Script : StringReader
+        {
+            private readonly Action _Hook;
+
+            public Script(string text, Action hook) : base(text)
+            {
+                _Hook = hook;
+            }
+
+            public override string ReadLine()
+            {
+                string line = base.ReadLine();
+                if (line != null && line.StartsWith("#", StringComparison.Ordinal))
+                {
+                    _Hook?.Invoke();
+                }
+                return line;
+            }
         }
     }
 }

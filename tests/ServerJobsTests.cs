@@ -15,7 +15,7 @@ namespace Tests
         [Fact]
         public void FirmwareManagerListsCachesAndUpdatesTheController()
         {
-            string folder = DeviceJobsTests.NewDataDir();
+            string folder = HostRun.NewDataDir();
             Directory.CreateDirectory(folder);
             AddFirmware(folder, "fw-2.bin", -3);
             AddFirmware(folder, "fw-3.5.bin", -2);
@@ -26,10 +26,10 @@ namespace Tests
             server.Start();
             using var controller = DeviceJobsTests.OnControllerPort(() => new AlrenoController(2000, new DevicePath(49.7107, -98.5268, 250, 0, 2), 300, "rtk", "1.7", "Alreno", controllerLog));
             string url = "http://127.0.0.1:" + port + "/api/firmware/";
-            string text = DeviceJobsTests.Run(DeviceJobsTests.NewDataDir(), "pref pref_AlrenoControllerIp 127.0.0.1\npref pref_FirmwareServerSslUrl " + url + "\npref pref_FirmwareServerUrl " + url
+            string text = HostRun.Run("pref pref_AlrenoControllerIp 127.0.0.1\npref pref_FirmwareServerSslUrl " + url + "\npref pref_FirmwareServerUrl " + url
                 + "\nmenu mnu_connect_wifi\nwait 1000\nmenu menu_firmware\nwait 1000\nshow\nclick btnUpdateController\n# new file\nclick btnReferesh\nwait 1000\nback\n"
-                + "pref pref_ApSsid FieldRouter\npref pref_ApPassword secret123\nmenu menu_firmware\nwait 500\nselect firmware_spinner 0\nclick btnUpdateController\nwait 1500\nback\nmenu menu_firmware\nquit\n",
-                null, () => AddFirmware(folder, "fw-4.bin", -1));
+                + "pref pref_ApSsid FieldRouter\npref pref_ApPassword secret123\nmenu menu_firmware\nwait 500\nselect firmware_spinner 0\nclick btnUpdateController\nwait 1500\nback\nmenu menu_firmware",
+                null, null, null, () => AddFirmware(folder, "fw-4.bin", -1));
 
             Assert.Contains("txFirmwareVersion TextView \"1.7\"", text);
             Assert.Matches("items=2 \\[3.5 - \\(.*\\), 2 - \\(.*\\)\\]", text);
@@ -46,19 +46,19 @@ namespace Tests
         [Fact]
         public void WmsLayersLoadFromTheServerAndThenFromTheCache()
         {
-            string dataDir = DeviceJobsTests.NewDataDir();
+            string dataDir = HostRun.NewDataDir();
             int port = FreePort();
             string url = "http://127.0.0.1:" + port + "/geoserver/ows";
-            DeviceJobsTests.Run(dataDir, "pref pref_WmsServerUrl " + url + "\nquit\n");
+            HostRun.Run("pref pref_WmsServerUrl " + url, dataDir);
             const string AddLayer = "click btnManageLayers\nclick btnAddLayer\nmenu menu_wms\n";
             string online;
             using (var server = new WmsServer(port, new[] { ("CaltaNo_IDM", -98.53, 49.70, -98.52, 49.72), ("Fields", -98.6, 49.6, -98.4, 49.8) }, TextWriter.Null))
             {
                 server.Start();
-                online = DeviceJobsTests.Run(dataDir, "wait 1500\nshow\n" + AddLayer + "type edtWmsServer " + url + "\nclick btnWmsGo\nwait 1000\nshow\nselect spnOnlineLayers 1\nclick btnWmsAddLayer\nback\nwait 1500\nshow\nquit\n");
+                online = HostRun.Run("wait 1500\nshow\n" + AddLayer + "type edtWmsServer " + url + "\nclick btnWmsGo\nwait 1000\nshow\nselect spnOnlineLayers 1\nclick btnWmsAddLayer\nback\nwait 1500\nshow", dataDir);
             }
-            string offline = DeviceJobsTests.Run(dataDir, "wait 1500\nshow\n" + AddLayer + "click btnToggleWmsOffline\nwait 500\nshow\nselect spnOfflineLayers 1\nclick btnWmsAddLayer\nback\nwait 1500\nshow\n"
-                + AddLayer + "click btnToggleWmsOffline\nwait 300\nclick btnDeleteCache\nquit\n");
+            string offline = HostRun.Run("wait 1500\nshow\n" + AddLayer + "click btnToggleWmsOffline\nwait 500\nshow\nselect spnOfflineLayers 1\nclick btnWmsAddLayer\nback\nwait 1500\nshow\n"
+                + AddLayer + "click btnToggleWmsOffline\nwait 300\nclick btnDeleteCache", dataDir);
 
             string tiles = Path.Combine(dataDir, "cache", "Tiles");
             Assert.Contains("map: Polyline 5 points", online);

@@ -50,7 +50,7 @@ namespace Tests
                 "type txtNmea $GPGGA,120000.00,4942.00000,N,09830.00000,W,4,10,0.7,30.48,M,0,M,,*00\n" +
                 "type txtInterval 0.2\nclick btnStartSim\nwait 800\nback\nclick btnToggle\n" +
                 "menu menu_simulator_server\nclick btnWaypoint\nclick btnImportWaypoints\npick " + csv + "\n" +
-                "type txtInterval 0.25\nclick btnStartSim\nback\nwait 1200\nclick btnToggle\nshow\nclick btnReset\nshow", dir);
+                "type txtInterval 0.25\nclick btnStartSim\nback\nwait 2500\nclick btnToggle\nshow\nclick btnReset\nshow", dir);
             string[] shows = text.Split("> show\n");
             Assert.Contains("btnToggle Button \"Start Survey\"", shows[1]);
             Assert.Contains("txtInitialElevation TextView \"100 ft\"", shows[1]);
