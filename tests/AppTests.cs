@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Preferences;
 using CaltaNo;
@@ -40,6 +41,26 @@ namespace Tests
             App.Init(activity);
             Assert.Equal((DistanceUnits.Inch, DistanceUnits.Feet), (App.MinorUnit, App.SemiMajorUnit));
             Assert.Equal(4, App.MaxCut.ConvertTo(DistanceUnits.Inch), 9);
+        }
+
+        [Fact]
+        public void BothTrackLogsHoldEveryFix()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "caltano-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (LogFormat format in new[] { LogFormat.KML, LogFormat.XYZ })
+            {
+                var track = new Track(TrackSerializerFactory.Create(format, Path.Combine(folder, format.ToString())));
+                foreach (Coordinates point in SelleTiaTests.Track(100, 101, 102))
+                {
+                    track.Points.Add(new TrackPoint(point, 5, 0));
+                }
+            }
+
+            string kml = File.ReadAllText(Path.Combine(folder, "KML.kml"));
+            Assert.Equal(4, Regex.Matches(kml, "<Placemark").Count);
+            Assert.Equal(3, Regex.Match(kml, "<LineString>.*?<coordinates>(.*?)</coordinates>", RegexOptions.Singleline).Groups[1].Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length);
+            Assert.Equal(3, File.ReadAllLines(Path.Combine(folder, "XYZ.xyz")).Length);
         }
     }
 }

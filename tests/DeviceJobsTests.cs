@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Devices;
 using Xunit;
@@ -35,6 +36,19 @@ namespace Tests
         }
 
         [Fact]
+        public void BluetoothDeviceThatDoesNotAnswerLeavesTheAppNotConnected()
+        {
+            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string text = HostRun.Run("menu mnu_connect_bt\nwait 500\nselect list 0\nwait 1500\nshow", null, null, "Receiver|00:11:22:33:44:55|" + port);
+
+            Assert.Contains("toast: inf:Unable to connect device", text);
+            Assert.Contains("txtStatus TextView \"Not connected\"", HostRun.After(text, "show"));
+        }
+
+        [Fact]
         public void PacketControllerFillsTheGnssPanelAndTakesTheGradingCommands()
         {
             var log = new StringWriter();
@@ -52,6 +66,9 @@ namespace Tests
             {
                 Assert.Contains("controller: " + line, received);
             }
+            // Stop Grading sends STOP twice; after Disconnect the controller is not connected again.
+            Assert.Equal(2, Regex.Matches(received, "implement action 0 \\(stop\\)").Count);
+            Assert.Single(Regex.Matches(received, "controller: connected from"));
         }
 
         [Fact]

@@ -18,24 +18,28 @@ namespace Tests
                 "type txtSimLat 49.7\ntype txtSimLng -98.5\ntype txtSimElev 100\ntype txtSimSpeed 10\nclick btnAddSimWaypoint\n" +
                 "type txtSimLat 49.70005\ntype txtSimElev 101\nclick btnAddSimWaypoint\n" +
                 "type txtInterval 1\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
+                "back\nmenu menu_simulator_server\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
                 "click btnImportWaypoints\npick " + csv + "\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
                 "click btnNmea\ntype txtNmea $GPGGA,120000.00,4945.00000,N,09845.00000,W,4,10,0.7,61,M,0,M,,*00\n" +
                 "click btnStartSim\nwait 1400\nclick btnStopSim\nshow", dir);
             string[] shows = text.Split("> show\n");
-            Assert.Equal(4, shows.Length);
+            Assert.Equal(5, shows.Length);
             Assert.Contains("txtWaypoints TextView \"49.7,-98.5,100,10\\n49.70005,-98.5,101,10\\n\"", shows[1]);
             Assert.Contains("txtGpsValid TextView \"True\"", shows[1]);
             Assert.Contains("txtFixQuality TextView \"RTK\"", shows[1]);
             Assert.Contains("txtLat TextView \"49.70004\"", shows[1]);
             Assert.Contains("txtElev TextView \"100.804 ft\"", shows[1]);
             Assert.Contains("txtSpeed TextView \"10.00\"", shows[1]);
-            Assert.Contains("txtLat TextView \"49.80008\"", shows[2]);
-            Assert.Contains("txtLong TextView \"-98.60000\"", shows[2]);
-            Assert.Contains("txtElev TextView \"201.608 ft\"", shows[2]);
-            Assert.Contains("txtSpeed TextView \"20.00\"", shows[2]);
-            Assert.Contains("txtLat TextView \"49.75000\"", shows[3]);
-            Assert.Contains("txtLong TextView \"-98.75000\"", shows[3]);
-            Assert.Contains("txtElev TextView \"200.131 ft\"", shows[3]);
+            // Reopened, the simulator lists its waypoints as they are typed, and Start reads them.
+            Assert.Contains("txtWaypoints TextView \"49.7,-98.5,100,10\\n49.70005,-98.5,101,10\\n\"", shows[2]);
+            Assert.DoesNotContain("Exception", shows[2]);
+            Assert.Contains("txtLat TextView \"49.80008\"", shows[3]);
+            Assert.Contains("txtLong TextView \"-98.60000\"", shows[3]);
+            Assert.Contains("txtElev TextView \"201.608 ft\"", shows[3]);
+            Assert.Contains("txtSpeed TextView \"20.00\"", shows[3]);
+            Assert.Contains("txtLat TextView \"49.75000\"", shows[4]);
+            Assert.Contains("txtLong TextView \"-98.75000\"", shows[4]);
+            Assert.Contains("txtElev TextView \"200.131 ft\"", shows[4]);
         }
 
         [Fact]
