@@ -42,7 +42,7 @@ namespace Tests
         public void SmartSlopeDesignsFromTheSurveyAndImplementsTheGradeDrawnWithAnchors()
         {
             string text = HostRun.Run(SurveyAndGenerate()
-                + "click btnGradeEditor\nclick btnStartCustomGrade\n"
+                + "click btnGradeEditor\nclick btnStartCustomGrade\nclick btnAddAnchor\nclick btnAddAnchor\n"
                 + "click btnAddAnchor\npress PlotView 600 500\nrelease PlotView 600 500\n"
                 + "click btnAddAnchor\npress PlotView 1800 500\nrelease PlotView 1800 500\n"
                 + "click btnStartCustomGrade\nshow\n" + Implement + "show\nclick btnDitchToggle\n"
