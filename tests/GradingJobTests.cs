@@ -14,15 +14,15 @@ namespace Tests
             string csv = Path.Combine(dir, "wp.csv");
             File.WriteAllText(csv, "49.7,-98.5,100,15\n49.7009,-98.5,100,15\n");
             string run = "menu menu_simulator_server\nclick btnWaypoint\nclick btnImportWaypoints\npick " + csv + "\n" +
-                "type txtInterval 0.25\nclick btnStartSim\nback\nwait 1200\n";
+                "type txtInterval 0.25\nclick btnStartSim\nback\nwait 1500\n";
             // One fix at 100 ft is the start; each run of the waypoints then sends three fixes at
             // 100 ft, 88 ft apart, the last 264 ft from the start.
             string text = HostRun.Run("menu menu_simulator_server\nclick btnNmea\n" +
                 "type txtNmea $GPGGA,120000.00,4942.00000,N,09830.00000,W,4,10,0.7,30.48,M,0,M,,*00\n" +
                 "type txtInterval 0.2\nclick btnStartSim\nwait 800\nback\nclick btnNext\n" +
                 "type edtTarget 99.5\nclick btnDitchToggle\nclick btnIncDepth\n" + run + "show\n" +
-                "click btnResetDitch\nclick btnResetDitch\nclick btnDitchToggle\n" +
-                "check swtTarget on\nclick toggleDown\ntype edtTarget 2\nclick btnDitchToggle\n" + run +
+                "click btnResetDitch\nclick btnResetDitch\nclick btnResetDitch\nclick btnDitchToggle\n" +
+                "check swtTarget on\nclick toggleDown\ntype edtTarget 2\nclick btnDitchToggle\nclick btnResetDitch\n" + run +
                 "click btnDitchToggle\nshow", dir);
             string[] shows = text.Split("> show\n");
             Assert.Contains("btnDitchToggle Button \"Stop Grading\"", shows[1]);
@@ -39,6 +39,8 @@ namespace Tests
             string hold = HostRun.After(text, "click btnResetDitch");
             Assert.StartsWith("> click btnResetDitch\ntoast: wrn:Disabling commands to Hardware Controller\n" +
                 "> click btnResetDitch\ntoast: inf:Enabling commands to Hardware Controller\n", hold);
+            // Held when stopped, the next grading holds at the first press.
+            Assert.Matches("toast: inf:Auto Grading Started\n([^>].*\n)*> click btnResetDitch\n([^>].*\n)*toast: wrn:Disabling", text);
             Assert.Contains("swtTarget Switch \"Grade(%)\" checked", shows[2]);
             Assert.Contains("txtOffset TextView \"-65.36 in\"", shows[2]);
             Assert.Contains("txtCurrentTargetElev TextView \"94.553 ft\"", shows[2]);

@@ -79,7 +79,7 @@ namespace Tests
             File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddDays(days));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
