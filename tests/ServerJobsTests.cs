@@ -55,9 +55,9 @@ namespace Tests
             using (var server = new WmsServer(port, new[] { ("CaltaNo_IDM", -98.53, 49.70, -98.52, 49.72), ("Fields", -98.6, 49.6, -98.4, 49.8) }, TextWriter.Null))
             {
                 server.Start();
-                online = HostRun.Run("wait 1500\nshow\n" + AddLayer + "type edtWmsServer " + url + "\nclick btnWmsGo\nwait 1000\nshow\nselect spnOnlineLayers 1\nclick btnWmsAddLayer\nback\nwait 1500\nshow", dataDir);
+                online = HostRun.Run("wait 1500\nshow\n" + AddLayer + "type edtWmsServer " + url + "\nclick btnWmsGo\nwait 1000\nshow\nselect spnOnlineLayers 1\nclick btnWmsAddLayer\nback\nwait 3000\nshow", dataDir);
             }
-            string offline = HostRun.Run("wait 1500\nshow\n" + AddLayer + "click btnToggleWmsOffline\nwait 500\nshow\nselect spnOfflineLayers 1\nclick btnWmsAddLayer\nback\nwait 1500\nshow\n"
+            string offline = HostRun.Run("wait 1500\nshow\n" + AddLayer + "click btnToggleWmsOffline\nwait 500\nshow\nselect spnOfflineLayers 1\nclick btnWmsAddLayer\nback\nwait 3000\nshow\n"
                 + AddLayer + "click btnToggleWmsOffline\nwait 300\nclick btnDeleteCache", dataDir);
 
             string tiles = Path.Combine(dataDir, "cache", "Tiles");
