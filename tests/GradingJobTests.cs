@@ -50,5 +50,14 @@ namespace Tests
             string[] pass = { "49.70024 -98.50000 30.48000", "49.70048 -98.50000 30.48000", "49.70072 -98.50000 30.48000" };
             Assert.Equal(pass.Concat(pass), points);
         }
+
+        [Fact]
+        public void AnArrowsUnitSetOnTheGradingPageIsKept()
+        {
+            string text = HostRun.Run("click btnNext\nlongclick drop_arrow_up\nprogress SeekBar 5\ndialog positive\nlongclick drop_arrow_up");
+
+            Assert.Contains("dialog: \"Set Arrow Units: 2 Inch\"", text);
+            Assert.Contains("dialog: \"Set Arrow Units: 5 Inch\"", HostRun.After(text, "dialog positive"));
+        }
     }
 }
