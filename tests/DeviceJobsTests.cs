@@ -38,11 +38,7 @@ namespace Tests
         [Fact]
         public void BluetoothDeviceThatDoesNotAnswerLeavesTheAppNotConnected()
         {
-            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            string text = HostRun.Run("menu mnu_connect_bt\nwait 500\nselect list 0\nwait 1500\nshow", null, null, "Receiver|00:11:22:33:44:55|" + port);
+            string text = HostRun.Run("menu mnu_connect_bt\nwait 500\nselect list 0\nwait 1500\nshow", null, null, "Receiver|00:11:22:33:44:55|" + ServerJobsTests.FreePort());
 
             Assert.Contains("toast: inf:Unable to connect device", text);
             Assert.Contains("txtStatus TextView \"Not connected\"", HostRun.After(text, "show"));

@@ -180,7 +180,7 @@ namespace Android.App
             {
                 line.Append(" image=" + (image.Drawing ?? "bitmap " + image.ImageBitmap.Width + "x" + image.ImageBitmap.Height));
             }
-                        if (view is ProgressBar bar)
+            if (view is ProgressBar bar)
             {
                 line.Append(" progress=" + bar.Progress + "/" + bar.Max);
             }
