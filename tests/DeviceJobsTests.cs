@@ -18,16 +18,19 @@ namespace Tests
         {
             var receiver = new GnssReceiver(0, East, 200, 4, 14, 0.8, TextWriter.Null);
             receiver.Start();
-            string text = HostRun.Run("menu mnu_connect_bt\nwait 500\nshow\nselect list 0\nwait 2500\nshow\nclick btnToggle\nwait 2000\nclick btnToggle\nshow\n"
-                + "# stop\nwait 6500\nmenu mnu_connect_bt\nshow", null, "large", "Receiver|00:11:22:33:44:55|" + receiver.Port, receiver.Dispose);
+            string text = HostRun.Run("menu action_settings\npref pref_GpsToBladeHeight 12\nback\n"
+                + "menu mnu_connect_bt\nwait 1000\nshow\nselect list 0\nwait 2500\nshow\nwait 300\nshow\nwait 300\nshow\nwait 300\nshow\nclick btnToggle\nwait 2000\nclick btnToggle\nshow\n"
+                + "# stop\nwait 6500\nshow", null, "large", "Receiver|00:11:22:33:44:55|" + receiver.Port, receiver.Dispose);
 
             Assert.Contains("text1 TextView \"Receiver\\n00:11:22:33:44:55\"", text);
             Assert.Contains("txtStatus TextView \"Connected to: Receiver\"", text);
             foreach (string shown in new[] { "txtGpsValid TextView \"True\"", "txtFixQuality TextView \"RTK\"", "txtLat TextView \"49.710", "txtLong TextView \"-98.52",
-                "txtElev TextView \"820.21 ft\"", "txtSpeed TextView \"6.71\"", "txtCourse TextView \"90.00\"", "txtNoSatellites TextView \"14\"", "txtFinalElevation TextView \"820.21 ft\"" })
+                "txtElev TextView \"819.21 ft\"", "txtSpeed TextView \"6.71\"", "txtCourse TextView \"90.00\"", "txtNoSatellites TextView \"14\"", "txtFinalElevation TextView \"819.21 ft\"" })
             {
                 Assert.Contains(shown, text);
             }
+            // The panel shows only the fix with the antenna height taken off.
+            Assert.DoesNotContain("txtElev TextView \"820.21 ft\"", text);
             string stopped = text.Substring(text.IndexOf("> wait 6500", StringComparison.Ordinal));
             Assert.Contains("toast: err:GNSS connection lost or disconnected", stopped);
             Assert.Contains("txtGpsValid TextView \"False\"", stopped);

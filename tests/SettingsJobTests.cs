@@ -24,9 +24,15 @@ namespace Tests
             Assert.Contains("txtElev TextView \"99 ft\"", shown);
             Assert.Contains("lblSpeed TextView \"Speed(MPH)\"", shown);
 
-            shown = HostRun.After(HostRun.Run(Fix, dir), "show");
-            Assert.Contains("txtElev TextView \"30.36 m\"", shown);
-            Assert.Contains("lblSpeed TextView \"Speed(KPH)\"", shown);
+            text = HostRun.Run(Fix + "\nmenu menu_simulator_server\nclick btnWaypoint\n" +
+                "type txtSimLat 49.7\ntype txtSimLng -98.5\ntype txtSimElev 100\ntype txtSimSpeed 10\nclick btnAddSimWaypoint\n" +
+                "type txtSimLat 49.70005\ntype txtSimElev 101\nclick btnAddSimWaypoint\nclick btnStartSim\nwait 1400\nback\nshow", dir);
+            string[] shows = text.Split("> show\n");
+            Assert.Contains("txtElev TextView \"30.36 m\"", shows[1]);
+            Assert.Contains("lblSpeed TextView \"Speed(KPH)\"", shows[1]);
+            // 1 m up over 5.56 m: the one fix, 4.47 m along (10 mph for 1 s), is 0.804 m up,
+            // less the 12 cm antenna height.
+            Assert.Contains("txtElev TextView \"100.684 m\"", shows[2]);
         }
     }
 }

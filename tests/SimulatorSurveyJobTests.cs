@@ -16,7 +16,7 @@ namespace Tests
             // Each leg is a little longer than one fix apart, so each run sends one fix.
             string text = HostRun.Run("menu menu_simulator_server\nclick btnWaypoint\nclick btnClearWaypoints\n" +
                 "type txtSimLat 49.7\ntype txtSimLng -98.5\ntype txtSimElev 100\ntype txtSimSpeed 10\nclick btnAddSimWaypoint\n" +
-                "type txtSimLat 49.70005\ntype txtSimElev 101\nclick btnAddSimWaypoint\n" +
+                "type txtSimLat 49.70005\ntype txtSimElev 101\nclick btnAddSimWaypoint\nback\nmenu menu_simulator_server\n" +
                 "type txtInterval 1\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
                 "back\nmenu menu_simulator_server\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
                 "click btnImportWaypoints\npick " + csv + "\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +

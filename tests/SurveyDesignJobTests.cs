@@ -95,7 +95,7 @@ namespace Tests
         [Fact]
         public void LargeScreenTabsShowEachModeAndImplementOpensTheGradingTab()
         {
-            string text = HostRun.Run("tab 1\nshow\ntab 2\nshow\ntab 0\n" + SurveyAndGenerate() + Implement + "show\n", _DataDir, "large");
+            string text = HostRun.Run("tab 1\nshow\ntab 2\nshow\ntab 0\n" + SurveyAndGenerate() + Implement + "show\ntab 0\nlongclick btnReset\nshow\n", _DataDir, "large");
 
             string survey = text.Substring(0, text.IndexOf("> tab 1", StringComparison.Ordinal));
             Assert.Contains("tabs:\n  0: Survey Mode (selected)\n  1: Grading Mode\n  2: Map\n", survey);
@@ -119,6 +119,10 @@ namespace Tests
             Assert.Contains("1: Grading Mode (selected)", implemented);
             Assert.Contains("LinearLayout fragment=DitchModeFragment", implemented);
             Assert.Contains("edtTarget EditText \"\" enabled=false", implemented);
+
+            string reset = HostRun.After(text, "longclick btnReset");
+            Assert.DoesNotContain("toast: err:Oops! Operation Failed", reset);
+            Assert.Contains("txtInitialElevation TextView \"-\"", reset);
         }
 
         /// <summary>

@@ -307,8 +307,8 @@ namespace CaltaNo
                 this.AddTab("Map", mapFragment);
 
                 // In the Large branch _SlopeGraph, _LaySlopeGraph and the layout frames stay null.
-                // GraphSlope returns there and ClearGraphSlope would throw; LoadPrefrences uses the
-                // frames only on the other devices.
+                // GraphSlope and ClearGraphSlope return there; LoadPrefrences uses the frames only
+                // on the other devices.
                 this.Map = mapFragment;
                 this._ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait;
             }
@@ -927,7 +927,6 @@ namespace CaltaNo
                         {
                             Java.Lang.String readMessage = new Java.Lang.String((byte[])msg.Obj, 0, msg.Arg1);
                             this._Activity.Nmea.Push(readMessage.ToString());
-                            this._Activity._GpsStatFrag.UpdateGpsStat(this._Activity.Nmea.Data);
                         }
                         else if (msg.Data != null)
                         {
@@ -1153,6 +1152,7 @@ namespace CaltaNo
 
         public void ClearGraphSlope()
         {
+            if (this._SlopeGraph == null) return;
             this._SlopeGraph.Clear();
             this._LaySlopeGraph.Collapse(true);
         }

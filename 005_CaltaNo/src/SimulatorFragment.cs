@@ -102,6 +102,10 @@ namespace CaltaNo
                     AppendWaypointToText(item.Position.Latitude.ToString(), item.Position.Longitude.ToString(), item.Position.Altitude.ConvertTo(Distance.DefaultUnits).ToString(), item.Speed.ToString());
                 }
             }
+            else
+            {
+                this.txtWaypoints.Text = this.GetUserSimData(UserSimWpFile);
+            }
             // Interval is held in milliseconds but shown in seconds; integer division is not
             // assumed here, so 2500 shows as 2.5.
             this.txtGpsInterval.Text = (_Simulator.Interval / 1000).ToString();

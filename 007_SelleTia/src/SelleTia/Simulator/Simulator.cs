@@ -173,9 +173,9 @@ namespace SelleTia.Simulator
                 for (double distance = intervalInFt; distance < distanceInFt; distance += intervalInFt)
                 {
                     var coordinates = GeoUtils.GetDestination(waypoint.Position, Conversion.FeetToKM(distance), waypoint.Course);
-                    // Gradient is a percentage: a 5 % gradient raises altitude 5 units per 100
-                    // units travelled.
-                    coordinates.Altitude = waypoint.Position.Altitude + distance * waypoint.Gradient / 100;
+                    // Gradient is a percentage: a 5 % gradient raises altitude 5 ft per 100 ft
+                    // travelled, added in the altitude's own units.
+                    coordinates.Altitude = waypoint.Position.Altitude + new Distance(distance * waypoint.Gradient / 100, DistanceUnits.Feet);
                     GPSData gpsData = new GPSData(false)
                     {
                         Latitude = coordinates.Latitude.ToString(),

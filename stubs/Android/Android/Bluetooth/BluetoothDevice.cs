@@ -81,7 +81,7 @@ namespace Android.Bluetooth
         /// </summary>
         public BluetoothSocket CreateRfcommSocketToServiceRecord(UUID uuid)
         {
-            return new BluetoothSocket(_Port);
+            return new BluetoothSocket(this, _Port);
         }
     }
 }

@@ -3,22 +3,27 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using Android.Content;
 
 namespace Android.Bluetooth
 {
     /// <summary>
     /// An RFCOMM link to a remote device, carried by a TCP connection to 127.0.0.1 on the
-    /// device's port.
+    /// device's port. When the device ends the link, BluetoothDevice.ActionAclDisconnected is
+    /// broadcast on the main thread with the device in ExtraDevice, as Android does.
     /// </summary>
     public sealed class BluetoothSocket : Java.Lang.Object
     {
+        private readonly BluetoothDevice _Device;
         private readonly int _Port;
         private readonly object _Lock = new object();
         private TcpClient _Client;
         private bool _Closed;
+        private bool _LinkEnded;
 
-        internal BluetoothSocket(int port)
+        internal BluetoothSocket(BluetoothDevice device, int port)
         {
+            _Device = device;
             _Port = port;
         }
 
@@ -115,8 +120,27 @@ namespace Android.Bluetooth
                 {
                     return null;
                 }
-                return new SocketStream(new NetworkStream(_Client.Client, false));
+                return new SocketStream(new NetworkStream(_Client.Client, false), OnLinkEnded);
             }
+        }
+
+        /// <summary>
+        /// Called by a stream whose read found the link ended; broadcasts the disconnect once,
+        /// unless this side closed the socket.
+        /// </summary>
+        private void OnLinkEnded()
+        {
+            lock (_Lock)
+            {
+                if (_Closed || _LinkEnded)
+                {
+                    return;
+                }
+                _LinkEnded = true;
+            }
+            Intent intent = new Intent(BluetoothDevice.ActionAclDisconnected);
+            intent.PutExtra(BluetoothDevice.ExtraDevice, _Device);
+            Android.OS.Looper.MainLooper.Post(() => Context.DeliverBroadcast(intent), 0);
         }
     }
 }

@@ -8,15 +8,17 @@ namespace Android.Bluetooth
     /// <summary>
     /// A stream over a socket's network stream whose failures (a closed or broken connection)
     /// throw Java.IO.IOException, as does a read at the end of the stream (the device closed
-    /// the link).
+    /// the link). A failed read also calls linkEnded.
     /// </summary>
     internal sealed class SocketStream : Stream
     {
         private readonly Stream _Inner;
+        private readonly Action _LinkEnded;
 
-        public SocketStream(Stream inner)
+        public SocketStream(Stream inner, Action linkEnded)
         {
             _Inner = inner;
+            _LinkEnded = linkEnded;
         }
 
         public override bool CanRead => _Inner.CanRead;
@@ -42,10 +44,12 @@ namespace Android.Bluetooth
             }
             catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
             {
+                _LinkEnded();
                 throw new Java.IO.IOException(ex.Message);
             }
             if (read == 0 && count > 0)
             {
+                _LinkEnded();
                 throw new Java.IO.IOException("bt socket closed, read return: -1");
             }
             return read;
