@@ -33,6 +33,7 @@ namespace Tests
             Assert.DoesNotContain("txtElev TextView \"820.21 ft\"", text);
             string stopped = text.Substring(text.IndexOf("> wait 6500", StringComparison.Ordinal));
             Assert.Contains("toast: err:GNSS connection lost or disconnected", stopped);
+            Assert.Contains("toast: inf:Device connection Terminated", HostRun.After(text, "wait 2000"));
             Assert.Contains("txtGpsValid TextView \"False\"", stopped);
             Assert.Contains("txtStatus TextView \"Not connected\"", stopped);
             Assert.Contains("mnu_connect_bt: Connect\n", stopped);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -44,6 +45,40 @@ namespace Tests
             Assert.Matches("map: Circle at lat/lng: \\(49.71,-98.525\\), radius 1 m, .*, visible", shows[2]);
             Assert.DoesNotContain("GroundOverlay", shows[2]);
             Assert.Contains("txtAvgElevation TextView \"105.36 ft\"", shows[2]);
+        }
+
+        [Fact]
+        public void LayerFilesAndTheWmsServerReadAlikeUnderACommaDecimalLocale()
+        {
+            string dir = HostRun.NewDataDir();
+            string png = Path.Combine(dir, "img.png"), pgw = Path.Combine(dir, "img.pgw"), log = Path.Combine(dir, "log.xyz"), kml = Path.Combine(dir, "empty.kml");
+            File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 10, 0, 0, 0, 20 });
+            File.WriteAllText(pgw, "0.0001\n0\n0\n-0.0001\n-98.526\n49.712\n");
+            File.WriteAllText(log, "49.70024\t-98.5\t31.29693\n");
+            File.WriteAllText(kml, "<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document></Document></kml>");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            string text;
+            try
+            {
+                CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+                using (StartWms(dir, ""))
+                {
+                    text = HostRun.Run("wait 3000\nshow\n" + AddLayer + "menu_image\npick " + pgw + " " + png + "\nclick btnAddLayer\nmenu menu_raw\npick " + log
+                        + "\nclick btnAddLayer\nmenu menu_kml\npick " + kml + "\nback\nshow\nclick btnManageLayers\nback", dir);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
+            string[] shows = text.Split("> show\n");
+            Assert.Contains("CameraPosition{target=lat/lng: (49.71000102937498,-98.525)", shows[1]);
+            Assert.Matches("map: TileOverlay WmsOfflineTileProvider, visible, tile 14/3708/5577: 512x512, \\d+ bytes", shows[1]);
+            Assert.Contains("map: GroundOverlay bitmap 10x20 over LatLngBounds{southwest=lat/lng: (49.70995,-98.52595), northeast=lat/lng: (49.71195,-98.52494999999999)}, visible", shows[2]);
+            Assert.Contains("map: Circle at lat/lng: (49.70024,-98.5), radius 0.3 m", shows[2]);
+            // The empty KML layer fails to frame the camera once, but a later update passes it.
+            Assert.DoesNotContain("Unable to Load Layer", text.Substring(text.LastIndexOf("> click btnManageLayers", System.StringComparison.Ordinal)));
         }
 
         [Fact]

@@ -11,19 +11,26 @@ namespace Tests
         public void TypedImportedAndNmeaFixesReachTheGnssPanel()
         {
             string dir = HostRun.NewDataDir();
-            string csv = Path.Combine(dir, "wp.csv");
+            string csv = Path.Combine(dir, "wp.csv"), headed = Path.Combine(dir, "headed.csv");
             File.WriteAllText(csv, "49.8,-98.6,200,20\n49.8001,-98.6,202,20\n");
-            // Each leg is a little longer than one fix apart, so each run sends one fix.
+            File.WriteAllText(headed, "lat,lng,elev,speed\n49.8,-98.6,200,20\n49.8001,-98.6,202,20\n");
+            // Each leg is a little longer than one fix apart, so each run sends one fix. An empty
+            // interval, and a file with a header line, do not start.
             string text = HostRun.Run("menu menu_simulator_server\nclick btnWaypoint\nclick btnClearWaypoints\n" +
                 "type txtSimLat 49.7\ntype txtSimLng -98.5\ntype txtSimElev 100\ntype txtSimSpeed 10\nclick btnAddSimWaypoint\n" +
                 "type txtSimLat 49.70005\ntype txtSimElev 101\nclick btnAddSimWaypoint\nback\nmenu menu_simulator_server\n" +
+                "type txtInterval\nclick btnStartSim\n" +
                 "type txtInterval 1\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
                 "back\nmenu menu_simulator_server\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
+                "click btnImportWaypoints\npick " + headed + "\nclick btnStartSim\n" +
                 "click btnImportWaypoints\npick " + csv + "\nclick btnStartSim\nwait 1400\nclick btnStopSim\nshow\n" +
                 "click btnNmea\ntype txtNmea $GPGGA,120000.00,4945.00000,N,09845.00000,W,4,10,0.7,61,M,0,M,,*00\n" +
                 "click btnStartSim\nwait 1400\nclick btnStopSim\nshow", dir);
             string[] shows = text.Split("> show\n");
             Assert.Equal(5, shows.Length);
+            Assert.Contains("toast: err:GPS interval (seconds) must be specify and greater then 0.", shows[0]);
+            Assert.Contains("toast: wrn:Waypoint needs Latitude,Longitude,Elevation and Speed must be provided", shows[2]);
+            Assert.DoesNotContain("Oops", text);
             Assert.Contains("txtWaypoints TextView \"49.7,-98.5,100,10\\n49.70005,-98.5,101,10\\n\"", shows[1]);
             Assert.Contains("txtGpsValid TextView \"True\"", shows[1]);
             Assert.Contains("txtFixQuality TextView \"RTK\"", shows[1]);

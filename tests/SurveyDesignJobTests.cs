@@ -42,6 +42,7 @@ namespace Tests
         public void SmartSlopeDesignsFromTheSurveyAndImplementsTheGradeDrawnWithAnchors()
         {
             string text = HostRun.Run(SurveyAndGenerate()
+                + "type edtMinGradient -\nclick btnGenerate\ntype edtMinGradient 0.1\ntype edtDepthGuidance\nclick btnGenerate\ntype edtDepthGuidance 0\n"
                 + "click btnGradeEditor\nclick btnStartCustomGrade\nclick btnAddAnchor\nclick btnAddAnchor\n"
                 + "click btnAddAnchor\npress PlotView 600 500\nrelease PlotView 600 500\n"
                 + "click btnAddAnchor\npress PlotView 1800 500\nrelease PlotView 1800 500\n"
@@ -53,6 +54,9 @@ namespace Tests
             string design = ScreenAfter(text, "click btnGenerate");
             Assert.Contains("imgSlopeSolution ImageView image=grnCheckMark", design);
             Assert.Contains("lblVolume TextView \"129.60 yd³\"", design);
+            // A partly typed gradient or an empty depth generates nothing.
+            Assert.Equal(2, Regex.Matches(text, "toast: wrn:Gradient and Depth Guidance must be numbers").Count);
+            Assert.DoesNotContain("Oops", text);
 
             // Two anchors at one height give a level grade, which replaces the design and its cut.
             string custom = ScreenAfter(text, "release PlotView 1800 500");

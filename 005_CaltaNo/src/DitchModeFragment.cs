@@ -73,6 +73,11 @@ namespace CaltaNo
 
     private INotifyPropertyChanged _INotifiableActivity = null;
 
+    // The handlers given to the activity in OnCreateView, kept so OnDestroyView can remove them.
+    private PropertyChangedEventHandler _OnActivityPropertyChanged;
+    private EventHandler _OnBlueToothConnected;
+    private EventHandler _OnWifiConnected;
+
     #endregion
 
     #region SyneLia INTEGRATION
@@ -248,17 +253,17 @@ namespace CaltaNo
         _Map = ((IMappable)Activity).Map;
         _INotifiableActivity = Activity as INotifyPropertyChanged;
         // Tracks replacement of the activity's map so drawing always targets the current instance.
-        _INotifiableActivity.PropertyChanged += (sender, e) => { if (e.PropertyName == "Map") { _Map = ((IMappable)Activity).Map; } };
+        _INotifiableActivity.PropertyChanged += _OnActivityPropertyChanged = (sender, e) => { if (e.PropertyName == "Map") { _Map = ((IMappable)Activity).Map; } };
 
         IBluetoothable btServiceInterface = (IBluetoothable)this.Activity;
         // A Bluetooth connection stops this fragment's NMEA handling and disables start and reset.
         // Nothing shown here resubscribes.
-        btServiceInterface.OnBlueToothConnected += async (s, e) => { _Nmea.OnNmeaData -= _Nmea_OnNmeaData; btnDitchToggle.Enabled = false; btnReset.Enabled = false; await Task.CompletedTask; };
+        btServiceInterface.OnBlueToothConnected += _OnBlueToothConnected = async (s, e) => { _Nmea.OnNmeaData -= _Nmea_OnNmeaData; btnDitchToggle.Enabled = false; btnReset.Enabled = false; await Task.CompletedTask; };
         btServiceInterface.OnBlueToothDisconnected += OnDeviceDisconnected;
 
         IWifiable wifiServiceInterface = (IWifiable)Activity;
 
-        wifiServiceInterface.OnWifiConnected += async (s, e) => { await OnDeviceConnected(s, e); };
+        wifiServiceInterface.OnWifiConnected += _OnWifiConnected = async (s, e) => { await OnDeviceConnected(s, e); };
         wifiServiceInterface.OnWifiDisconnected += OnDeviceDisconnected;
 
         //Locate GUI Controls
@@ -367,6 +372,14 @@ namespace CaltaNo
         // no longer saves on crashes.
         AppDomain.CurrentDomain.UnhandledException -= HandleUnhandledException;
         Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
+        // The fix, map and device handlers are removed as well, so a recreated view does not add
+        // a second set.
+        _Nmea.OnNmeaData -= _Nmea_OnNmeaData;
+        _INotifiableActivity.PropertyChanged -= _OnActivityPropertyChanged;
+        ((IBluetoothable)Activity).OnBlueToothConnected -= _OnBlueToothConnected;
+        ((IBluetoothable)Activity).OnBlueToothDisconnected -= OnDeviceDisconnected;
+        ((IWifiable)Activity).OnWifiConnected -= _OnWifiConnected;
+        ((IWifiable)Activity).OnWifiDisconnected -= OnDeviceDisconnected;
 
         SaveDitchWork();
 
@@ -860,7 +873,11 @@ namespace CaltaNo
         //Save and Stop current ditch working serializing current positions
         if ((_Serializer != null) && (_Track != null))
         {
-            _Serializer.Serialize(_Track);
+            // Fixes add track points under this lock, so none is added while the track is written.
+            lock (nmeaLock)
+            {
+                _Serializer.Serialize(_Track);
+            }
         }
 
         //Define if current work can be serialized to a new file once more

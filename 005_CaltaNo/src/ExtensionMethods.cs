@@ -30,6 +30,7 @@ using SelleTia;
 using SelleTia.Serialization;
 
 using InputStream = System.IO.Stream;
+using System.Globalization;
 
 namespace CaltaNo
 {
@@ -217,6 +218,12 @@ namespace CaltaNo
                 {
                     CircleOptions item = shape as CircleOptions;
                     Bounds.Include(item.Center);
+                }
+                else if (shape is PolylineOptions)
+                {
+                    PolylineOptions item = shape as PolylineOptions;
+                    foreach (LatLng ctrlPt in item.Points)
+                        Bounds.Include(ctrlPt);
                 }
                 else if (shape is PolygonOptions)
                 {
@@ -408,22 +415,22 @@ namespace CaltaNo
                             switch (count)
                             {
                                 case 1:
-                                    worldfile.PixelSizeX = Convert.ToDouble(line);
+                                    worldfile.PixelSizeX = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                                     break;
                                 case 2:
-                                    worldfile.RotationY = Convert.ToDouble(line);
+                                    worldfile.RotationY = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                                     break;
                                 case 3:
-                                    worldfile.RotationX = Convert.ToDouble(line);
+                                    worldfile.RotationX = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                                     break;
                                 case 4:
-                                    worldfile.PixelSizeY = Convert.ToDouble(line);
+                                    worldfile.PixelSizeY = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                                     break;
                                 case 5:
-                                    worldfile.X = Convert.ToDouble(line);
+                                    worldfile.X = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                                     break;
                                 case 6:
-                                    worldfile.Y = Convert.ToDouble(line);
+                                    worldfile.Y = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                                     break;
                             }
                         }
@@ -561,9 +568,8 @@ namespace CaltaNo
             {
                 double hdg = GeoUtils.GetHeading(_PrevPosition.Value, point);
                 // A jump of more than 20 degrees starts a new segment so the swath polygon does
-                // not fold on itself. The difference is not wrapped, so 359 to 1 degrees also
-                // counts as a turn.
-                var headingChanged = _PrevHeading != null && Math.Abs(_PrevHeading.Value - hdg) > 20 ? true : false;
+                // not fold on itself. The difference is wrapped, so 359 to 1 degrees is 2.
+                var headingChanged = _PrevHeading != null && Math.Abs((_PrevHeading.Value - hdg + 540) % 360 - 180) > 20 ? true : false;
                 if (_PrevColor != color || headingChanged)
                 {
                     _MapObjectZIndex++;

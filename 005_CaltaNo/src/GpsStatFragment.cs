@@ -75,6 +75,13 @@ namespace CaltaNo
             return view;
 		}
 
+        public override void OnDestroyView()
+        {
+            _Nmea.OnNmeaData -= _Nmea_OnNmeaData;
+            _Nmea.onNmeaError -= _Nmea_onNmeaError;
+            base.OnDestroyView();
+        }
+
 		void _Nmea_onNmeaError(object sender, ErrorEventArgs e)
 		{
             // Only loss of data continuity clears the display, and other NMEA errors are ignored.
@@ -91,7 +98,8 @@ namespace CaltaNo
 		}
 
         object thisLock = new object();
-        Stopwatch _GnssUpdateWatch;
+        // Started here as well, since a sentence can arrive before OnCreateView restarts it.
+        Stopwatch _GnssUpdateWatch = Stopwatch.StartNew();
 		void _Nmea_OnNmeaData(object source, NmeaEventArgs e)
 		{
             // NMEA events arrive on a background thread. Updates are throttled to about one per

@@ -200,12 +200,12 @@ namespace CaltaNo
 
                 string unit = "\"";
                 string label = units + unit;
-                // Layouts whose id contains "Down" centre the label vertically; the others place
+                // Layouts whose id contains "down" centre the label vertically; the others place
                 // it near the bottom edge.
-                float y = resourceIdName.Contains("Down") ? (bitmap.Height + paint.TextSize) / 2 : bitmap.Height - paint.TextSize;
+                float y = resourceIdName.Contains("Down", StringComparison.OrdinalIgnoreCase) ? (bitmap.Height + paint.TextSize) / 2 : bitmap.Height - paint.TextSize;
                 // The horizontal offset is wider when the label has more than two characters, such
                 // as "12\"" against "2\"".
-                float x = resourceIdName.Contains("Down") ? (bitmap.Width - (label.Count() == 2 ? paint.TextSize / 2 : paint.TextSize)) / 2 :
+                float x = resourceIdName.Contains("Down", StringComparison.OrdinalIgnoreCase) ? (bitmap.Width - (label.Count() == 2 ? paint.TextSize / 2 : paint.TextSize)) / 2 :
                       (bitmap.Width - (label.Count() == 2 ? paint.TextSize : paint.TextSize + paint.TextSize / 2)) / 2;
 
                 canvas.DrawText(label, x, y, paint);

@@ -70,12 +70,13 @@ namespace CaltaNo
                 // here.
                 if (DocumentsContract.IsDocumentUri(App.Context, UriWorldFile))
                 {
-                    image = BitmapFactory.DecodeStream(App.Context.ContentResolver.OpenInputStream(uri));
-                    // Actual decoded byte size, compared against free memory before a descriptor
-                    // is built.
-                    var imageSize = image.AllocationByteCount;
+                    using (var imageStream = App.Context.ContentResolver.OpenInputStream(uri))
+                        image = BitmapFactory.DecodeStream(imageStream);
                     if (image != null)
                     {
+                        // Actual decoded byte size, compared against free memory before a
+                        // descriptor is built.
+                        var imageSize = image.AllocationByteCount;
                         var world = new WorldFile(_Logger);
                         world.Deserialize(UriWorldFile);
 

@@ -79,9 +79,8 @@ namespace CaltaNo
             if ((layer = GetLayer(item.FullName)) != null)
             {
                 var enabled = layer.IsEnabled;
-                // Visibility is read from the first shape, so this throws for a layer with no
-                // shapes.
-                var sh = layer.Shapes.First();
+                // Visibility is read from the first shape; a layer with no shapes keeps its own.
+                var sh = layer.Shapes.FirstOrDefault();
                 enabled = sh is Polyline ? (sh as Polyline).Visible : enabled;
                 enabled = sh is Circle ? (sh as Circle).Visible : enabled;
                 enabled = sh is Polygon ? (sh as Polygon).Visible : enabled;

@@ -745,12 +745,11 @@ namespace CaltaNo
         }
 
         /// <summary>
-        /// Can be raised from any thread; MakeToast inflates a view without switching to the UI
-        /// thread first.
+        /// Can be raised from any thread, so the toast is shown on the UI thread.
         /// </summary>
         private void HandleGlobalException(object sender, System.Exception e)
         {
-            this.MakeToast("Oops! Operation Failed, error has been reported !", ToastLength.Long, NotificationType.Error);
+            this.RunOnUiThread(() => this.MakeToast("Oops! Operation Failed, error has been reported !", ToastLength.Long, NotificationType.Error));
             App.LogAnalytics.LogException(e, new Dictionary<string, string> { { "Where", "MainActivity Global Exception" } });
         }
         #endregion

@@ -150,7 +150,9 @@ namespace CaltaNo
 			SaveOpenLayers();
 			base.OnDestroyView();
 			if (_CheckListFrag != null) {
-				FragmentManager.BeginTransaction().Remove(_CheckListFrag).Commit();
+				// The view can be torn down after the activity saved its state, as on a rotation,
+				// where Commit would throw.
+				FragmentManager.BeginTransaction().Remove(_CheckListFrag).CommitAllowingStateLoss();
 				// The target fragment is told about the final layer list each time the dialog
 				// closes, not only when layers are added.
 				_Callback.onDialogPositiveClick(this);

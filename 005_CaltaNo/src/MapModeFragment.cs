@@ -280,6 +280,8 @@ namespace CaltaNo
 
 		public override void OnDestroyView()
 		{
+			// A recreated view subscribes again, so this one lets go of the fixes.
+			_Nmea.OnNmeaData -= Nmea_OnNmeaData;
 			base.OnDestroyView();
 		}
 		#endregion
@@ -330,9 +332,9 @@ namespace CaltaNo
 					// Zoom is set to 20 only once, on the first locked update.
 					if (chkMapLock.Checked) {
 						CameraPosition c = _Map.CameraPosition;
-						// Throws if Course is not numeric; the catch below logs it and the update
-						// is skipped.
-						c.Bearing = float.Parse(gpsData.Course);
+						// The position is read-only, so a new one takes the course. Throws if
+						// Course is not numeric; the catch below logs it and the update is skipped.
+						c = new CameraPosition(c.Target, c.Zoom, c.Tilt, float.Parse(gpsData.Course));
 						CameraUpdate cu = CameraUpdateFactory.NewCameraPosition(c);
 						_Map.MoveCamera(cu);
 						if (!_StartUpCentre) {

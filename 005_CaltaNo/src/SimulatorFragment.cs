@@ -15,6 +15,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using static CalmeRo.Utility.FunctionExtensions;
+using System.Globalization;
 
 namespace CaltaNo
 {
@@ -99,7 +100,7 @@ namespace CaltaNo
             {
                 foreach (var item in _Simulator.Waypoints)
                 {
-                    AppendWaypointToText(item.Position.Latitude.ToString(), item.Position.Longitude.ToString(), item.Position.Altitude.ConvertTo(Distance.DefaultUnits).ToString(), item.Speed.ToString());
+                    AppendWaypointToText(item.Position.Latitude.ToString(CultureInfo.InvariantCulture), item.Position.Longitude.ToString(CultureInfo.InvariantCulture), item.Position.Altitude.ConvertTo(Distance.DefaultUnits).ToString(CultureInfo.InvariantCulture), item.Speed.ToString(CultureInfo.InvariantCulture));
                 }
             }
             else
@@ -198,19 +199,30 @@ namespace CaltaNo
 
         private void btnStart_Click(object sender, EventArgs e)
         {
+            // The interval is read in seconds below; an empty or non-numeric box does not start.
+            if (!double.TryParse(this.txtGpsInterval.Text, out double interval) || interval <= 0)
+            {
+                _Notifier.MakeToast("GPS interval (seconds) must be specify and greater then 0.", ToastLength.Long, NotificationType.Error);
+                return;
+            }
             if (this.btnToggleWaypoint.Checked)
             {
                 // A fresh simulator is built on each start so waypoints never accumulate across
                 // runs; the text box is the single source.
                 _Simulator = new Gis4AgSimulator();
-                // Each line must be lat,lng,elev,speed; a missing field or a non-number throws
-                // here and the start fails.
+                // Each line must be lat,lng,elev,speed, numbers with a decimal point; a line with a
+                // missing field or a non-number does not start.
                 string[] lines = this.txtWaypoints.Text.Split(new[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
                 // add waypoints
                 foreach (var line in lines)
                 {
                     string[] strData = line.Split(',');
-                    _Simulator.AddWaypoint(new Coordinates(Convert.ToDouble(strData[0]), Convert.ToDouble(strData[1]), Convert.ToDouble(strData[2])), Convert.ToDouble(strData[3]));
+                    if (strData.Length < 4 || !strData.Take(4).All(v => double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
+                    {
+                        _Notifier.MakeToast("Waypoint needs Latitude,Longitude,Elevation and Speed must be provided", ToastLength.Long, NotificationType.Warning);
+                        return;
+                    }
+                    _Simulator.AddWaypoint(new Coordinates(Convert.ToDouble(strData[0], CultureInfo.InvariantCulture), Convert.ToDouble(strData[1], CultureInfo.InvariantCulture), Convert.ToDouble(strData[2], CultureInfo.InvariantCulture)), Convert.ToDouble(strData[3], CultureInfo.InvariantCulture));
                 }
                 // At least two waypoints are needed to form a path; on return the new,
                 // empty-handler simulator stays in place but is not started.

@@ -197,6 +197,13 @@ namespace CaltaNo
             btnGenerate.Enabled = TerrainPoints.Count > 0;
             btnGenerate.Click += (sender, e) =>
             {
+                // The gradient and the depth guidance are read as numbers; an empty or partly
+                // typed box generates nothing.
+                if (!double.TryParse(edtMinGradient.Text, out _) || !double.TryParse(edtDepthGuidance.Text, out _))
+                {
+                    App.Notifier.MakeToast("Gradient and Depth Guidance must be numbers", ToastLength.Short, NotificationType.Warning);
+                    return;
+                }
                 plotView.Model = _PlotModel = this.CreatePlotModel();
             };
 

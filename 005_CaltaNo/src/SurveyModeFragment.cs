@@ -37,6 +37,10 @@ namespace CaltaNo
         private bool _IsNewSurvey = true;
         private IMap? _Map;
         private INotifyPropertyChanged? _INotifiableActivity;
+        // The handlers given to the activity in OnCreateView, kept so OnDestroyView can remove them.
+        private PropertyChangedEventHandler? _OnActivityPropertyChanged;
+        private EventHandler? _OnBlueToothConnected;
+        private EventHandler? _OnBlueToothDisconnected;
         private Button? btnToggle;
         private Button? btnReset;
         private Button? btnSmartSlope;
@@ -138,32 +142,32 @@ namespace CaltaNo
             // A smallest width under 600 dp counts as a phone layout.
             _IsMobileLayout = config.SmallestScreenWidthDp < 600;
 
-            // The hosting activity must implement INmeaable, IMappable and IBluetoothable. These
-            // casts fail otherwise.
+            // The hosting activity must implement INmeaable and IBluetoothable; these casts fail
+            // otherwise. Without IMappable, as in TestActivity, nothing is drawn on a map.
             _Nmea = (this.Activity as INmeaable)!.Nmea;
             _Nmea.OnNmeaData += _Nmea_OnNmeaData;
 
            
-            _Map = (Activity as IMappable)!.Map;
+            _Map = (Activity as IMappable)?.Map;
             _INotifiableActivity = Activity as INotifyPropertyChanged;
             if (_INotifiableActivity is not null)
             {
                 // The activity can replace its map, so the reference is fetched again when Map
                 // changes.
-                _INotifiableActivity.PropertyChanged += (sender, e) =>
+                _INotifiableActivity.PropertyChanged += _OnActivityPropertyChanged = (sender, e) =>
                 {
                     if (e.PropertyName == nameof(IMappable.Map))
                     {
-                        _Map = (Activity as IMappable)!.Map;
+                        _Map = (Activity as IMappable)?.Map;
                     }
                 };
             }
 
             var bt = (IBluetoothable)Activity;
-            bt.OnBlueToothConnected += (sender, e) => btnToggle!.Enabled = true;
+            bt.OnBlueToothConnected += _OnBlueToothConnected = (sender, e) => btnToggle!.Enabled = true;
             // Losing Bluetooth stops a running survey first, which saves it. Then the toggle is
             // disabled.
-            bt.OnBlueToothDisconnected += (sender, e) => {
+            bt.OnBlueToothDisconnected += _OnBlueToothDisconnected = (sender, e) => {
                 if (_IsSurveying)
                     OnBtnToggleClick(null, e);
                 btnToggle!.Enabled = false;
@@ -215,6 +219,13 @@ namespace CaltaNo
             // Saves with final=true, so the next start opens a new survey file.
             AppDomain.CurrentDomain.UnhandledException -= HandleUnhandledException;
             Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
+            // The fix, map and Bluetooth handlers are removed as well, so a recreated view does
+            // not add a second set.
+            _Nmea!.OnNmeaData -= _Nmea_OnNmeaData;
+            if (_INotifiableActivity is not null)
+                _INotifiableActivity.PropertyChanged -= _OnActivityPropertyChanged;
+            ((IBluetoothable)Activity).OnBlueToothConnected -= _OnBlueToothConnected;
+            ((IBluetoothable)Activity).OnBlueToothDisconnected -= _OnBlueToothDisconnected;
             SaveWork();
             base.OnDestroyView();
         }
@@ -336,7 +347,7 @@ namespace CaltaNo
         private void BtnReset_LongClick(object? sender, View.LongClickEventArgs e)
         {
             OnBtnResetClick(sender, null);
-            _Map!.Clear();
+            _Map?.Clear();
             SaveWork();
             _ImplementSlope?.ClearGraphSlope();
         }
@@ -401,7 +412,7 @@ namespace CaltaNo
             // offset and fixes 3 m apart, every second fix is logged (3 m no, 6 m yes).
             if (_Track is not null && (_Track!.Points!.Count == 0 || (_Track!.Points!.Count > 0 && GeoUtils.GetDistance(_Track.Points!.Last().Position, _CurrentPosition) > this.MapMarkerOffset)))
             {              
-                _Map!.DrawMarker("Elevation" + _CurrentPosition.Altitude.ToString(), "", _CurrentPosition, 0.0f, Resource.Drawable.redCone);                
+                _Map?.DrawMarker("Elevation" + _CurrentPosition.Altitude.ToString(), "", _CurrentPosition, 0.0f, Resource.Drawable.redCone);                
                 _Track!.Points!.Add(new TrackPoint(_CurrentPosition, Convert.ToDouble(_Nmea!.Data!.Speed), gradient));
                 if (App.AlertOnLog)
                     _MediaPlayer.Start(Resource.Raw.cow);
@@ -415,7 +426,7 @@ namespace CaltaNo
             // Implement is enabled only when the dialog returned a non-empty proposed track.
             if (dialog is SmartFitFragment2 sf && sf.ProposedTrack != null && sf.ProposedTrack.Count > 0)
             {
-                _Map!.DrawTrack(sf.ProposedTrack, Utility.GetRandomColor(150));
+                _Map?.DrawTrack(sf.ProposedTrack, Utility.GetRandomColor(150));
                 btnImplementSlope!.Enabled = true;               
             }
             else

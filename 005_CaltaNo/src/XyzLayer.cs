@@ -9,6 +9,7 @@ using System.IO;
 using Android.Util;
 using Android.Graphics;
 using CaltaNo;
+using System.Globalization;
 
 namespace CaltaNo
 {
@@ -100,8 +101,8 @@ namespace CaltaNo
                 yxz = line.Split(delimeter, StringSplitOptions.RemoveEmptyEntries);
                 if (yxz != null && yxz.Length >= 3)
                 {
-                    var center = new LatLng(Convert.ToDouble(yxz[0]), Convert.ToDouble(yxz[1]));
-                    var elev = new Distance(Convert.ToDouble(yxz[2]), IsRaw ? DistanceUnits.METERS : Distance.DefaultUnits);
+                    var center = new LatLng(Convert.ToDouble(yxz[0], CultureInfo.InvariantCulture), Convert.ToDouble(yxz[1], CultureInfo.InvariantCulture));
+                    var elev = new Distance(Convert.ToDouble(yxz[2], CultureInfo.InvariantCulture), IsRaw ? DistanceUnits.METERS : Distance.DefaultUnits);
                     var col = new CircleOptions();
                     col.InvokeCenter(center);
                     // A 0.3 m radius circle is drawn for each point.

@@ -37,7 +37,7 @@ namespace CaltaNo
             {
                 // One tab-separated line per point, latitude then longitude then altitude in
                 // meters; every point is written, the last one included.
-                csv.AppendLine(point.Position.Latitude +"\t" + point.Position.Longitude + "\t" + point.Position.Altitude.ConvertTo(DistanceUnits.METERS));
+                csv.AppendLine(FormattableString.Invariant($"{point.Position.Latitude}\t{point.Position.Longitude}\t{point.Position.Altitude.ConvertTo(DistanceUnits.METERS)}"));
             }
 
             WriteToFile(csv.ToString());

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using System.Globalization;
 
 namespace CaltaNo
     
@@ -91,7 +92,7 @@ namespace CaltaNo
                 // error.
                 if(strings != null && strings.Length >=4 )
                 {
-                    var cutfill = (double.Parse(strings[3]) - double.Parse(strings[2]));
+                    var cutfill = (double.Parse(strings[3], CultureInfo.InvariantCulture) - double.Parse(strings[2], CultureInfo.InvariantCulture));
                     lock ( _Lock )
                         normalizeOffset = cutfill < normalizeOffset ? cutfill : normalizeOffset;
                 }
@@ -108,12 +109,12 @@ namespace CaltaNo
                     String[] strings = data[i].Split(delimeter, StringSplitOptions.RemoveEmptyEntries);
                     if(strings !=null && strings.Length >=4)
                     {
-                        var cutfill = (double.Parse(strings[3]) - double.Parse(strings[2]));
+                        var cutfill = (double.Parse(strings[3], CultureInfo.InvariantCulture) - double.Parse(strings[2], CultureInfo.InvariantCulture));
                         cutfill += normalizeOffset;
-                        var latLong = new LatLng(System.Convert.ToDouble(strings[0]), System.Convert.ToDouble(strings[1]));
+                        var latLong = new LatLng(System.Convert.ToDouble(strings[0], CultureInfo.InvariantCulture), System.Convert.ToDouble(strings[1], CultureInfo.InvariantCulture));
                         var weightedLatLng = new WeightedLatLng(latLong, cutfill);
-                        var currentElevation = new Distance ( System.Convert.ToDouble ( strings[2] ), DistanceUnits.Feet );
-                        var proposedElevation = new Distance ( System.Convert.ToDouble ( strings[3] ), DistanceUnits.Feet );
+                        var currentElevation = new Distance ( System.Convert.ToDouble ( strings[2], CultureInfo.InvariantCulture ), DistanceUnits.Feet );
+                        var proposedElevation = new Distance ( System.Convert.ToDouble ( strings[3], CultureInfo.InvariantCulture ), DistanceUnits.Feet );
                         // Points and ProposedElevation are appended together so that index i in
                         // each refers to the same survey line.
                         lock (_Lock)

@@ -14,8 +14,8 @@ namespace Devices
 {
     /// <summary>
     /// Answers GetCapabilities with the layers it is given (name and geographic bounds), and
-    /// GetMap with a PNG of the asked width and height in one colour of the asked layer; a map
-    /// renderer is not rebuilt.
+    /// GetMap (its bbox four numbers with decimal points) with a PNG of the asked width and height
+    /// in one colour of the asked layer; a map renderer is not rebuilt.
     /// </summary>
     public sealed class WmsServer : HttpDevice
     {
@@ -31,7 +31,8 @@ namespace Devices
         }
 
         /// <summary>
-        /// The capabilities, a map image, or 400 for another request or an unknown layer.
+        /// The capabilities, a map image, or 400 for another request, an unknown layer or a bad
+        /// bbox.
         /// </summary>
         protected override void Answer(HttpListenerRequest request, HttpListenerResponse response)
         {
@@ -44,7 +45,8 @@ namespace Devices
             string layer = request.QueryString["layers"];
             int width, height;
             if (string.Equals(kind, "GetMap", StringComparison.OrdinalIgnoreCase) && _Layers.Any(l => l.Name == layer)
-                && int.TryParse(request.QueryString["width"], out width) && int.TryParse(request.QueryString["height"], out height))
+                && int.TryParse(request.QueryString["width"], out width) && int.TryParse(request.QueryString["height"], out height)
+                && (request.QueryString["bbox"] ?? "").Split(',') is { Length: 4 } bbox && bbox.All(v => double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
             {
                 Reply(response, 200, "image/png", Png(width, height, layer.Sum(c => c)));
                 return;

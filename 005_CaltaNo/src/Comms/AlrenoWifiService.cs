@@ -163,6 +163,8 @@ namespace CaltaNo.Comms
         {
             _Stream?.Close();
             _TcpClient?.Close();
+            // A closed client cannot connect again, so the next Connect gets a new one.
+            _TcpClient = new TcpClient();
         }
 
         public void Dispose()

@@ -252,6 +252,17 @@ namespace CaltaNo.Comms
 			bundle.PutString(UiMessage.TOAST.ToString(), "Device connection Terminated");
 			msg.Data = bundle;
 			_Handler.SendMessage(msg);
+
+			// A link that drops while connected leaves the service not connected, so writes stop
+			// and the dead thread is let go.
+			lock (this)
+			{
+				if (_State == BlueToothState.CONNECTED)
+				{
+					connectedThread = null;
+					SetState(BlueToothState.NONE);
+				}
+			}
 		}
 
 
@@ -279,10 +290,9 @@ namespace CaltaNo.Comms
 
 					BluetoothSocket tmp = null;
 					{
-							// Uses the first service UUID the device reports. This throws if the
-							// device has no cached UUIDs, and that exception is not an
-							// IOException, so the catch below does not stop it.
-							tmp = device.CreateRfcommSocketToServiceRecord(device.GetUuids().First().Uuid);
+							// Uses the first service UUID the device reports, or the Serial Port
+							// Profile's when the device has no cached UUIDs.
+							tmp = device.CreateRfcommSocketToServiceRecord(device.GetUuids()?.FirstOrDefault()?.Uuid ?? UUID.FromString("00001101-0000-1000-8000-00805F9B34FB"));
 					}
 					_Socket = tmp;
 
@@ -306,7 +316,9 @@ namespace CaltaNo.Comms
 				try
 				{
 					// This is a blocking call and will only return on a
-					// successful connection or an exception
+					// successful connection or an exception. A socket that could not be
+					// created fails as a failed connection does.
+					if (_Socket == null) throw new IOException("socket not created");
 					_Socket.Connect();
 				}
 				catch (IOException)
@@ -315,7 +327,7 @@ namespace CaltaNo.Comms
 					_Service.ConnectionFailed();
 					try
 					{
-						_Socket.Close();
+						_Socket?.Close();
 					}
 					catch (IOException e2)
 					{
@@ -340,7 +352,7 @@ namespace CaltaNo.Comms
 			{
 				try
 				{
-					_Socket.Close();
+					_Socket?.Close();
 				}
 				catch (IOException e)
 				{
@@ -404,10 +416,9 @@ namespace CaltaNo.Comms
 								.SendToTarget();
 
 					}
-					catch (IOException e)
+					catch (System.Exception e) when (e is IOException || e is System.IO.IOException)
 					{
-						Log.Error(TAG, "disconnected", e);
-						// Reports the loss but leaves _State unchanged.
+						Log.Error(TAG, "disconnected: " + e.Message);
 						_Service.ConnectionLost();
 						break;
 					}
@@ -428,9 +439,9 @@ namespace CaltaNo.Comms
                     _Service._Handler.ObtainMessage((int)UiMessage.SEND_DATA, -1, -1, buffer)
 							.SendToTarget();
 				}
-				catch (IOException e)
+				catch (System.Exception e) when (e is IOException || e is System.IO.IOException)
 				{
-					Log.Error(TAG, "Exception during write", e);
+					Log.Error(TAG, "Exception during write: " + e.Message);
 				}
 			}
 

@@ -25,9 +25,10 @@ namespace CaltaNo.Comms
         private const string FirmwareServerSslUrl = "https://firmware.example/api/firmware/";
 
         /// <summary>
-        /// The firmware server URL
+        /// The firmware server URL the device downloads an update from, over TLS as the list is
+        /// fetched
         /// </summary>
-        private const string FirmwareServerUrl = "http://firmware.example/api/firmware/";
+        private const string FirmwareServerUrl = "https://firmware.example/api/firmware/";
 
         /// <summary>
         /// The server addresses can be set in the preferences.

@@ -84,10 +84,11 @@ namespace CaltaNo.Fragments
             base.OnResume();
         }
 
-        public override void OnDestroy()
+        public override void OnPause()
         {
+            // Removed on every pause, as OnResume adds it on every resume.
             _nmea.OnNmeaData -= _Nmea_OnNmeaData;
-            base.OnDestroy();
+            base.OnPause();
         }
 
         void btnSet_Click(object sender, System.EventArgs e)

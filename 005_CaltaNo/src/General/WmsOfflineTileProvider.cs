@@ -92,7 +92,7 @@ namespace CaltaNo.General
             else
             {
                 capabilityXML = await base.GetCapabilities();
-                Task.Run(() => File.WriteAllTextAsync(capabilityFilePath, capabilityXML));                
+                await File.WriteAllTextAsync(capabilityFilePath, capabilityXML);                
             }
             return capabilityXML;
         }
@@ -115,7 +115,9 @@ namespace CaltaNo.General
             // Empty responses are not written, so GetCacheTile never picks up a zero-length file.
             if (data != null && data.Length > 0)
             {
-                await File.WriteAllBytesAsync(tileFileName, data);
+                // Written aside and then moved in, so a tile asked for meanwhile is never a part.
+                await File.WriteAllBytesAsync(tileFileName + ".part", data);
+                File.Move(tileFileName + ".part", tileFileName, true);
             }
         }
 

@@ -1,6 +1,7 @@
 using Android.OS;
 using Android.Util;
 using Java.Net;
+using System.Globalization;
 using System.Net.Http;
 using System.Xml;
 using System.Xml.Linq;
@@ -56,7 +57,7 @@ namespace CaltaNo.General
             var urlString = $"{WmsUri}?" +
                $"service=WMS" +
                $"&version={WmsVersion}&request=GetMap" +
-               $"&layers={LayerName}&bbox={bounds.MinX},{bounds.MinY},{bounds.MaxX},{bounds.MaxY}&width={Width}&height={Height}" + crs +
+               $"&layers={LayerName}&bbox=" + FormattableString.Invariant($"{bounds.MinX},{bounds.MinY},{bounds.MaxX},{bounds.MaxY}") + $"&width={Width}&height={Height}" + crs +
                $"&format=image/png&transparent=true&tiled=true";
 
             try
@@ -99,10 +100,10 @@ namespace CaltaNo.General
 
         protected virtual async Task<string> GetCapabilities()
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var getCapabilitiesURL = $"{WmsUri}?service=WMS&" +
                 $"version={WmsVersion}&request=GetCapabilities";
-            var response = await client.GetAsync(getCapabilitiesURL);
+            using var response = await client.GetAsync(getCapabilitiesURL);
             if (response.IsSuccessStatusCode)
             {
                 return await response.Content.ReadAsStringAsync();
@@ -127,10 +128,10 @@ namespace CaltaNo.General
                     var latLonBoundingBox = layerNode.SelectSingleNode("LatLonBoundingBox");
                     if (latLonBoundingBox != null)
                     {
-                        var minx = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("minx").InnerText);
-                        var maxx = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("maxx").InnerText);
-                        var miny = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("miny").InnerText);
-                        var maxy = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("maxy").InnerText);
+                        var minx = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("minx").InnerText, CultureInfo.InvariantCulture);
+                        var maxx = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("maxx").InnerText, CultureInfo.InvariantCulture);
+                        var miny = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("miny").InnerText, CultureInfo.InvariantCulture);
+                        var maxy = double.Parse(latLonBoundingBox.Attributes.GetNamedItem("maxy").InnerText, CultureInfo.InvariantCulture);
                         layerBounds = new Android.Gms.Maps.Model.LatLngBounds(new Android.Gms.Maps.Model.LatLng(miny, minx), new Android.Gms.Maps.Model.LatLng(maxy, maxx));
                     }
                 }
@@ -139,10 +140,10 @@ namespace CaltaNo.General
                     var EX_GeographicBoundingBox = layerNode.SelectSingleNode("EX_GeographicBoundingBox");
                     if (EX_GeographicBoundingBox != null)
                     {
-                        var westBoundLongitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("westBoundLongitude").InnerText);
-                        var eastBoundLongitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("eastBoundLongitude").InnerText);
-                        var southBoundLatitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("southBoundLatitude").InnerText);
-                        var northBoundLatitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("northBoundLatitude").InnerText);
+                        var westBoundLongitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("westBoundLongitude").InnerText, CultureInfo.InvariantCulture);
+                        var eastBoundLongitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("eastBoundLongitude").InnerText, CultureInfo.InvariantCulture);
+                        var southBoundLatitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("southBoundLatitude").InnerText, CultureInfo.InvariantCulture);
+                        var northBoundLatitude = double.Parse(EX_GeographicBoundingBox.SelectSingleNode("northBoundLatitude").InnerText, CultureInfo.InvariantCulture);
                         layerBounds = new Android.Gms.Maps.Model.LatLngBounds(new Android.Gms.Maps.Model.LatLng(southBoundLatitude, westBoundLongitude), new Android.Gms.Maps.Model.LatLng(northBoundLatitude, eastBoundLongitude));
                     }
                 }

@@ -75,10 +75,9 @@ namespace CaltaNo.Oxy
         }
 
         /// <summary>
-        /// The cast throws if the Series collection holds any series of a type other than this
-        /// LineSeries.
+        /// Series of other types are skipped.
         /// </summary>
-        private LineSeries ActiveLineSeries => Series.FirstOrDefault(s => ((LineSeries)s)?.Name == _ActiveSeriesName) as LineSeries;
+        private LineSeries ActiveLineSeries => Series.FirstOrDefault(s => (s as LineSeries)?.Name == _ActiveSeriesName) as LineSeries;
 
         public void EnableUserMode(string seriesName)
         {

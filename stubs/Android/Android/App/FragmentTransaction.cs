@@ -85,6 +85,14 @@ namespace Android.App
         }
 
         /// <summary>
+        /// Commits as Commit does; the stand-in keeps no saved state that it could lose.
+        /// </summary>
+        public int CommitAllowingStateLoss()
+        {
+            return Commit();
+        }
+
+        /// <summary>
         /// One change.
         /// </summary>
         private sealed class Operation

@@ -45,14 +45,14 @@ namespace Android.Bluetooth
         /// <summary>
         /// A stream of the bytes the device sends, or null before a connect. Each call returns a
         /// new stream; disposing it leaves the connection open. Failures throw
-        /// Java.IO.IOException, as the streams of Mono.Android do.
+        /// System.IO.IOException, as the streams of .NET for Android do.
         /// </summary>
         public Stream InputStream => GetStream();
 
         /// <summary>
         /// A stream of the bytes sent to the device, or null before a connect. Each call returns
         /// a new stream; disposing it leaves the connection open. Failures throw
-        /// Java.IO.IOException.
+        /// System.IO.IOException.
         /// </summary>
         public Stream OutputStream => GetStream();
 

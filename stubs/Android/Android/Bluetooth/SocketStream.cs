@@ -1,5 +1,6 @@
-// Stand-in for the Android platform: the streams of a Bluetooth socket as Mono.Android wraps
-// them (InputStreamInvoker and OutputStreamInvoker), which report failures as Java exceptions.
+// Stand-in for the Android platform: the streams of a Bluetooth socket as .NET for Android wraps
+// them (InputStreamInvoker and OutputStreamInvoker), which report a Java IOException as a
+// System.IO.IOException holding it.
 using System;
 using System.IO;
 
@@ -7,8 +8,8 @@ namespace Android.Bluetooth
 {
     /// <summary>
     /// A stream over a socket's network stream whose failures (a closed or broken connection)
-    /// throw Java.IO.IOException, as does a read at the end of the stream (the device closed
-    /// the link). A failed read also calls linkEnded.
+    /// throw System.IO.IOException around a Java.IO.IOException, as does a read at the end of the
+    /// stream (the device closed the link). A failed read also calls linkEnded.
     /// </summary>
     internal sealed class SocketStream : Stream
     {
@@ -45,12 +46,12 @@ namespace Android.Bluetooth
             catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
             {
                 _LinkEnded();
-                throw new Java.IO.IOException(ex.Message);
+                throw Wrapped(ex.Message);
             }
             if (read == 0 && count > 0)
             {
                 _LinkEnded();
-                throw new Java.IO.IOException("bt socket closed, read return: -1");
+                throw Wrapped("bt socket closed, read return: -1");
             }
             return read;
         }
@@ -63,7 +64,7 @@ namespace Android.Bluetooth
             }
             catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
             {
-                throw new Java.IO.IOException(ex.Message);
+                throw Wrapped(ex.Message);
             }
         }
 
@@ -75,7 +76,7 @@ namespace Android.Bluetooth
             }
             catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
             {
-                throw new Java.IO.IOException(ex.Message);
+                throw Wrapped(ex.Message);
             }
         }
 
@@ -87,6 +88,11 @@ namespace Android.Bluetooth
         public override void SetLength(long value)
         {
             throw new NotSupportedException();
+        }
+
+        private static IOException Wrapped(string message)
+        {
+            return new IOException(message, new Java.IO.IOException(message));
         }
 
         protected override void Dispose(bool disposing)

@@ -39,7 +39,7 @@ namespace Android.Gms.Maps.Model
         /// <summary>
         /// The direction the camera faces, in degrees clockwise from north.
         /// </summary>
-        public float Bearing { get; set; }
+        public float Bearing { get; }
 
         /// <summary>
         /// Target, zoom, tilt and bearing.

@@ -23,6 +23,11 @@ namespace Android.Gms.Maps.Model
         }
 
         /// <summary>
+        /// The vertices added so far.
+        /// </summary>
+        public IList<LatLng> Points => PointList;
+
+        /// <summary>
         /// Appends a vertex.
         /// </summary>
         public PolylineOptions Add(LatLng point)
