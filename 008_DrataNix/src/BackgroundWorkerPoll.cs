@@ -15,6 +15,7 @@ namespace DrataNix
     {
         private bool _keepGoing;
         private int _sleepMs;
+        private int _run;
 
         private readonly object _threadLock = new object();
 
@@ -30,17 +31,19 @@ namespace DrataNix
             {
                 return;
             }
+            int run;
             lock (_threadLock)
             {
                 _keepGoing = true;
+                run = ++_run;
             }
 
             Task.Run(async () =>
             {
-                while (_keepGoing)
+                while (_keepGoing && run == _run)
                 {
                     await Task.Delay(_sleepMs);
-                    if (_keepGoing) this.PollMethod();
+                    if (_keepGoing && run == _run) this.PollMethod();
                 }
             });
         }
