@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using DrataNix;
 using Xunit;
 
@@ -192,6 +194,57 @@ namespace Tests
                 server.Join(5000);
                 listener.Stop();
             }
+        }
+
+        [Fact]
+        public async Task APollerRestartedWithinOneIntervalPollsOncePerInterval()
+        {
+            var watch = Stopwatch.StartNew();
+            var polls = new List<long>();
+            var poller = new BackgroundWorkerPoll(100) { PollMethod = () => { lock (polls) polls.Add(watch.ElapsedMilliseconds); return true; } };
+            poller.StartPolling();
+            poller.StopPolling();
+            poller.StartPolling();
+            await Task.Delay(1000);
+            poller.StopPolling();
+
+            lock (polls)
+            {
+                Assert.True(polls.Count > 1);
+                Assert.All(polls.Zip(polls.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 50, long.MaxValue));
+            }
+        }
+
+        [Fact]
+        public void AWatchDogStartedWithoutAResetTripsOnlyAfterItsTimeout()
+        {
+            var device = new TickDevice();
+            var watchDog = new WatchDog(device, 100);
+            int trips = 0;
+            watchDog.WatchdogTripped += (sender, e) => trips++;
+
+            watchDog.Start();
+            device.Tick();
+            Assert.Equal(0, trips);
+            Thread.Sleep(150);
+            device.Tick();
+            Assert.Equal(1, trips);
+        }
+
+        /// <summary>
+        /// Runs the timer callback only when the test ticks it.
+        /// </summary>
+        private class TickDevice : IFormsDevice
+        {
+            private Func<bool> _callback;
+
+            public void Tick() => _callback();
+
+            public void StartTimer(TimeSpan interval, Func<bool> callback) => _callback = callback;
+
+            public void FireOnUiThread(Delegate del, object sender, EventArgs e) => del.Fire(sender, e);
+
+            public void BeginInvokeOnMainThread(Action action) => action();
         }
 
         /// <summary>

@@ -40,6 +40,7 @@ namespace DrataNix
         public void Start()
         {
             _isStarted = true;
+            _lastReset = DateTime.UtcNow;
         }
 
         public void Stop()
