@@ -142,14 +142,14 @@ namespace DrataNix
 
             try
             {
-                while (_socket.Available > 0)
+                while (_socket.Available > 0 && rxData.bufCounter < rxData.rxBuffer.Length)
                 {
                     rxData.bytesRead = _socket.Receive(rxData.buffer, 1);
 
                     if (rxData.bytesRead == 1)
                     {
                         rxData.rxBuffer[rxData.bufCounter] = rxData.buffer[0];
-                        rxData.bufCounter = (ushort)((rxData.bufCounter + 1) % 4000);
+                        rxData.bufCounter++;
                     }
                     else
                     {
@@ -201,7 +201,8 @@ namespace DrataNix
             }
             catch (Exception)
             {
-
+                _currentPacket = null;
+                return false;
             }
 
             return true;
