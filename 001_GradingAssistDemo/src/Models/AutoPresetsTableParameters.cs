@@ -25,7 +25,7 @@ namespace GradingAssistDemo.Models
         private ushort min1DC;
         /// <summary>
         /// The setter only stages the value, and the getter keeps showing the stored one until
-        /// SetMinMax succeeds.
+        /// SetMinMax succeeds; a value not staged keeps the stored one.
         /// </summary>
         public ushort Min1DC
         {
@@ -87,6 +87,8 @@ namespace GradingAssistDemo.Models
             _parameter = parameter;
             Parameters.Add(_parameter);
             _parameter.ValueUpdated += OnValueUpdated;
+            min1DC = Min1DC;
+            max1DC = Max1DC;
 
             // Set Application Parameter Type
             ApplicationParameterType = ApplicationParameterType.AutoPresetsTable;
@@ -95,11 +97,14 @@ namespace GradingAssistDemo.Models
         }
 
         /// <summary>
-        /// The first value received ends the initial update request.
+        /// The first value received ends the initial update request; the staged pair starts again
+        /// from the stored one.
         /// </summary>
         private void OnValueUpdated(object sender, GenericEventArgs<uint> e)
         {
             RequestUpdate = false;
+            min1DC = Min1DC;
+            max1DC = Max1DC;
             FirePropertyChangedEvent("Min1DC");
             FirePropertyChangedEvent("Max1DC");
 
