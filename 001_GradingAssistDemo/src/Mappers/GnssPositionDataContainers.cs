@@ -5,12 +5,12 @@ namespace GradingAssistDemo.Mappers
 {
     public static class GnssPositionDataContainers
     {
-        public static GnssMessageCountParameters GetGnssMessageCountMappings(IFormsDevice device)
+        public static GnssMessageCountParameters GetGnssMessageCountMappings(IFormsDevice device, IGnssPositionInfoParameters gnssPositionInfo = null)
         {
             // Id 2001 is a 4-byte monitoring value and matches
             // ParameterId.GnssPositionMessageCount.
             NumericParameterDescriptor genericDescriptor = new NumericParameterDescriptor(ParameterType.MonitoringInfo, 2001, "Gnss Message Count", false, 4);
-            return new GnssMessageCountParameters(device, new NumericParameter(genericDescriptor));
+            return new GnssMessageCountParameters(device, new NumericParameter(genericDescriptor), gnssPositionInfo);
         }
 
         public static GnssPositionInfoParameters GetGnssPositionInfoMappings(IFormsDevice device)

@@ -31,9 +31,10 @@ namespace GradingAssistDemo.Models
             GnssMessageCount = Convert.ToUInt32(_parameter.Value);
         }
 
-        public GnssMessageCountParameters(IFormsDevice device, NumericParameter gnssMessageCountParameter) : base(device)
+        public GnssMessageCountParameters(IFormsDevice device, NumericParameter gnssMessageCountParameter, IGnssPositionInfoParameters gnssPositionInfo = null) : base(device)
         {
             _parameter = gnssMessageCountParameter;
+            gnssPositionInfoParameters = gnssPositionInfo;
             Parameters.Add(_parameter);
             _parameter.ValueUpdated += OnNewGnssPositionData;
 
