@@ -74,6 +74,46 @@ namespace Tests
             Assert.Equal(new byte[] { 0x2E, 0xFB, 0xFF, 0xFF }, rig.Controller.Sets[2006]);
         }
 
+        [Fact]
+        public void PresetsSetWithOnlyTheMaximumStagedKeepTheStoredMinimum()
+        {
+            var presets = AutoPresetsTableContainers.GetAutoPresetsTableMappings(new DeviceWrapper(new Android.App.Activity()));
+            presets.Max1DC = 800;
+            presets.SetMinMax();
+            Assert.Equal((250, 800), (presets.Min1DC, presets.Max1DC));
+
+            presets.Parameters.Single().Update(LittleEndian(w => { w.Write((ushort)300); w.Write((ushort)700); }));
+            presets.Max1DC = 900;
+            presets.SetMinMax();
+            Assert.Equal((300, 900), (presets.Min1DC, presets.Max1DC));
+        }
+
+        [Fact]
+        public void ANewMessageCountRequestsThePositionAgain()
+        {
+            var device = new DeviceWrapper(new Android.App.Activity());
+            var position = GnssPositionDataContainers.GetGnssPositionInfoMappings(device);
+            var count = GnssPositionDataContainers.GetGnssMessageCountMappings(device, position);
+            position.RequestUpdate = false;
+
+            count.Parameters.Single().Update(new byte[] { 5, 0, 0, 0 });
+            Assert.Equal(5u, count.GnssMessageCount);
+            Assert.True(position.RequestUpdate);
+        }
+
+        [Fact]
+        public void ANewCogSogValueAnnouncesItsReference()
+        {
+            var cogSog = CogSogDataContainers.GetCogSogInfoMappings(new DeviceWrapper(new Android.App.Activity()));
+            var changed = new ConcurrentQueue<string>();
+            cogSog.PropertyChanged += (sender, e) => changed.Enqueue(e.PropertyName);
+
+            cogSog.Parameters.Single().Update(new byte[] { 1, 0, 0, 250, 0 });
+            WaitFor(() => changed.Contains("SOG"));
+            Assert.Equal(COGReference.Magnetic, cogSog.CogReference);
+            Assert.Contains("CogReference", changed);
+        }
+
         private static void WaitFor(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();

@@ -91,6 +91,7 @@ namespace GradingAssistDemo.Models
 
         private void OnValueUpdated(object sender, GenericEventArgs<uint> e)
         {
+            FirePropertyChangedEvent("CogReference");
             FirePropertyChangedEvent("COG");
             FirePropertyChangedEvent("SOG");
 
