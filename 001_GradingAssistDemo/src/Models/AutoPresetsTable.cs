@@ -44,8 +44,6 @@ namespace GradingAssistDemo.Models
                     {
                         _value = posValue;
                     }
-                    // The setter already fires ValueUpdated, so Update and SetValue below fire it
-                    // a second time.
                     ValueUpdated.Fire(this, new GenericEventArgs<uint>(Descriptor.Id));
                 }
                 else
@@ -74,7 +72,6 @@ namespace GradingAssistDemo.Models
                 Preset0Max = BitConverter.ToUInt16(bytes, 2)
             };
             Value = val;
-            ValueUpdated.Fire(this, new GenericEventArgs<uint>(Descriptor.Id));
         }
 
         public void SetValue(AutoPresetsTable info)
@@ -84,7 +81,6 @@ namespace GradingAssistDemo.Models
             if (info == null)
                 throw new ArgumentNullException("info");
             Value = info;
-            ValueUpdated.Fire(this, new GenericEventArgs<uint>(Descriptor.Id));
         }
 
         public override void SetValue(byte[] bytes)

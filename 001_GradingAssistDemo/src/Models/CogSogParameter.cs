@@ -59,10 +59,8 @@ namespace GradingAssistDemo.Models
                 COG = BitConverter.ToUInt16(bytes, 1),
                 SOG = BitConverter.ToUInt16(bytes, 3)
             };
-            // The Value setter already raises ValueUpdated, so listeners see two events for each
-            // change.
+            // The Value setter raises ValueUpdated.
             Value = val;
-            ValueUpdated.Fire(this, new GenericEventArgs<uint>(Descriptor.Id));
         }
 
         public override void SetValue(byte[] bytes)

@@ -114,10 +114,8 @@ namespace GradingAssistDemo.Models
             info.Pdop = BitConverter.ToUInt16(bytes, 36);
             info.GeoidalSeparation = BitConverter.ToInt32(bytes, 38);
 
-            // The setter already fires ValueUpdated, so a changed record raises the event twice.
+            // The setter fires ValueUpdated.
             Value = info;
-
-            EventsHelper.Fire(ValueUpdated, this, new GenericEventArgs<uint>(Descriptor.Id));
         }
 
         public override void SetValue(byte[] bytes)
