@@ -9,13 +9,12 @@ namespace GradingAssistDemo.Droid
     public class SocketWrapper : ISocket, IDisposable
     {
         /// <summary>
-        /// The connect state and its wait handle are static, so every SocketWrapper shares them and
-        /// only one ConnectIP may run at a time.
+        /// The connect state and its wait handle belong to this SocketWrapper's current attempt.
         /// </summary>
-        private static bool IsConnectionSuccessful = false;
+        private bool IsConnectionSuccessful = false;
 
-        private static Exception socketexception;
-        private static ManualResetEvent TimeoutObject = new ManualResetEvent(false);
+        private Exception socketexception;
+        private ManualResetEvent TimeoutObject = new ManualResetEvent(false);
 
         private readonly AddressFamily _addressFamily;
         private readonly SocketType _socketType;
@@ -46,12 +45,13 @@ namespace GradingAssistDemo.Droid
             // Reset must come before BeginConnect, or a signal left from an earlier attempt would
             // end the wait at once.
             TimeoutObject.Reset();
+            // IPAddress.Parse throws FormatException on a malformed address, before any socket
+            // exists; CheckIPValid can be used first.
+            IPAddress ip = IPAddress.Parse(address);
             _socket = new Socket(_addressFamily, _socketType, _protocolType);
 
             Console.WriteLine("Establishing Connection to {0}", address);
-            // IPAddress.Parse throws FormatException on a malformed address; CheckIPValid can be
-            // used first.
-            _socket.BeginConnect(IPAddress.Parse(address), port, new AsyncCallback(CallBackMethod), _socket);
+            _socket.BeginConnect(ip, port, new AsyncCallback(CallBackMethod), _socket);
 
             if (TimeoutObject.WaitOne(2000, false))
             {
@@ -130,11 +130,12 @@ namespace GradingAssistDemo.Droid
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread. The finally always signals the waiting ConnectIP, even
-        /// when EndConnect throws.
+        /// Runs on a thread-pool thread. A late callback of an earlier socket is ignored; otherwise
+        /// the finally always signals the waiting ConnectIP, even when EndConnect throws.
         /// </summary>
-        private static void CallBackMethod(IAsyncResult asyncresult)
+        private void CallBackMethod(IAsyncResult asyncresult)
         {
+            if (asyncresult.AsyncState != _socket) return;
             try
             {
                 Console.WriteLine("Socket Connect Callback");
