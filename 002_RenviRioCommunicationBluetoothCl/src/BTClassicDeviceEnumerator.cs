@@ -96,7 +96,7 @@ namespace RenviRio.Communication.BluetoothClassic.Android
                         Name = bd.Name,
                         Id = bd.Address,
                         IsBound = (bd.BondState == Bond.Bonded)
-                    }).Where(x => x.IsBound && x.Name.StartsWith(_filter))
+                    }).Where(x => x.IsBound && x.Name != null && x.Name.StartsWith(_filter))
                 );
                 }
                 TriggerAvailableDevicesUpdated();
@@ -191,7 +191,7 @@ namespace RenviRio.Communication.BluetoothClassic.Android
         /// Broadcast receiver Class to receive the updates of the 
         /// found devices.
         /// </summary>
-        [BroadcastReceiver(Enabled = true, Exported = true)]
+        [BroadcastReceiver(Enabled = true, Exported = false)]
         public class BluetoothReceiver : BroadcastReceiver
         {
             /// <summary>
