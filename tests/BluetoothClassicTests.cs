@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Android.App;
+using Android.Content;
 using Common.Tools.Background;
 using DaPelsalixWifiCommLib2.General;
 using DaPelsalixWifiCommLib2.LogProviders;
@@ -45,13 +46,21 @@ namespace Tests
                 peer.GetStream().ReadExactly(buffer);
                 Assert.Equal(new byte[] { 1, 2, 3 }, buffer);
 
-                peer.GetStream().Write(new byte[] { 0x24 });
+                peer.GetStream().Write(new byte[] { 0x24, 0x47 });
                 Assert.Equal(0x24, connection.Receive());
+                Assert.Equal(0x47, connection.Receive());
             }
             connection.Close();
             Assert.False(connection.Connected);
             enumerator.OnStop();
             receiver.Stop();
+        }
+
+        [Fact]
+        public void TheBluetoothReceiverIsNotOpenToOtherApps()
+        {
+            var declared = (BroadcastReceiverAttribute)Attribute.GetCustomAttribute(typeof(BTClassicDeviceEnumerator.BluetoothReceiver), typeof(BroadcastReceiverAttribute));
+            Assert.False(declared.Exported);
         }
     }
 }

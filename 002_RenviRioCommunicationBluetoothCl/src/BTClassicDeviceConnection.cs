@@ -86,6 +86,7 @@ namespace RenviRio.Communication.BluetoothClassic.Android
                 if (device == null)
                     throw new Exception("Named device not found.");
 
+                _socket?.Close();
                 // This UUID is the standard Serial Port Profile service id, so the remote must
                 // offer SPP.
                 _socket = device.CreateRfcommSocketToServiceRecord(Java.Util.UUID.FromString("00001101-0000-1000-8000-00805f9b34fb"));
@@ -100,12 +101,14 @@ namespace RenviRio.Communication.BluetoothClassic.Android
                 _poller.StartPolling();
             }
             catch (Exception ex) when (ex is IOException
+                                       || ex is Java.IO.IOException
                                        || ex is ArgumentNullException
                                        || ex is Java.Net.SocketException
                                        || ex is SocketException
                                        || ex is NullReferenceException)
             {
                 _logger.Trace("Connect failure", ex);
+                _socket?.Close();
                 return false;
             }
 
@@ -130,13 +133,13 @@ namespace RenviRio.Communication.BluetoothClassic.Android
 
         public uint Send(byte[] buffer, uint size)
         {
-            // With no socket or stream nothing is written, yet size is still returned as if sent;
-            // 0 is returned only when a write fails.
+            // With no socket or stream nothing is written and 0 is returned, as when a write fails.
             if (_socket?.OutputStream != null)
             {
                 try
                 {
                     _socket.OutputStream.Write(buffer, 0, (int)size);
+                    return size;
                 }
                 catch (Exception ex) when (ex is ArgumentException
                                            || ex is ArgumentNullException
@@ -147,7 +150,7 @@ namespace RenviRio.Communication.BluetoothClassic.Android
                                            || ex is ObjectDisposedException)
                 { _logger.Error($"Exception on send : {ex.Message}"); return 0; }
             }
-            return size;
+            return 0;
         }
 
         public short Receive()
@@ -157,14 +160,12 @@ namespace RenviRio.Communication.BluetoothClassic.Android
             {
                 if (_socket != null)
                 {
-                    // The using disposes the socket's input stream after a single byte is read, so
-                    // every call fetches the stream afresh.
-                    using (_stream = _socket.InputStream)
+                    // The socket's input stream is fetched afresh on every call and left open, as
+                    // closing it closes the socket.
+                    _stream = _socket.InputStream;
+                    if (_stream != null && _stream.CanRead)
                     {
-                        if (_stream != null && _stream.CanRead)
-                        {
-                            data = _stream.ReadByte();
-                        }
+                        data = _stream.ReadByte();
                     }
                     // ReadByte gives -1 at end of stream; -1 is also kept when there is no socket
                     // or the read throws.

@@ -44,14 +44,14 @@ namespace Android.Bluetooth
 
         /// <summary>
         /// A stream of the bytes the device sends, or null before a connect. Each call returns a
-        /// new stream; disposing it leaves the connection open. Failures throw
+        /// new stream; disposing it closes the socket, as on Android. Failures throw
         /// Java.IO.IOException, as the streams of Mono.Android do.
         /// </summary>
         public Stream InputStream => GetStream();
 
         /// <summary>
         /// A stream of the bytes sent to the device, or null before a connect. Each call returns
-        /// a new stream; disposing it leaves the connection open. Failures throw
+        /// a new stream; disposing it closes the socket, as on Android. Failures throw
         /// Java.IO.IOException.
         /// </summary>
         public Stream OutputStream => GetStream();
@@ -120,7 +120,7 @@ namespace Android.Bluetooth
                 {
                     return null;
                 }
-                return new SocketStream(new NetworkStream(_Client.Client, false), OnLinkEnded);
+                return new SocketStream(new NetworkStream(_Client.Client, false), OnLinkEnded, Close);
             }
         }
 

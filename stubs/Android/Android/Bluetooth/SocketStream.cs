@@ -8,17 +8,19 @@ namespace Android.Bluetooth
     /// <summary>
     /// A stream over a socket's network stream whose failures (a closed or broken connection)
     /// throw Java.IO.IOException, as does a read at the end of the stream (the device closed
-    /// the link). A failed read also calls linkEnded.
+    /// the link). A failed read also calls linkEnded; disposing the stream calls closeSocket.
     /// </summary>
     internal sealed class SocketStream : Stream
     {
         private readonly Stream _Inner;
         private readonly Action _LinkEnded;
+        private readonly Action _CloseSocket;
 
-        public SocketStream(Stream inner, Action linkEnded)
+        public SocketStream(Stream inner, Action linkEnded, Action closeSocket)
         {
             _Inner = inner;
             _LinkEnded = linkEnded;
+            _CloseSocket = closeSocket;
         }
 
         public override bool CanRead => _Inner.CanRead;
@@ -94,6 +96,7 @@ namespace Android.Bluetooth
             if (disposing)
             {
                 _Inner.Dispose();
+                _CloseSocket();
             }
             base.Dispose(disposing);
         }
