@@ -115,6 +115,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ShapesAndListsKeepTheirParts()
+        {
+            Assert.All(ABGraphics.GetColorGradients(System.Drawing.Color.Black, System.Drawing.Color.White, 4), c => Assert.Equal(255, c.A));
+
+            var triangle = new RTriangle();
+            triangle.CalculateAll(30, 5);
+            Assert.Equal(60, triangle.AngleB, 9);
+
+            var waypoints = new ElementCollection<Waypoint>();
+            foreach (Coordinates point in Track(100, 101, 102))
+            {
+                waypoints.Add(new Waypoint(point, 5));
+            }
+            waypoints.RemoveAt(1);
+            Assert.Equal(200, waypoints[0].Distance.ConvertTo(DistanceUnits.Feet), 3);
+            Assert.Equal(1, waypoints[0].Gradient, 3);
+
+            Assert.Single(BaseSlopeEngine.ExtractSegments(new[] { new PointD(0, 100), new PointD(100, 101) }));
+            List<Segment> segments = BaseSlopeEngine.ExtractSegments(new[] { new PointD(0, 100), new PointD(100, 101), new PointD(200, 101) });
+            Assert.Equal(new PointD(200, 101), segments.Last().Points.Last());
+        }
+
+        [Fact]
         public void InterpolatorsGiveTheElevationAtAPoint()
         {
             List<Coordinates> track = Track(100, 110);

@@ -49,9 +49,9 @@ namespace SelleTia
                 var R = rmax + ((rmin - rmax) * i) / size;
                 var G = gmax + ((gmin - gmax) * i) / size;
                 var B = bmax + ((bmin - bmax) * i) / size;
+                var A = colorMax.A + ((colorMin.A - colorMax.A) * i) / size;
 
-                // Generated entries have alpha 0, while the final colorMin keeps its own alpha.
-                list.Add(Color.FromArgb(0, R, G, B));
+                list.Add(Color.FromArgb(A, R, G, B));
             }
             list.Add(colorMin);
             return list;

@@ -106,9 +106,8 @@ namespace SelleTia
         public static List<Segment> ExtractSegments(PointD[] profile)
         {
             List<Segment> segs = new List<Segment>();
-            // The last profile point is never added to any segment, and profiles with fewer than 3
-            // points give no segments.
-            for (int i = 1; i < profile.Count() - 1; i++)
+            // Profiles with fewer than 2 points give no segments.
+            for (int i = 1; i < profile.Count(); i++)
             {
                 bool isNewSegment = true;
                 if (segs.Count > 0)

@@ -31,13 +31,10 @@ namespace SelleTia
             ElementAdded?.Invoke(null, null);
         }
 
-        /// <summary>
-        /// Unlike Remove, this does not refresh neighbour links, so the point before the removed
-        /// one still refers to the old next position.
-        /// </summary>
         public void RemoveAt(int index)
         {
             _Points.RemoveAt(index);
+            Update();
         }
 
         public T this[int index]

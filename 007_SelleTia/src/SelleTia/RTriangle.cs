@@ -74,9 +74,7 @@ namespace SelleTia
 
         public void CalculateAll(double angleA, double AB)
         {
-            // _angleB is not updated here, because the backing field is set instead of the AngleA
-            // property.
-            _angleA = angleA;
+            AngleA = angleA;
             _lenAB = AB;
 
             CalculateBC(_angleA, _lenAB);
