@@ -155,6 +155,11 @@ namespace Tests
             Assert.Equal(104, (double)new WeightedInterpolation(grid, 2).GetValue(nearThird), 0);
             var multi = new GridInterpolationMultiWeight(grid, grid.Select(c => c.Altitude.Value + 1).ToArray());
             Assert.Equal(105, (double)multi.GetValues(nearThird)[1], 0);
+
+            // Fewer points than the twelve neighbours still give the elevation from those there are.
+            List<Coordinates> five = grid.Take(5).ToList();
+            Assert.Equal(104, (double)new GridInterpolationMultiWeight(five).GetValue(nearThird), 0);
+            Assert.Equal(104, (double)new WeightedInterpolation(five).GetValue(nearThird), 0);
         }
 
         [Fact]

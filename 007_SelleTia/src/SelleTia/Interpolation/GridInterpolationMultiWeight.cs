@@ -61,9 +61,9 @@ namespace SelleTia.Interpolation
         }
 
         /// <summary>
-        /// Returns one value per value set, altitude first. All zeros come back when fewer points
-        /// exist than neighbourCount, when no neighbour lies within neighbourDistance, or when any
-        /// error occurs, since errors are swallowed.
+        /// Returns one value per value set, altitude first. All zeros come back when there are no
+        /// points, when no neighbour lies within neighbourDistance, or when any error occurs, since
+        /// errors are swallowed.
         /// </summary>
         public double[] GetIdwElevation(Coordinates point, int neighbourCount, int neighbourDistance, int power)
         {
@@ -75,6 +75,11 @@ namespace SelleTia.Interpolation
                 if (nearests == null || nearests.Length == 0)
                 {
                     return elevations;
+                }
+                // A point on a sample takes that sample's values.
+                if ((double)GeoUtils.GetDistance(point, RawPoints[nearests[0]]) == 0)
+                {
+                    return _WeightValues.Select(v => v[nearests[0]]).ToArray();
                 }
                 int i;
                 //Interpolate
@@ -129,8 +134,7 @@ namespace SelleTia.Interpolation
             double distance = (double)GeoUtils.GetDistance(point, testPoint);
             double weight = 1 / Math.Pow(distance, power);
             // A point exactly on a sample gives an infinite weight; it is capped at 1 so the
-            // division stays finite, though that sample then counts no more than any other weight
-            // of 1.
+            // division stays finite.
             if (double.IsInfinity(weight) || double.IsNaN(weight)) { weight = 1; }
             return weight;
         }
@@ -145,9 +149,8 @@ namespace SelleTia.Interpolation
             {
                 _DistTable.Add(new KeyValuePair<int, double>(index, (double)GeoUtils.GetDistance(RawPoints[index], target)));
             }
-            // With fewer points than neighbourCount no neighbours are returned, not the ones
-            // available.
-            if (_DistTable.Count >= neighbourCount)
+            // With fewer points than neighbourCount all of them are returned.
+            if (_DistTable.Count > 0)
             {
                 Quicksort(elements: _DistTable, left: 0, right: _DistTable.Count - 1);
                 result = _DistTable.Take(neighbourCount).Select(d => d.Key).ToArray();

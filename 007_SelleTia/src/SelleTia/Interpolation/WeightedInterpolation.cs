@@ -47,9 +47,8 @@ namespace SelleTia.Interpolation
         }
 
         /// <summary>
-        /// Returns -1 when fewer points exist than neighbourCount, when no neighbour lies within
-        /// neighbourDistance, or when any error occurs; callers cannot tell that -1 from a real
-        /// altitude of -1.
+        /// Returns -1 when there are no points, when no neighbour lies within neighbourDistance, or
+        /// when any error occurs; callers cannot tell that -1 from a real altitude of -1.
         /// </summary>
         public double GetIdwElevation(Coordinates point, int neighbourCount, int neighbourDistance, int power)
         {
@@ -61,6 +60,11 @@ namespace SelleTia.Interpolation
                 if (nearests == null || nearests.Length == 0)
                 {
                     return -1;
+                }
+                // A point on a sample takes that sample's altitude.
+                if ((double)GeoUtils.GetDistance(point, RawPoints[nearests[0]]) == 0)
+                {
+                    return RawPoints[nearests[0]].Altitude.Value;
                 }
                 int i;
                 //Interpolate
@@ -126,8 +130,8 @@ namespace SelleTia.Interpolation
             {
                 distTable.Add(new KeyValuePair<int, double>(index, (double)GeoUtils.GetDistance(RawPoints[index], target)));
             }
-            // Fewer points than neighbourCount yields no neighbours at all.
-            if (distTable.Count >= neighbourCount)
+            // Fewer points than neighbourCount yields all of them.
+            if (distTable.Count > 0)
             {
                 Quicksort(elements: distTable, left: 0, right: distTable.Count - 1);
                 result = distTable.Take(neighbourCount).Select(d => d.Key).ToArray();
