@@ -112,6 +112,22 @@ namespace Tests
 
             Assert.Equal(new double[] { 100, 99, 98, 98 }, engine.GetProposedTrack().Select(c => Math.Round(c.Altitude.Value, 3)));
             Assert.False(new ReverseTrackSlopeEngine(Track(100), anchors).IsSolution());
+
+            // Anchors ending on the last track point give it their height.
+            List<Coordinates> track = Track(100, 99.5, 100, 99);
+            var toEnd = new ReverseTrackSlopeEngine(track, new[] { new PointD(0, 100), new PointD((double)GeoUtils.GetDistances(track).Last(), 98) });
+            Assert.True(toEnd.IsSolution());
+            Assert.Equal(98, toEnd.GetProposedTrack().Last().Altitude.Value, 3);
+            Assert.Equal(4, toEnd.GetProposedTrack().Count);
+
+            // Track past the last anchor is left as it is, so it adds no cut.
+            List<Coordinates> low = Track(10, 9.5, 10, 9, 10, 11);
+            IList<Distance> x = GeoUtils.GetDistances(low);
+            var lowAnchors = new[] { new PointD(0, 10), new PointD((double)x[2], 8), new PointD((double)x[4], 8) };
+            var longer = new ReverseTrackSlopeEngine(low, lowAnchors);
+            var shorter = new ReverseTrackSlopeEngine(low.Take(5).ToList(), lowAnchors);
+            Assert.True(longer.IsSolution() && shorter.IsSolution());
+            Assert.Equal(shorter.GetImplementExcavationVolume(new Distance(10, DistanceUnits.Feet)).Value, longer.GetImplementExcavationVolume(new Distance(10, DistanceUnits.Feet)).Value, 6);
         }
 
         [Fact]

@@ -51,8 +51,9 @@ namespace VelbeTra
 
                 var ptFarther = ProposedProfile.FirstOrDefault(p => p.X > ptNearest.X);
                 // Track points past the last profile X have no farther point and get no proposed
-                // point, so the result can hold fewer points than Track.
-                if (ptFarther.X > 0)
+                // point, so the result can hold fewer points than Track; a point on the last
+                // profile X takes its height.
+                if (ptFarther.X > 0 || ptNearest.X == (double)distFromStart)
                 {
                     var elevVariation = GeoUtils.GetHeight(GeoUtils.CalculateGradient(ptNearest.Y, ptFarther.Y, ptFarther.X - ptNearest.X), distFromStart - ptNearest.X);
                     var point = Track[i];
@@ -75,6 +76,12 @@ namespace VelbeTra
 
             for (int i = 1; i < TerrainProfile?.Count(); i++)
             {
+                // Spans past the last profile X have no proposed line, as IsSolution gives their
+                // points none, so there is nothing to dig.
+                if (!ProposedProfile.Any(p => p.X >= TerrainProfile[i].X))
+                {
+                    break;
+                }
                 // The proposed profile points that bracket this terrain span, used to read the
                 // proposed line at both terrain X values.
                 var ptOut1 = ProposedProfile.Where(p => p.X <= TerrainProfile[i - 1].X).LastOrDefault();
