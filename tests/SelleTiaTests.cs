@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using SelleTia;
 using SelleTia.Interpolation;
 using SelleTia.Serialization;
@@ -128,6 +129,31 @@ namespace Tests
             var shorter = new ReverseTrackSlopeEngine(low.Take(5).ToList(), lowAnchors);
             Assert.True(longer.IsSolution() && shorter.IsSolution());
             Assert.Equal(shorter.GetImplementExcavationVolume(new Distance(10, DistanceUnits.Feet)).Value, longer.GetImplementExcavationVolume(new Distance(10, DistanceUnits.Feet)).Value, 6);
+        }
+
+        [Fact]
+        public void BestFitLaysEachPointOnceOnTheTrack()
+        {
+            // A short window too flat for the grade is pushed to it once, not fitted again.
+            var pushed = new BestFit() { Track = Track(3.4, 2.4, 1.4, 4.4, 4.4, 5.9, 8.9) };
+            Assert.True(pushed.IsSolution());
+            List<double> xs = pushed.ProposedProfile.Select(p => p.X).ToList();
+            Assert.True(xs.Zip(xs.Skip(1), (a, b) => b > a).All(on => on));
+            Assert.Equal(600, xs.Last(), 3);
+
+            // A joint between two track points is placed at its own distance along the track.
+            var joined = new BestFit() { Track = Track(100, 99, 99, 99.5, 98, 97, 94.5, 92), MinGradient = -0.1 };
+            Assert.True(joined.IsSolution());
+            List<Coordinates> proposed = joined.GetProposedTrack();
+            Assert.Equal(joined.ProposedProfile.Length, proposed.Count);
+            Assert.All(Enumerable.Range(0, proposed.Count), k => Assert.Equal(joined.ProposedProfile[k].X, (double)GeoUtils.GetDistance(proposed[0], proposed[k]), 3));
+
+            // A window shrunk to one point fits nothing, and a short window too flat for a
+            // downhill grade ends the search.
+            Assert.False(new BestFit() { Track = Track(100, 100.5, 101.5, 101.5, 100, 98), MinGradient = -0.1 }.IsSolution());
+            Task<bool> search = Task.Run(() => new BestFit() { Track = Track(100, 101, 102.5, 102, 101, 98.5, 97.5), MinGradient = -0.1 }.IsSolution());
+            Assert.True(search.Wait(5000));
+            Assert.False(search.Result);
         }
 
         [Fact]

@@ -123,11 +123,15 @@ namespace SelleTia
                                 var mingradient = MinGradient / 100d;
                                 var ptAccIntercept = accIntercept;
 
-                                var foundFit = OptimizeSlope(minDepthProfile.ToArray(), maxDepthProfile.ToArray(), ref tmpBestFit, ref mingradient, ptAccIntercept);
+                                var foundFit = OptimizeSlope(minDepthProfile.Take(len - pass).ToArray(), maxDepthProfile.Take(len - pass).ToArray(), ref tmpBestFit, ref mingradient, ptAccIntercept);
 
                                 if (foundFit)
                                 {
                                     accBestFit.AddRange(tmpBestFit);
+                                    pass = 0;
+                                    minDepthProfile = localMinDepthProfile.Skip(accBestFit.Count).ToList();
+                                    maxDepthProfile = localMaxDepthProfile.Skip(accBestFit.Count).ToList();
+                                    targetDepthProfile = localTargetDepthProfile.Skip(accBestFit.Count).ToList();
                                     _Segments.Add(new Segment(tmpBestFit.ToList()));
                                 }
                                 else
@@ -340,6 +344,10 @@ namespace SelleTia
             var result = -1;
 
             var computedGrade = GeoUtils.CalculateGradient(bestFit.First().Y, bestFit.Last().Y, bestFit.Last().X - bestFit.First().X);
+
+            // A single point gives no line and no grade, so it fits nothing.
+            if (double.IsNaN(computedGrade))
+                return 0;
 
             // The sign of MinGradient picks the direction; the grade must be strictly steeper than
             // it in that direction.
@@ -559,10 +567,10 @@ namespace SelleTia
                     }
                     else if (j < Track.Count - 1)
                     {
-                        // Half the horizontal offset to the current track point is used as the
-                        // projection distance.
-                        var distance = Math.Abs(ProposedProfile[i].X - TargetDepthProfile[j].X) / 2;
-                        var heading = GeoUtils.GetHeading(Track[j], Track[j + 1]);
+                        // The point lies between the last proposed point and the current track
+                        // point, at its horizontal offset from the last proposed point.
+                        var distance = Math.Abs(ProposedProfile[i].X - ProposedProfile[i - 1].X);
+                        var heading = GeoUtils.GetHeading(_ProposedTrack.Last(), Track[j]);
                         var newTargetWpT = GeoUtils.GetDestination(_ProposedTrack.Last(), Conversion.FeetToKM(distance), heading);
                         newTargetWpT.Altitude.Value = ProposedProfile[i].Y;
                         newTargetWpT.Altitude.Units = Track.First().Altitude.Units;
