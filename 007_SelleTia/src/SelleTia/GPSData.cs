@@ -534,9 +534,9 @@ namespace SelleTia
                     return dtTime;
                 }
             }
-            else
+            else if (DateTime.TryParse(sTime, out DateTime parsedTime))
             {
-                DateTime.TryParse(sTime, out dtTime);
+                dtTime = parsedTime;
             }
             return dtTime;
         }
@@ -563,9 +563,9 @@ namespace SelleTia
                 // throw to the caller.
                 dtDateTime = new DateTime(iYear, iMonth, iDay, _FixDateTime.Hour, _FixDateTime.Minute, _FixDateTime.Second);
             }
-            else
+            else if (DateTime.TryParse(sDate, out DateTime parsedDate))
             {
-                DateTime.TryParse(sDate, out dtDateTime);
+                dtDateTime = parsedDate;
             }
             return dtDateTime;
         }
