@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using SelleTia;
 using SelleTia.Interpolation;
 using SelleTia.Serialization;
@@ -112,6 +113,70 @@ namespace Tests
 
             Assert.Equal(new double[] { 100, 99, 98, 98 }, engine.GetProposedTrack().Select(c => Math.Round(c.Altitude.Value, 3)));
             Assert.False(new ReverseTrackSlopeEngine(Track(100), anchors).IsSolution());
+
+            // Anchors ending on the last track point give it their height.
+            List<Coordinates> track = Track(100, 99.5, 100, 99);
+            var toEnd = new ReverseTrackSlopeEngine(track, new[] { new PointD(0, 100), new PointD((double)GeoUtils.GetDistances(track).Last(), 98) });
+            Assert.True(toEnd.IsSolution());
+            Assert.Equal(98, toEnd.GetProposedTrack().Last().Altitude.Value, 3);
+            Assert.Equal(4, toEnd.GetProposedTrack().Count);
+
+            // Track past the last anchor is left as it is, so it adds no cut.
+            List<Coordinates> low = Track(10, 9.5, 10, 9, 10, 11);
+            IList<Distance> x = GeoUtils.GetDistances(low);
+            var lowAnchors = new[] { new PointD(0, 10), new PointD((double)x[2], 8), new PointD((double)x[4], 8) };
+            var longer = new ReverseTrackSlopeEngine(low, lowAnchors);
+            var shorter = new ReverseTrackSlopeEngine(low.Take(5).ToList(), lowAnchors);
+            Assert.True(longer.IsSolution() && shorter.IsSolution());
+            Assert.Equal(shorter.GetImplementExcavationVolume(new Distance(10, DistanceUnits.Feet)).Value, longer.GetImplementExcavationVolume(new Distance(10, DistanceUnits.Feet)).Value, 6);
+        }
+
+        [Fact]
+        public void BestFitLaysEachPointOnceOnTheTrack()
+        {
+            // A short window too flat for the grade is pushed to it once, not fitted again.
+            var pushed = new BestFit() { Track = Track(3.4, 2.4, 1.4, 4.4, 4.4, 5.9, 8.9) };
+            Assert.True(pushed.IsSolution());
+            List<double> xs = pushed.ProposedProfile.Select(p => p.X).ToList();
+            Assert.True(xs.Zip(xs.Skip(1), (a, b) => b > a).All(on => on));
+            Assert.Equal(600, xs.Last(), 3);
+
+            // A joint between two track points is placed at its own distance along the track.
+            var joined = new BestFit() { Track = Track(100, 99, 99, 99.5, 98, 97, 94.5, 92), MinGradient = -0.1 };
+            Assert.True(joined.IsSolution());
+            List<Coordinates> proposed = joined.GetProposedTrack();
+            Assert.Equal(joined.ProposedProfile.Length, proposed.Count);
+            Assert.All(Enumerable.Range(0, proposed.Count), k => Assert.Equal(joined.ProposedProfile[k].X, (double)GeoUtils.GetDistance(proposed[0], proposed[k]), 3));
+
+            // A window shrunk to one point fits nothing, and a short window too flat for a
+            // downhill grade ends the search.
+            Assert.False(new BestFit() { Track = Track(100, 100.5, 101.5, 101.5, 100, 98), MinGradient = -0.1 }.IsSolution());
+            Task<bool> search = Task.Run(() => new BestFit() { Track = Track(100, 101, 102.5, 102, 101, 98.5, 97.5), MinGradient = -0.1 }.IsSolution());
+            Assert.True(search.Wait(5000));
+            Assert.False(search.Result);
+        }
+
+        [Fact]
+        public void ShapesAndListsKeepTheirParts()
+        {
+            Assert.All(ABGraphics.GetColorGradients(System.Drawing.Color.Black, System.Drawing.Color.White, 4), c => Assert.Equal(255, c.A));
+
+            var triangle = new RTriangle();
+            triangle.CalculateAll(30, 5);
+            Assert.Equal(60, triangle.AngleB, 9);
+
+            var waypoints = new ElementCollection<Waypoint>();
+            foreach (Coordinates point in Track(100, 101, 102))
+            {
+                waypoints.Add(new Waypoint(point, 5));
+            }
+            waypoints.RemoveAt(1);
+            Assert.Equal(200, waypoints[0].Distance.ConvertTo(DistanceUnits.Feet), 3);
+            Assert.Equal(1, waypoints[0].Gradient, 3);
+
+            Assert.Single(BaseSlopeEngine.ExtractSegments(new[] { new PointD(0, 100), new PointD(100, 101) }));
+            List<Segment> segments = BaseSlopeEngine.ExtractSegments(new[] { new PointD(0, 100), new PointD(100, 101), new PointD(200, 101) });
+            Assert.Equal(new PointD(200, 101), segments.Last().Points.Last());
         }
 
         [Fact]
@@ -132,6 +197,11 @@ namespace Tests
             Assert.Equal(104, (double)new WeightedInterpolation(grid, 2).GetValue(nearThird), 0);
             var multi = new GridInterpolationMultiWeight(grid, grid.Select(c => c.Altitude.Value + 1).ToArray());
             Assert.Equal(105, (double)multi.GetValues(nearThird)[1], 0);
+
+            // Fewer points than the twelve neighbours still give the elevation from those there are.
+            List<Coordinates> five = grid.Take(5).ToList();
+            Assert.Equal(104, (double)new GridInterpolationMultiWeight(five).GetValue(nearThird), 0);
+            Assert.Equal(104, (double)new WeightedInterpolation(five).GetValue(nearThird), 0);
         }
 
         [Fact]
