@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -33,23 +34,33 @@ namespace Tests
         [Fact]
         public void NmeaSentencesGiveAFixWithTheAntennaHeightTakenOff()
         {
-            var nmea = new Nmea() { GpsAntennaHeight = new Distance(2, DistanceUnits.Meter) };
-            var fixes = new List<GPSData>();
-            nmea.OnNmeaData += (s, e) => fixes.Add(e.GpsData);
+            // A device whose locale writes a decimal comma reads the sentences' decimal points.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var nmea = new Nmea() { GpsAntennaHeight = new Distance(2, DistanceUnits.Meter) };
+                var fixes = new List<GPSData>();
+                nmea.OnNmeaData += (s, e) => fixes.Add(e.GpsData);
 
-            nmea.Push("$GPGGA,123519,4807.038,N,01131.000,E,4,08,0.9,100.0,M,46.9,M,,*47\r\n");
-            nmea.Push("$GPRMC,123520,A,4807.038,N,01131.000,E,010.0,084.4,230394,003.1,W*6A\r\n$");
-            nmea.Push("GPRMC,123521,A,4807.038,N,01131.000,E,010.0,084.4,230394,003.1,W*6A\r\n$");
+                nmea.Push("$GPGGA,123519,4807.038,N,01131.000,E,4,08,0.9,100.0,M,46.9,M,,*47\r\n");
+                nmea.Push("$GPRMC,123520,A,4807.038,N,01131.000,E,010.0,084.4,230394,003.1,W*6A\r\n$");
+                nmea.Push("GPRMC,123521,A,4807.038,N,01131.000,E,010.0,084.4,230394,003.1,W*6A\r\n$");
 
-            Assert.Equal(3, fixes.Count);
-            GPSData fix = fixes.Last();
-            Assert.Equal(48.1173, fix.Position.Latitude, 4);
-            Assert.Equal(11.5167, fix.Position.Longitude, 4);
-            Assert.Equal(FIXQUALITY.RTK.ToString(), fix.FixQuality);
-            Assert.Equal("11.50", fix.Speed);
-            // Every fix is 98 m: the antenna height is taken off once, not once a sentence.
-            Assert.All(fixes, f => Assert.Equal(98, f.Position.Altitude.ConvertTo(DistanceUnits.Meter), 6));
-            Assert.Equal(100, nmea.Data.Position.Altitude.ConvertTo(DistanceUnits.Meter), 6);
+                Assert.Equal(3, fixes.Count);
+                GPSData fix = fixes.Last();
+                Assert.Equal(48.1173, fix.Position.Latitude, 4);
+                Assert.Equal(11.5167, fix.Position.Longitude, 4);
+                Assert.Equal(FIXQUALITY.RTK.ToString(), fix.FixQuality);
+                Assert.Equal("11.50", fix.Speed);
+                // Every fix is 98 m: the antenna height is taken off once, not once a sentence.
+                Assert.All(fixes, f => Assert.Equal(98, f.Position.Altitude.ConvertTo(DistanceUnits.Meter), 6));
+                Assert.Equal(100, nmea.Data.Position.Altitude.ConvertTo(DistanceUnits.Meter), 6);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -222,27 +233,37 @@ namespace Tests
         [Fact]
         public void Gis4AgSimulatorEmitsFixesAlongItsWaypoints()
         {
-            var simulator = new Gis4AgSimulator(10);
-            foreach (Coordinates point in Track(100, 110))
+            // The fixes go through text with decimal points whatever the locale.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
             {
-                simulator.AddWaypoint(point, 10);
+                var simulator = new Gis4AgSimulator(10);
+                foreach (Coordinates point in Track(100, 110))
+                {
+                    simulator.AddWaypoint(point, 10);
+                }
+
+                string output = simulator.Output(1);
+
+                // 100 ft at 10 mph (14.67 ft/s) and one fix a second: six fixes inside the leg.
+                List<double> altitudes = simulator.GpsDataPoints.Select(g => g.Position.Altitude.ConvertTo(DistanceUnits.Feet)).ToList();
+                Assert.Equal(6, altitudes.Count);
+                Assert.True(altitudes.Zip(altitudes.Skip(1), (a, b) => b > a).All(up => up));
+                Assert.InRange(altitudes.First(), 100, 110);
+                int count = simulator.Parse(output);
+                Assert.Equal(6, count);
+                Assert.InRange(simulator.GpsDataPoints.Last().Position.Latitude, Origin.Latitude, 49.7103);
+
+                var received = new CountdownEvent(count);
+                simulator.onGpsData += (s, e) => received.Signal();
+                simulator.Start();
+                Assert.True(received.Wait(5000));
             }
-
-            string output = simulator.Output(1);
-
-            // 100 ft at 10 mph (14.67 ft/s) and one fix a second: six fixes inside the leg.
-            List<double> altitudes = simulator.GpsDataPoints.Select(g => g.Position.Altitude.ConvertTo(DistanceUnits.Feet)).ToList();
-            Assert.Equal(6, altitudes.Count);
-            Assert.True(altitudes.Zip(altitudes.Skip(1), (a, b) => b > a).All(up => up));
-            Assert.InRange(altitudes.First(), 100, 110);
-            int count = simulator.Parse(output);
-            Assert.Equal(6, count);
-            Assert.InRange(simulator.GpsDataPoints.Last().Position.Latitude, Origin.Latitude, 49.7103);
-
-            var received = new CountdownEvent(count);
-            simulator.onGpsData += (s, e) => received.Signal();
-            simulator.Start();
-            Assert.True(received.Wait(5000));
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -260,6 +281,20 @@ namespace Tests
             Assert.Equal(199.75, read.Y);
             Assert.Equal(101.25, read.GetX(2, 0));
             Assert.Equal(".jgw", Path.GetExtension(WorldFile.GetWorldFile("map.jpg")));
+
+            // A standard file, with decimal points, reads the same in a locale with a decimal comma.
+            File.WriteAllText(path, "0.5\n0\n0\n-0.5\n100.5\n200\n");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(read.Deserialize(path));
+                Assert.Equal(100.75, read.X);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private class RecordingSerializer : ITrackSerializer

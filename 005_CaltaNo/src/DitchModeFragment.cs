@@ -24,6 +24,7 @@ using CalmeRo.Extensions;
 using static Android.Icu.Text.ListFormatter;
 using Fragment = Android.App.Fragment;
 using Android.Media;
+using System.Globalization;
 
 namespace CaltaNo
 {
@@ -751,7 +752,7 @@ namespace CaltaNo
                 if (_Track.Points.Count == 0 || (_Track.Points.Count > 0 && (GeoUtils.GetDistance(_Track.Points.Last().Position, _CurrentPosition) > _MapOffset)))
                 {
                     // Records the typed target input, not the computed current target.
-                    _Track.Points.Add(new TrackPoint(_CurrentPosition, Convert.ToDouble(_Nmea.Data.Speed), targetInput));
+                    _Track.Points.Add(new TrackPoint(_CurrentPosition, Convert.ToDouble(_Nmea.Data.Speed, CultureInfo.InvariantCulture), targetInput));
 
                     //Feedback in case user wants
                     if (App.AlertOnLog)

@@ -19,6 +19,7 @@ using SelleTia;
 using SelleTia.Interpolation;
 using CaltaNo.Layers;
 using Log = Android.Util.Log;
+using System.Globalization;
 
 namespace CaltaNo
 {
@@ -324,7 +325,7 @@ namespace CaltaNo
 						Latitude = gpsData.Position.Latitude,
 						Longitude = gpsData.Position.Longitude,
 						Altitude = gpsData.Position.Altitude.ConvertTo(DistanceUnits.Meters),
-						Bearing = (float)Convert.ToDouble(gpsData.Course)
+						Bearing = (float)Convert.ToDouble(gpsData.Course, CultureInfo.InvariantCulture)
 					};
 					_SourceListener.OnLocationChanged(location);
 
@@ -334,7 +335,7 @@ namespace CaltaNo
 						CameraPosition c = _Map.CameraPosition;
 						// The position is read-only, so a new one takes the course. Throws if
 						// Course is not numeric; the catch below logs it and the update is skipped.
-						c = new CameraPosition(c.Target, c.Zoom, c.Tilt, float.Parse(gpsData.Course));
+						c = new CameraPosition(c.Target, c.Zoom, c.Tilt, float.Parse(gpsData.Course, CultureInfo.InvariantCulture));
 						CameraUpdate cu = CameraUpdateFactory.NewCameraPosition(c);
 						_Map.MoveCamera(cu);
 						if (!_StartUpCentre) {

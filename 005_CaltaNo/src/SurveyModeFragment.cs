@@ -8,6 +8,7 @@ using SelleTia.Interpolation;
 using SelleTia.Serialization;
 using Android.OS;
 using Android.App;
+using System.Globalization;
 
 namespace CaltaNo
 {
@@ -413,7 +414,7 @@ namespace CaltaNo
             if (_Track is not null && (_Track!.Points!.Count == 0 || (_Track!.Points!.Count > 0 && GeoUtils.GetDistance(_Track.Points!.Last().Position, _CurrentPosition) > this.MapMarkerOffset)))
             {              
                 _Map?.DrawMarker("Elevation" + _CurrentPosition.Altitude.ToString(), "", _CurrentPosition, 0.0f, Resource.Drawable.redCone);                
-                _Track!.Points!.Add(new TrackPoint(_CurrentPosition, Convert.ToDouble(_Nmea!.Data!.Speed), gradient));
+                _Track!.Points!.Add(new TrackPoint(_CurrentPosition, Convert.ToDouble(_Nmea!.Data!.Speed, CultureInfo.InvariantCulture), gradient));
                 if (App.AlertOnLog)
                     _MediaPlayer.Start(Resource.Raw.cow);
             }

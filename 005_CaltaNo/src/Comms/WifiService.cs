@@ -14,6 +14,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using System.Globalization;
 
 namespace CaltaNo.Comms
 {
@@ -197,9 +198,9 @@ namespace CaltaNo.Comms
             {
                 try
                 {
-                    _GpsData.Altitude = _PositionInfo.Elevation.ToString();
-                    _GpsData.Latitude = _PositionInfo.Latitude.ToString();
-                    _GpsData.Longitude = _PositionInfo.Longitude.ToString();
+                    _GpsData.Altitude = _PositionInfo.Elevation.ToString(CultureInfo.InvariantCulture);
+                    _GpsData.Latitude = _PositionInfo.Latitude.ToString(CultureInfo.InvariantCulture);
+                    _GpsData.Longitude = _PositionInfo.Longitude.ToString(CultureInfo.InvariantCulture);
                     _GpsData.FixDateTime = _PositionInfo.PositionDateTime;
                     //Method can be expanded to SBAS/float/etc later while supporting galileo/glonass  
                     _GpsData.GPSFix = _PositionInfo.Method == GnssMethod.StandAlone ||
@@ -210,7 +211,7 @@ namespace CaltaNo.Comms
                                       _PositionInfo.Method == GnssMethod.SBAS
                                       ? "true" : "false";
                     _GpsData.FixQuality = ((int)_PositionInfo.Method).ToString();
-                    _GpsData.HDOP = _PositionInfo.Hdop.ToString();
+                    _GpsData.HDOP = _PositionInfo.Hdop.ToString(CultureInfo.InvariantCulture);
                     _GpsData.Satellites = _PositionInfo.NumberOfSVs.ToString();
 
                     //This helps the silo.cs determine if this point is a new point.
@@ -232,11 +233,11 @@ namespace CaltaNo.Comms
                 try
                 {
                     var speed = Conversion.SpeedMpsToMph(_CogSogInfo.SOG);
-                    _GpsData.Speed = speed.ToString();
+                    _GpsData.Speed = speed.ToString(CultureInfo.InvariantCulture);
 
                     if (speed > .25)
                     {
-                        _GpsData.Course = GeoUtils.RadToDeg(_CogSogInfo.COG).ToString();
+                        _GpsData.Course = GeoUtils.RadToDeg(_CogSogInfo.COG).ToString(CultureInfo.InvariantCulture);
                     }
                 }
                 catch (Exception ex)

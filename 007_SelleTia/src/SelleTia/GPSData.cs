@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 
 
 namespace SelleTia
@@ -121,7 +122,7 @@ namespace SelleTia
         /// </summary>
         public string Latitude
         {
-            get { return _dLat.ToString("0.00000"); }
+            get { return _dLat.ToString("0.00000", CultureInfo.InvariantCulture); }
             set
             {
                 // The previous value is saved before it is overwritten, so a derived course can
@@ -164,7 +165,7 @@ namespace SelleTia
         /// </summary>
         public string Longitude
         {
-            get { return _dLon.ToString("0.00000"); }
+            get { return _dLon.ToString("0.00000", CultureInfo.InvariantCulture); }
             set
             {
                 _tmpPosition.Longitude = _dLon;
@@ -202,7 +203,7 @@ namespace SelleTia
         /// </summary>
         public string Speed
         {
-            get { return _dSpeed.ToString("0.00"); }
+            get { return _dSpeed.ToString("0.00", CultureInfo.InvariantCulture); }
             set
             {
                 // The derived course is only refreshed while the previous speed exceeds the
@@ -222,12 +223,12 @@ namespace SelleTia
         /// </summary>
         public string Course
         {
-            get { return _dCourse.ToString("0.00"); }
+            get { return _dCourse.ToString("0.00", CultureInfo.InvariantCulture); }
             set
             {
                 // A Course value that does not parse sets the course to -1, the "no course"
                 // marker.
-                if (double.TryParse(value, out _dCourse) == false)
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out _dCourse) == false)
                     _dCourse = -1;
             }
         }
@@ -254,7 +255,7 @@ namespace SelleTia
         /// </summary>
         public string EllipsoidHeight
         {
-            get { return _dEllipsoidHeight.ToString("0.00"); }
+            get { return _dEllipsoidHeight.ToString("0.00", CultureInfo.InvariantCulture); }
             // The altitude is first converted to default units, so this is not necessarily in
             // metres.
             set { _dEllipsoidHeight = (double)FormatAltitude(value); }
@@ -275,10 +276,10 @@ namespace SelleTia
         /// </summary>
         public string HDOP
         {
-            get { return _dHDOP.ToString(); }
+            get { return _dHDOP.ToString(CultureInfo.InvariantCulture); }
             set
             {
-                if (double.TryParse(value, out _dHDOP) == false)
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out _dHDOP) == false)
                     _dHDOP = -1;
             }
         }
@@ -288,10 +289,10 @@ namespace SelleTia
         /// </summary>
         public string VDOP
         {
-            get { return _dVDOP.ToString(); }
+            get { return _dVDOP.ToString(CultureInfo.InvariantCulture); }
             set
             {
-                if (double.TryParse(value, out _dVDOP) == false)
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out _dVDOP) == false)
                     _dVDOP = -1;
             }
         }
@@ -459,7 +460,7 @@ namespace SelleTia
                 {
                     return dCoordinates;
                 }
-                if (double.TryParse(sCoordinate, out dCoordinates) == false)
+                if (double.TryParse(sCoordinate, NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinates) == false)
                     return dCoordinates;
                 // NMEA uses (d)ddmm.mmmm. The integer part of the value divided by 100 is the
                 // degrees, and the remainder times 100 is the minutes.
@@ -471,7 +472,7 @@ namespace SelleTia
             else
             {
                 // In non-NMEA mode the input is taken as decimal degrees. A failed parse yields 0.
-                double.TryParse(sCoordinate, out dCoordinates);
+                double.TryParse(sCoordinate, NumberStyles.Float, CultureInfo.InvariantCulture, out dCoordinates);
             }
             return dCoordinates;
         }
@@ -480,7 +481,7 @@ namespace SelleTia
         {
             double dSpeed = 0;
 
-            if (double.TryParse(sSpeed, out dSpeed) == false)
+            if (double.TryParse(sSpeed, NumberStyles.Float, CultureInfo.InvariantCulture, out dSpeed) == false)
             {
                 return dSpeed;
             }
@@ -498,7 +499,7 @@ namespace SelleTia
             double dAlt = 0;
 
             // A value that does not parse gives 0, cast directly, without any unit conversion.
-            if (double.TryParse(sAltitude, out dAlt) == false)
+            if (double.TryParse(sAltitude, NumberStyles.Float, CultureInfo.InvariantCulture, out dAlt) == false)
                 return (Distance)dAlt;
 
             return new Distance(dAlt, DistanceUnits.Meter).Convert(Distance.DefaultUnits);

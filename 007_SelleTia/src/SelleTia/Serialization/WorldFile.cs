@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -65,12 +66,12 @@ namespace SelleTia.Serialization
                 {
                     // Six values, one per line, in the order Deserialize reads them back: pixel
                     // size X, rotation Y, rotation X, pixel size Y, X, Y.
-                    sw.WriteLine(PixelSizeX);
-                    sw.WriteLine(RotationY);
-                    sw.WriteLine(RotationX);
-                    sw.WriteLine(PixelSizeY);
-                    sw.WriteLine(X);
-                    sw.WriteLine(Y);
+                    sw.WriteLine(PixelSizeX.ToString(CultureInfo.InvariantCulture));
+                    sw.WriteLine(RotationY.ToString(CultureInfo.InvariantCulture));
+                    sw.WriteLine(RotationX.ToString(CultureInfo.InvariantCulture));
+                    sw.WriteLine(PixelSizeY.ToString(CultureInfo.InvariantCulture));
+                    sw.WriteLine(X.ToString(CultureInfo.InvariantCulture));
+                    sw.WriteLine(Y.ToString(CultureInfo.InvariantCulture));
                     sw.Close();
                 }//using
                 return true;
@@ -131,27 +132,27 @@ namespace SelleTia.Serialization
                             {
                                 // Parsed with the current culture, so a decimal separator that
                                 // differs from it fails the read or misreads the value.
-                                PixelSizeX = Convert.ToDouble(line);
+                                PixelSizeX = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                             }
                             else if (index == 2)
                             {
-                                RotationY = Convert.ToDouble(line);
+                                RotationY = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                             }
                             else if (index == 3)
                             {
-                                RotationX = Convert.ToDouble(line);
+                                RotationX = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                             }
                             else if (index == 4)
                             {
-                                PixelSizeY = Convert.ToDouble(line);
+                                PixelSizeY = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                             }
                             else if (index == 5)
                             {
-                                X = Convert.ToDouble(line);
+                                X = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                             }
                             else if (index == 6)
                             {
-                                Y = Convert.ToDouble(line);
+                                Y = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                             }
                         }
                         index++;

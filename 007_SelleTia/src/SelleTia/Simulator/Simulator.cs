@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Timers;
+using System.Globalization;
 
 namespace SelleTia.Simulator
 {
@@ -178,13 +179,13 @@ namespace SelleTia.Simulator
                     coordinates.Altitude = waypoint.Position.Altitude + new Distance(distance * waypoint.Gradient / 100, DistanceUnits.Feet);
                     GPSData gpsData = new GPSData(false)
                     {
-                        Latitude = coordinates.Latitude.ToString(),
-                        Longitude = coordinates.Longitude.ToString(),
-                        Altitude = Convert.ToString(coordinates.Altitude.ConvertTo(DistanceUnits.Meter)),
+                        Latitude = coordinates.Latitude.ToString(CultureInfo.InvariantCulture),
+                        Longitude = coordinates.Longitude.ToString(CultureInfo.InvariantCulture),
+                        Altitude = Convert.ToString(coordinates.Altitude.ConvertTo(DistanceUnits.Meter), CultureInfo.InvariantCulture),
                         FixDateTime = fixTimeStamp,
                         GPSFix = "true",
-                        Speed = waypoint.Speed.ToString(),
-                        Course = waypoint.Course.ToString(),
+                        Speed = waypoint.Speed.ToString(CultureInfo.InvariantCulture),
+                        Course = waypoint.Course.ToString(CultureInfo.InvariantCulture),
                         FixQuality = FIXQUALITY.RTK.ToString(),
                         Satellites = "5",
                         ReadFlag = false
