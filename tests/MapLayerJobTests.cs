@@ -56,11 +56,12 @@ namespace Tests
             File.WriteAllText(pgw, "0.0001\n0\n0\n-0.0001\n-98.526\n49.712\n");
             File.WriteAllText(log, "49.70024\t-98.5\t31.29693\n");
             File.WriteAllText(kml, "<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document></Document></kml>");
-            CultureInfo culture = CultureInfo.CurrentCulture;
+            // The app's threads take the default culture; the host's main thread outlives this
+            // test, so its own culture is left alone.
             string text;
             try
             {
-                CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+                CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
                 using (StartWms(dir, ""))
                 {
                     text = HostRun.Run("wait 3000\nshow\n" + AddLayer + "menu_image\npick " + pgw + " " + png + "\nclick btnAddLayer\nmenu menu_raw\npick " + log
@@ -69,7 +70,6 @@ namespace Tests
             }
             finally
             {
-                CultureInfo.CurrentCulture = culture;
                 CultureInfo.DefaultThreadCurrentCulture = null;
             }
             string[] shows = text.Split("> show\n");
