@@ -84,7 +84,7 @@ namespace Tests
         public void HeightCalibrationSavesTheReceiverHeightAboveTheImplementedDesign()
         {
             string text = HostRun.Run(SurveyAndGenerate() + Implement + "menu menu_calibration_height\n"
-                + Drive("calibrate", Beyond, 500) + "show\nclick btnSet\nmenu action_settings\nshow\n", _DataDir);
+                + Drive("calibrate", Beyond, 1000) + "show\nclick btnSet\nmenu action_settings\nshow\n", _DataDir);
 
             // Past its end the design is at its last point, 0.1 % up from 101.34 ft over 88 ft:
             // 101.428 ft, so the receiver reading 110 ft is 8.572 ft (102.863 in) high.
