@@ -35,9 +35,7 @@ namespace Tests
         public void NmeaSentencesGiveAFixWithTheAntennaHeightTakenOff()
         {
             // A device whose locale writes a decimal comma reads the sentences' decimal points.
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            InDecimalCommaLocale(() =>
             {
                 var nmea = new Nmea() { GpsAntennaHeight = new Distance(2, DistanceUnits.Meter) };
                 var fixes = new List<GPSData>();
@@ -56,11 +54,7 @@ namespace Tests
                 // Every fix is 98 m: the antenna height is taken off once, not once a sentence.
                 Assert.All(fixes, f => Assert.Equal(98, f.Position.Altitude.ConvertTo(DistanceUnits.Meter), 6));
                 Assert.Equal(100, nmea.Data.Position.Altitude.ConvertTo(DistanceUnits.Meter), 6);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]
@@ -234,9 +228,7 @@ namespace Tests
         public void Gis4AgSimulatorEmitsFixesAlongItsWaypoints()
         {
             // The fixes go through text with decimal points whatever the locale.
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            InDecimalCommaLocale(() =>
             {
                 var simulator = new Gis4AgSimulator(10);
                 foreach (Coordinates point in Track(100, 110))
@@ -259,11 +251,7 @@ namespace Tests
                 simulator.onGpsData += (s, e) => received.Signal();
                 simulator.Start();
                 Assert.True(received.Wait(5000));
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]
@@ -284,12 +272,24 @@ namespace Tests
 
             // A standard file, with decimal points, reads the same in a locale with a decimal comma.
             File.WriteAllText(path, "0.5\n0\n0\n-0.5\n100.5\n200\n");
+            InDecimalCommaLocale(() =>
+            {
+                Assert.True(read.Deserialize(path));
+                Assert.Equal(100.75, read.X);
+            });
+        }
+
+        /// <summary>
+        /// Runs the test code with the current culture that of a device whose locale writes a
+        /// decimal comma.
+        /// </summary>
+        private static void InDecimalCommaLocale(Action test)
+        {
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try
             {
-                Assert.True(read.Deserialize(path));
-                Assert.Equal(100.75, read.X);
+                test();
             }
             finally
             {

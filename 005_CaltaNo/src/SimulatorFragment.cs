@@ -232,7 +232,7 @@ namespace CaltaNo
                     return;
                 }
                 // The waypoint path is sampled at the typed interval in seconds before playback.
-                _Simulator.Output(Convert.ToDouble(this.txtGpsInterval.Text));
+                _Simulator.Output(interval);
             }
             else
             {
@@ -246,7 +246,7 @@ namespace CaltaNo
             // replaced one stop reaching listeners.
             _Simulator.onGpsData += onGpsData;
             // convert seconds to milliseconds
-            _Simulator.Interval = Convert.ToDouble(this.txtGpsInterval.Text) * 1000; 
+            _Simulator.Interval = interval * 1000; 
             _Simulator.Start();
             // send event
             OnDeviceStateChanged?.Invoke(sender, (DeviceState.Connected, _Simulator.GetType().Name));
