@@ -51,11 +51,12 @@ namespace Tests
         public void LayerFilesAndTheWmsServerReadAlikeUnderACommaDecimalLocale()
         {
             string dir = HostRun.NewDataDir();
-            string png = Path.Combine(dir, "img.png"), pgw = Path.Combine(dir, "img.pgw"), log = Path.Combine(dir, "log.xyz"), kml = Path.Combine(dir, "empty.kml");
+            string png = Path.Combine(dir, "img.png"), pgw = Path.Combine(dir, "img.pgw"), log = Path.Combine(dir, "log.xyz"), kml = Path.Combine(dir, "empty.kml"), xyzp = Path.Combine(dir, "cut.txt");
             File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 10, 0, 0, 0, 20 });
             File.WriteAllText(pgw, "0.0001\n0\n0\n-0.0001\n-98.526\n49.712\n");
             File.WriteAllText(log, "49.70024\t-98.5\t31.29693\n");
             File.WriteAllText(kml, "<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document></Document></kml>");
+            File.WriteAllText(xyzp, "49.7100 -98.5250 100.25 99\n49.7103 -98.5247 100.25 99\n");
             // The app's threads take the default culture; the host's main thread outlives this
             // test, so its own culture is left alone.
             string text;
@@ -65,7 +66,7 @@ namespace Tests
                 using (StartWms(dir, ""))
                 {
                     text = HostRun.Run("wait 3000\nshow\n" + AddLayer + "menu_image\npick " + pgw + " " + png + "\nclick btnAddLayer\nmenu menu_raw\npick " + log
-                        + "\nclick btnAddLayer\nmenu menu_kml\npick " + kml + "\nback\nshow\nclick btnManageLayers\nback", dir);
+                        + "\nclick btnAddLayer\nmenu menu_kml\npick " + kml + "\nback\nshow\n" + AddLayer + "menu_design_with_elevation\npick " + xyzp + "\nback\ndialog neutral\nshow", dir);
                 }
             }
             finally
@@ -77,6 +78,8 @@ namespace Tests
             Assert.Matches("map: TileOverlay WmsOfflineTileProvider, visible, tile 14/3708/5577: 512x512, \\d+ bytes", shows[1]);
             Assert.Contains("map: GroundOverlay bitmap 10x20 over LatLngBounds{southwest=lat/lng: (49.70995,-98.52595), northeast=lat/lng: (49.71195,-98.52494999999999)}, visible", shows[2]);
             Assert.Contains("map: Circle at lat/lng: (49.70024,-98.5), radius 0.3 m", shows[2]);
+            // The XYZP design frames the camera on its own points.
+            Assert.Contains("CameraPosition{target=lat/lng: (49.71015", shows[3]);
             // The empty KML layer fails to frame the camera once, but a later update passes it.
             Assert.DoesNotContain("Unable to Load Layer", text.Substring(text.LastIndexOf("> click btnManageLayers", System.StringComparison.Ordinal)));
         }
