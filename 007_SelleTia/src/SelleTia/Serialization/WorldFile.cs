@@ -130,8 +130,8 @@ namespace SelleTia.Serialization
                         {
                             if (index == 1)
                             {
-                                // Parsed with the current culture, so a decimal separator that
-                                // differs from it fails the read or misreads the value.
+                                // Parsed with a decimal point whatever the current culture, as
+                                // Serialize writes them.
                                 PixelSizeX = Convert.ToDouble(line, CultureInfo.InvariantCulture);
                             }
                             else if (index == 2)
