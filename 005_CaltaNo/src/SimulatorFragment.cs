@@ -217,12 +217,13 @@ namespace CaltaNo
                 foreach (var line in lines)
                 {
                     string[] strData = line.Split(',');
-                    if (strData.Length < 4 || !strData.Take(4).All(v => double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
+                    double[] values = new double[4];
+                    if (strData.Length < 4 || !Enumerable.Range(0, 4).All(i => double.TryParse(strData[i], NumberStyles.Float, CultureInfo.InvariantCulture, out values[i])))
                     {
                         _Notifier.MakeToast("Waypoint needs Latitude,Longitude,Elevation and Speed must be provided", ToastLength.Long, NotificationType.Warning);
                         return;
                     }
-                    _Simulator.AddWaypoint(new Coordinates(Convert.ToDouble(strData[0], CultureInfo.InvariantCulture), Convert.ToDouble(strData[1], CultureInfo.InvariantCulture), Convert.ToDouble(strData[2], CultureInfo.InvariantCulture)), Convert.ToDouble(strData[3], CultureInfo.InvariantCulture));
+                    _Simulator.AddWaypoint(new Coordinates(values[0], values[1], values[2]), values[3]);
                 }
                 // At least two waypoints are needed to form a path; on return the new,
                 // empty-handler simulator stays in place but is not started.
