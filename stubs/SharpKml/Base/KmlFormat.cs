@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the KML 2.2 names
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the KML 2.2 names
 // and text forms that Parser and Serializer share.
 using System;
 using System.Collections.Generic;

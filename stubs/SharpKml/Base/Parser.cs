@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: reads KML text
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: reads KML text
 // into the element tree.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: writes an element
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: writes an element
 // tree as KML 2.2 text.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: a geographic
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: a geographic
 // position as KML coordinates hold it.
 namespace SharpKml.Base
 {

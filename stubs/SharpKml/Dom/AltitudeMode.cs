@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the KML 2.2
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the KML 2.2
 // altitudeMode values.
 namespace SharpKml.Dom
 {

@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the base of
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the base of
 // Document and Folder.
 using System;
 using System.Collections.Generic;

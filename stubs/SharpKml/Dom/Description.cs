@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the
 // description element.
 namespace SharpKml.Dom
 {

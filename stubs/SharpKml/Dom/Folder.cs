@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the Folder
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the Folder
 // element.
 namespace SharpKml.Dom
 {

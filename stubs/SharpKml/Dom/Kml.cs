@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the kml root
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the kml root
 // element.
 namespace SharpKml.Dom
 {

@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the
 // MultiGeometry element.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the Placemark
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the Placemark
 // element.
 namespace SharpKml.Dom
 {

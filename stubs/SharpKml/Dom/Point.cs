@@ -1,4 +1,4 @@
-// Stand-in for the SharpKml library, written from its callers in 005_CaltaNo: the Point
+// Stand-in for the SharpKml library, written from its callers in CaltaNo: the Point
 // element.
 using SharpKml.Base;
 
