@@ -30,8 +30,7 @@ namespace DaPelsalixWifiCommLib2.Models
                 {
                     DateTime dateTime = new DateTime(1970, 01, 01);
                     dateTime = dateTime.AddDays(Data.PositionDate);
-                    DateTime uctCorrectedTime = dateTime.AddSeconds(Data.PositionTime * 0.0001);
-                    return uctCorrectedTime;
+                    return dateTime.AddSeconds(Data.PositionTime * 0.0001);
                 }
                 catch (Exception)
                 {
