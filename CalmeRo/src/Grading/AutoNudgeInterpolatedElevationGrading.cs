@@ -27,7 +27,7 @@ namespace CalmeRo.Grading
             {
                 // With a max cut of 0.1, a total cut of 0.25 and pass 2, 0.25 exceeds 0.2, so the
                 // target is the start minus 0.2.
-                if (totalCut.Absolute() <= MaxCut*(double)(currentPass))
+                if (totalCut.Absolute() <= MaxCut*currentPass)
                 {
                     CurrentTargetElevation = targetElevation;
                 }
