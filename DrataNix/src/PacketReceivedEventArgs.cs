@@ -8,9 +8,9 @@ namespace DrataNix
     {
         public readonly ReceivedPacket ReceivedPacket;
 
-        public PacketReceivedEventArgs(ReceivedPacket p)
+        public PacketReceivedEventArgs(ReceivedPacket receivedPacket)
         {
-            ReceivedPacket = p;
+            ReceivedPacket = receivedPacket;
         }
     }
 }
