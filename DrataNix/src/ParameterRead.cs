@@ -91,8 +91,8 @@ namespace DrataNix
 
         public void AddValue(ArraySegment<Byte> array)
         {
-            Byte value = (Byte)array.Count;
-            if (value != ValueLength) throw new InvalidOperationException("buffer incorrectly sized. Expected the bytes to have matching length");
+            Byte length = (Byte)array.Count;
+            if (length != ValueLength) throw new InvalidOperationException("buffer incorrectly sized. Expected the bytes to have matching length");
             // reset the previous data
             Value = new Byte[array.Count];
             Array.Copy(array.Array, array.Offset, Value, 0, array.Count);
