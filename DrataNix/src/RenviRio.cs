@@ -38,11 +38,11 @@ namespace DrataNix
             StringBuilder sb = new StringBuilder();
             if (DeviceName != null)
             {
-                foreach (Byte name in DeviceName)
+                foreach (Byte b in DeviceName)
                 {
-                    if (name <= 0x7F)
+                    if (b <= 0x7F)
                     {
-                        sb.Append((char)name);
+                        sb.Append((char)b);
                     }
                     else
                     {
