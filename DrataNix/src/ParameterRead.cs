@@ -51,8 +51,7 @@ namespace DrataNix
                     break;
                 }
                 ParameterReadResultFragment fragment = new ParameterReadResultFragment();
-                ushort id 		   = BitConverter.ToUInt16(data.Array, data.Offset + offset + 0);
-                fragment.ParameterId = id;
+                fragment.ParameterId = BitConverter.ToUInt16(data.Array, data.Offset + offset + 0);
                 fragment.ResultCode  = data.Array[data.Offset + offset + 2];
                 fragment.ValueLength = data.Array[data.Offset + offset + 3];
                 ArraySegment<byte> segment = new ArraySegment<byte>(data.Array, data.Offset + offset + 4, fragment.ValueLength.Value);

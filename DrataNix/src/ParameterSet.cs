@@ -27,8 +27,7 @@ namespace DrataNix
                     break;
                 }
                 ParameterSetResultFragment fragment = new ParameterSetResultFragment();
-                ushort id = BitConverter.ToUInt16(data.Array, data.Offset + offset + 0);
-                fragment.ParameterId = id;
+                fragment.ParameterId = BitConverter.ToUInt16(data.Array, data.Offset + offset + 0);
                 fragment.ResultCode = data.Array[data.Offset + offset + 2];
                 results.Add(fragment);
                 offset += 3;
