@@ -51,8 +51,7 @@ namespace DrataNix
                     break;
                 }
                 ParameterReadResultFragment fragment = new ParameterReadResultFragment();
-                ushort id 		   = BitConverter.ToUInt16(data.Array, data.Offset + offset + 0);
-                fragment.ParameterId = id;
+                fragment.ParameterId = BitConverter.ToUInt16(data.Array, data.Offset + offset + 0);
                 fragment.ResultCode  = data.Array[data.Offset + offset + 2];
                 fragment.ValueLength = data.Array[data.Offset + offset + 3];
                 ArraySegment<byte> segment = new ArraySegment<byte>(data.Array, data.Offset + offset + 4, fragment.ValueLength.Value);
@@ -91,8 +90,8 @@ namespace DrataNix
 
         public void AddValue(ArraySegment<Byte> array)
         {
-            Byte value = (Byte)array.Count;
-            if (value != ValueLength) throw new InvalidOperationException("buffer incorrectly sized. Expected the bytes to have matching length");
+            Byte length = (Byte)array.Count;
+            if (length != ValueLength) throw new InvalidOperationException("buffer incorrectly sized. Expected the bytes to have matching length");
             // reset the previous data
             Value = new Byte[array.Count];
             Array.Copy(array.Array, array.Offset, Value, 0, array.Count);
