@@ -8,8 +8,8 @@ namespace GradingAssistDemo.Mappers
         public static AutoPresetsTableParameters GetAutoPresetsTableMappings(IFormsDevice device)
         {
             // Id 2009 must match ParameterId.AutoPresetsTable.
-            AutoPresetsTableParameterDescriptor cogSogInfoDescriptor = new AutoPresetsTableParameterDescriptor(2009, "AutoPresetsTable");
-            return new AutoPresetsTableParameters(device, new AutoPresetsTableParameter(cogSogInfoDescriptor));
+            AutoPresetsTableParameterDescriptor autoPresetsTableDescriptor = new AutoPresetsTableParameterDescriptor(2009, "AutoPresetsTable");
+            return new AutoPresetsTableParameters(device, new AutoPresetsTableParameter(autoPresetsTableDescriptor));
         }
     }
 }
