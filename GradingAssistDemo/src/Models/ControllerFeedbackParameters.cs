@@ -40,16 +40,16 @@ namespace GradingAssistDemo.Models
         /// as numbers.
         /// </summary>
         public GraderControlAction ActionInProgress { get { return (GraderControlAction)((Convert.ToUInt32(_param.Value) & ActionInProgressMask)); } }
-        public bool GpsTimeoutError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> GpsTimeoutErrorOffset) & 0x1); } }
-        public bool ValveOutputError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> ValveOutputErrorOffset) & 0x1); } }
-        public bool ValveOverdriveError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> ValveOverdriveErrorOffset) & 0x1); } }
-        public bool InvalidGpsError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> InvalidGpsErrorOffset) & 0x1); } }
+        public bool GpsTimeoutError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> GpsTimeoutErrorOffset) & GpsTimeoutErrorMask); } }
+        public bool ValveOutputError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> ValveOutputErrorOffset) & ValveOutputErrorMask); } }
+        public bool ValveOverdriveError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> ValveOverdriveErrorOffset) & ValveOverdriveErrorMask); } }
+        public bool InvalidGpsError { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> InvalidGpsErrorOffset) & InvalidGpsErrorMask); } }
         /// <summary>
         /// Bit 31 is set in the 32-bit word, for example 0x80000000.
         /// </summary>
-        public bool GnssPositionIsSupported { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> GnssPositionSupportOffset) & 0x1); } }
-        public bool AltitudeDeltaIsSupported { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> AltitudeDeltaSupportOffset) & 0x1); } }
-        public bool CogSogIsSupported { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> CogSogSupportOffset) & 0x1); } }
+        public bool GnssPositionIsSupported { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> GnssPositionSupportOffset) & GnssPositionSupportMask); } }
+        public bool AltitudeDeltaIsSupported { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> AltitudeDeltaSupportOffset) & AltitudeDeltaSupportMask); } }
+        public bool CogSogIsSupported { get { return Convert.ToBoolean((Convert.ToUInt32(_param.Value) >> CogSogSupportOffset) & CogSogSupportMask); } }
         public string ControllerStatus
         {
             get
