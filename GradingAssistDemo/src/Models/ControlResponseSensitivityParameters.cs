@@ -27,10 +27,10 @@ namespace GradingAssistDemo.Models
                 byte valueNew;
                 // A byte is never negative, so only the upper clamp has any effect. Values 10-255
                 // are stored as 9.
-                if (value >= 0)
-                    valueNew = value <= 9 ? value : (byte)9;
+                if (value >= GradingImplementControlInfo.FirstCrsIndex)
+                    valueNew = value <= GradingImplementControlInfo.LastCrsIndex ? value : GradingImplementControlInfo.LastCrsIndex;
                 else
-                    valueNew = 0;
+                    valueNew = GradingImplementControlInfo.FirstCrsIndex;
 
                 // The value is stored locally first and then queued for sending to the controller.
                 _raiseGraderCrsParameter.SetValue(valueNew);
@@ -50,10 +50,10 @@ namespace GradingAssistDemo.Models
             set
             {
                 byte valueNew;
-                if (value >= 0)
-                    valueNew = value <= 9 ? value : (byte)9;
+                if (value >= GradingImplementControlInfo.FirstCrsIndex)
+                    valueNew = value <= GradingImplementControlInfo.LastCrsIndex ? value : GradingImplementControlInfo.LastCrsIndex;
                 else
-                    valueNew = 0;
+                    valueNew = GradingImplementControlInfo.FirstCrsIndex;
 
                 _lowerGraderCrsParameter.SetValue(valueNew);
                 FireParameterReadyToSendEvent((ParameterId)_lowerGraderCrsParameter.Descriptor.Id);
