@@ -7,8 +7,7 @@ namespace GradingAssistDemo.Mappers
     {
         public static AutoPresetsTableParameters GetAutoPresetsTableMappings(IFormsDevice device)
         {
-            // Id 2009 must match ParameterId.AutoPresetsTable.
-            AutoPresetsTableParameterDescriptor autoPresetsTableDescriptor = new AutoPresetsTableParameterDescriptor(2009, "AutoPresetsTable");
+            AutoPresetsTableParameterDescriptor autoPresetsTableDescriptor = new AutoPresetsTableParameterDescriptor((uint)ParameterId.AutoPresetsTable, "AutoPresetsTable");
             return new AutoPresetsTableParameters(device, new AutoPresetsTableParameter(autoPresetsTableDescriptor));
         }
     }

@@ -7,8 +7,7 @@ namespace GradingAssistDemo.Mappers
     {
         public static CogSogInfoParameters GetCogSogInfoMappings(IFormsDevice device)
         {
-            // Id 2008 must match ParameterId.CogSogInfo.
-            CogSogParameterDescriptor cogSogInfoDescriptor = new CogSogParameterDescriptor(2008, "COG/SOG Info");
+            CogSogParameterDescriptor cogSogInfoDescriptor = new CogSogParameterDescriptor((uint)ParameterId.CogSogInfo, "COG/SOG Info");
             return new CogSogInfoParameters(device, new CogSogParameter(cogSogInfoDescriptor));
         }
     }
