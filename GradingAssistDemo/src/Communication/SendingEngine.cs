@@ -24,7 +24,7 @@ namespace GradingAssistDemo.Communication
             _readFormatter = new ParameterReadFormatter();
             _Logger = logger;
             // The read formatter is reused for every poll and reinitialized each time.
-            _readFormatter.CreatePacket((byte)0);
+            _readFormatter.CreatePacket(0);
             _deviceConnection = deviceConnection;
             _parameterContainers = parameterContainers;
             // Subscribes before polling starts, so no send request raised during setup is lost.

@@ -22,7 +22,7 @@ namespace GradingAssistDemo.Models
             }
             set
             {
-                _parameter.SetValue((decimal)((byte)value));
+                _parameter.SetValue((byte)value);
                 // Every set raises a send request, even when the action has not changed.
                 FireParameterReadyToSendEvent((ParameterId)_parameter.Descriptor.Id);
             }

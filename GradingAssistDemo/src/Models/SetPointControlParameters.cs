@@ -16,7 +16,7 @@ namespace GradingAssistDemo.Models
             {
                 // The value is scaled by 1000 and truncated toward zero, so 1.2345 becomes 1234.
                 // Any value whose scaled result falls outside the int range does not fit.
-                _parameter.SetValue((decimal)(int)(value * 1000));
+                _parameter.SetValue((int)(value * 1000));
                 FireParameterReadyToSendEvent((ParameterId)_parameter.Descriptor.Id);
             }
         }
