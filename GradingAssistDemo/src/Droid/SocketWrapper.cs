@@ -92,8 +92,7 @@ namespace GradingAssistDemo.Droid
         {
             try
             {
-                var bytesReceived = _socket.Receive(buffer, size, 0);
-                return bytesReceived;
+                return _socket.Receive(buffer, size, 0);
             }
             catch (SocketException e)
             {
@@ -107,8 +106,7 @@ namespace GradingAssistDemo.Droid
         {
             try
             {
-                var bytesSent = _socket.Send(buffer, size, 0);
-                return bytesSent;
+                return _socket.Send(buffer, size, 0);
             }
             catch (SocketException e)
             {
