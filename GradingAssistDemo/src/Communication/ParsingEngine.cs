@@ -11,12 +11,12 @@ namespace GradingAssistDemo.Communication
     public class ParsingEngine
     {
         private readonly IDeviceConnection _deviceConnection;
-        private readonly IList<IParameterContainer> _parameters;
+        private readonly IList<IParameterContainer> _parameterContainers;
 
-        public ParsingEngine(IDeviceConnection deviceConnection, IList<IParameterContainer> parameters)
+        public ParsingEngine(IDeviceConnection deviceConnection, IList<IParameterContainer> parameterContainers)
         {
             _deviceConnection = deviceConnection;
-            _parameters = parameters;
+            _parameterContainers = parameterContainers;
             // The subscription is never removed, so the engine lives as long as the connection
             // does.
             _deviceConnection.PacketReceived += OnPacketReceived;
@@ -35,7 +35,7 @@ namespace GradingAssistDemo.Communication
                 foreach (var fragment in parameters)
                 {
                     //Update received parameters based on the results the device returned and not what we asked for.
-                    var parameter = _parameters.SelectMany(x => x.Parameters)
+                    var parameter = _parameterContainers.SelectMany(x => x.Parameters)
                                                .FirstOrDefault(y => y.Descriptor.Id == fragment.ParameterId);
 
                     // Reads are skipped while a set is unacknowledged, so a poll result that is
@@ -51,7 +51,7 @@ namespace GradingAssistDemo.Communication
                 index = 0;
                 foreach (var fragment in ParameterSetParser.GetParameterResults(args.ReceivedPacket.Packet, ref index))
                 {
-                    var parameter = _parameters.SelectMany(x => x.Parameters)
+                    var parameter = _parameterContainers.SelectMany(x => x.Parameters)
                                                .FirstOrDefault(y => y.Descriptor.Id == fragment.ParameterId);
                     if (parameter != null)
                     {
