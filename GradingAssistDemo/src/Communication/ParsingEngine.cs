@@ -28,11 +28,11 @@ namespace GradingAssistDemo.Communication
 
             // Fragments are parsed before the packet type is checked. Packets of any other type
             // are parsed and then ignored.
-            IList<ParameterReadResultFragment> parameters = ParameterReadParser.GetParameterResults(args.ReceivedPacket.Packet, ref index);
+            IList<ParameterReadResultFragment> fragments = ParameterReadParser.GetParameterResults(args.ReceivedPacket.Packet, ref index);
 
             if (args.ReceivedPacket.Packet.Type == PacketType.ParameterReadResponse)
             {
-                foreach (var fragment in parameters)
+                foreach (var fragment in fragments)
                 {
                     //Update received parameters based on the results the device returned and not what we asked for.
                     var parameter = _parameterContainers.SelectMany(x => x.Parameters)
