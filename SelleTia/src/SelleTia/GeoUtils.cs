@@ -24,8 +24,8 @@ namespace SelleTia
 
         public static double RadToDeg(double angle)
         {
-            // The constant is 180/π, so 1 radian is about 57.2958 degrees.
-            return angle * 57.29577951308232;
+            // The factor is 180/π, so 1 radian is about 57.2958 degrees.
+            return angle * (180.0 / Math.PI);
         }
 
         public static Distance GetDistance(Coordinates position1, Coordinates position2)
@@ -79,7 +79,7 @@ namespace SelleTia
             // Wraps the longitude into [-π, π). The added 3π keeps the operand positive, because %
             // keeps the sign of the left side in C#. For example, lon2 = 3.3 rad becomes about
             // -2.98 rad.
-            lon2 = (lon2 + 9.42477796076938) % 6.283185307179586 - 3.141592653589793;
+            lon2 = (lon2 + 3 * Math.PI) % (2 * Math.PI) - Math.PI;
             return new Coordinates(GeoUtils.RadToDeg(lat2), GeoUtils.RadToDeg(lon2), startPoint.Projection);
         }
 
