@@ -87,7 +87,7 @@ namespace SelleTia
         protected static PointD[] GetTrackProfile(List<Coordinates> track)
         {
             PointD[] profile = new PointD[track.Count];
-            Distance dTotalDistance = (Distance)0.0;
+            Distance dTotalDistance = 0.0;
             for (int i = 0; i < track.Count; i++)
             {
                 if (i > 0)

@@ -498,9 +498,9 @@ namespace SelleTia
         {
             double dAlt = 0;
 
-            // A value that does not parse gives 0, cast directly, without any unit conversion.
+            // A value that does not parse gives 0, converted directly, without any unit conversion.
             if (double.TryParse(sAltitude, NumberStyles.Float, CultureInfo.InvariantCulture, out dAlt) == false)
-                return (Distance)dAlt;
+                return dAlt;
 
             return new Distance(dAlt, DistanceUnits.Meter).Convert(Distance.DefaultUnits);
         }

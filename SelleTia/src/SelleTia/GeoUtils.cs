@@ -299,7 +299,7 @@ namespace SelleTia
             for (int i = 0; i < points.Count; i++)
             {
                 if (i == 0)
-                    distances[i] = (Distance)0.0;
+                    distances[i] = 0.0;
                 else
                     distances[i] = distances[i - 1] + GetDistance(points[i - 1], points[i]);
             }

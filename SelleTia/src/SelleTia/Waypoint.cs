@@ -11,7 +11,7 @@ namespace SelleTia
             Position = position;
             Speed = speed;
             Course = -1;
-            Distance = (Distance)0.0;
+            Distance = 0.0;
         }
 
         /// <summary>

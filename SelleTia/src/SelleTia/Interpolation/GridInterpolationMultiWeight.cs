@@ -283,7 +283,7 @@ namespace SelleTia.Interpolation
         public Distance GetValue(Coordinates point)
         {
             // Only the altitude is returned; the other value sets are computed and discarded.
-            return (Distance)GetIdwElevation(point, NeighbourCount, NeighbourDistance, Power).First();
+            return GetIdwElevation(point, NeighbourCount, NeighbourDistance, Power).First();
         }
 
         public Distance[] GetValues(Coordinates point)

@@ -260,7 +260,7 @@ namespace SelleTia.Interpolation
         public Distance GetValue(Coordinates point)
         {
             // Passes -1 through as a Distance when no estimate can be made.
-            return (Distance)GetIdwElevation(point, NeighbourCount, NeighbourDistance, Power);
+            return GetIdwElevation(point, NeighbourCount, NeighbourDistance, Power);
         }
 
         public Distance[] GetValues(Coordinates point)
