@@ -121,9 +121,8 @@ namespace SelleTia
                                 PointD[] tmpBestFit = bestFit.ToArray();
 
                                 var mingradient = MinGradient / 100d;
-                                var ptAccIntercept = accIntercept;
 
-                                var foundFit = OptimizeSlope(minDepthProfile.Take(len - pass).ToArray(), maxDepthProfile.Take(len - pass).ToArray(), ref tmpBestFit, ref mingradient, ptAccIntercept);
+                                var foundFit = OptimizeSlope(minDepthProfile.Take(len - pass).ToArray(), maxDepthProfile.Take(len - pass).ToArray(), ref tmpBestFit, ref mingradient, accIntercept);
 
                                 if (foundFit)
                                 {

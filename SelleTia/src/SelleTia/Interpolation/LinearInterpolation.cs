@@ -76,8 +76,7 @@ namespace SelleTia.Interpolation
 
         public Distance[] GetValues(Coordinates point)
         {
-            Distance e = GetValue(point);
-            return new Distance[] { e };
+            return new Distance[] { GetValue(point) };
         }
     }
 }

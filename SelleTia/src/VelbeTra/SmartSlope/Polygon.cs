@@ -68,8 +68,7 @@ namespace VelbeTra.SmartSlope
             double b = PointD.Length(p2, p3);
             double c = PointD.Length(p3, p1);
             var s = (a + b + c) / 2.0;
-            var area = Math.Sqrt(s * (s - a) * (s - b) * (s - c));
-            return area;
+            return Math.Sqrt(s * (s - a) * (s - b) * (s - c));
         }
 
         /// <summary>
