@@ -72,7 +72,7 @@ namespace VelbeTra
             {
                 return null;
             }
-            double totalbl = 0.0;
+            double cut = 0.0;
 
             for (int i = 1; i < TerrainProfile?.Count(); i++)
             {
@@ -97,10 +97,10 @@ namespace VelbeTra
                     // The order runs terrain start, terrain end, proposed end, proposed start, so
                     // edges 0-1 and 2-3 cross wherever the lines cross.
                     var polygons = SmartSlope.Polygon.Create(new[] { TerrainProfile[i - 1], TerrainProfile[i], inPt2, inPt1 });
-                    totalbl += GetPolygonsVolumeBelowTerrain(polygons, new Segment(TerrainProfile[i - 1], TerrainProfile[i]), implementWidth);
+                    cut += GetPolygonsVolumeBelowTerrain(polygons, new Segment(TerrainProfile[i - 1], TerrainProfile[i]), implementWidth);
                 }
             }
-            return totalbl;
+            return cut;
         }
     }
 }
