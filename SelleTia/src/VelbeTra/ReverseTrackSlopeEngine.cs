@@ -86,9 +86,9 @@ namespace VelbeTra
                 // proposed line at both terrain X values.
                 var ptOut1 = ProposedProfile.Where(p => p.X <= TerrainProfile[i - 1].X).LastOrDefault();
                 var ptOut2 = ProposedProfile.Where(p => p.X >= TerrainProfile[i].X).FirstOrDefault();
-                var liness = new Segment(ptOut1, ptOut2);
-                var inPt1 = liness.FindPointAt(TerrainProfile[i - 1].X);
-                var inPt2 = liness.FindPointAt(TerrainProfile[i].X);
+                var proposedLine = new Segment(ptOut1, ptOut2);
+                var inPt1 = proposedLine.FindPointAt(TerrainProfile[i - 1].X);
+                var inPt2 = proposedLine.FindPointAt(TerrainProfile[i].X);
 
                 // Only spans where the terrain is above the proposed line at either end hold soil
                 // to dig.
