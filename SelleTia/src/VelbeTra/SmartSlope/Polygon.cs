@@ -129,20 +129,20 @@ namespace VelbeTra.SmartSlope
             {
                 throw new ArgumentOutOfRangeException("ValidatePoints", "Minimum of Four points are required");
             }
-            if (PointD.LineSegementsIntersect(points[0], points[1], points[2], points[3], out PointD pt3))
+            if (PointD.LineSegementsIntersect(points[0], points[1], points[2], points[3], out PointD crossing))
             {
-                var distinctPoints = GetDistinctTrianglePoints(points[0], points[1], points[2], points[3], pt3);
+                var distinctPoints = GetDistinctTrianglePoints(points[0], points[1], points[2], points[3], crossing);
 
                 // Five distinct points means the crossing lies inside both edges, which gives two
                 // triangles meeting at it. Any count other than 5 or 3 returns an empty array.
                 if (distinctPoints.Count == 5)
                 {
                     var polygon = new Polygon();
-                    polygon.CreateTriangle(new[] { points[0], points[3], pt3 });
+                    polygon.CreateTriangle(new[] { points[0], points[3], crossing });
                     polygons.Add(polygon);
 
                     polygon = new Polygon();
-                    polygon.CreateTriangle(new[] { points[1], points[2], pt3 });
+                    polygon.CreateTriangle(new[] { points[1], points[2], crossing });
                     polygons.Add(polygon);
                 }
                 else if(distinctPoints.Count == 3)
