@@ -218,11 +218,11 @@ namespace SelleTia.Interpolation
         private double GetCellElevation(Coordinates point)
         {
             double distanceFromWest = (double)GeoUtils.GetDistance(point, new Coordinates(point.Latitude, _GridExtents.BottomLeft.Longitude));
-            double distanceFromNorth = (double)GeoUtils.GetDistance(point, new Coordinates(_GridExtents.BottomLeft.Latitude, point.Longitude));
+            double distanceFromSouth = (double)GeoUtils.GetDistance(point, new Coordinates(_GridExtents.BottomLeft.Latitude, point.Longitude));
             // Rounding to the nearest index can land one past the last row or column at the far
             // edge.
             int x = (int)Math.Round((distanceFromWest / CellSize));
-            int y = (int)Math.Round((distanceFromNorth / CellSize));
+            int y = (int)Math.Round((distanceFromSouth / CellSize));
             return _GridMatrix[y, x];
         }
 
