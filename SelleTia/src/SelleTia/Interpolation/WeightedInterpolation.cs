@@ -170,7 +170,7 @@ namespace SelleTia.Interpolation
                 // returns.
                 int width = (int)Math.Round(((double)_GridExtents.Width / CellSize));
                 int height = (int)Math.Round(((double)_GridExtents.Height / CellSize));
-                double restHeading = GeoUtils.GetHeading(_GridExtents.BottomLeft, _GridExtents.BottomRight);
+                double eastHeading = GeoUtils.GetHeading(_GridExtents.BottomLeft, _GridExtents.BottomRight);
                 double northHeading = GeoUtils.GetHeading(_GridExtents.BottomLeft, _GridExtents.TopLeft);
                 _GridMatrix = new double[height, width];
                 double currentLat = 0;
@@ -193,11 +193,11 @@ namespace SelleTia.Interpolation
                     {
                         if (w == 0)
                         {
-                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert(w + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), restHeading);
+                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert(w + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), eastHeading);
                         }
                         else
                         {
-                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert((w * CellSize) + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), restHeading);
+                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert((w * CellSize) + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), eastHeading);
                         }
                         currentLon = tempPoint.Longitude;
                         currentCoordinates.Latitude = currentLat;
