@@ -163,8 +163,8 @@ namespace SelleTia.Simulator
                 double speedInFps = Conversion.SpeedMphToFps(waypoint.Speed);
                 // Number of fixes for this leg: travel time in seconds times fixes per second.
                 // Example: 1000 ft at 10 fps with frequency 2 gives 200 fixes, one every 5 ft.
-                double timeDuration = distanceInFt / speedInFps * frequency;
-                double intervalInFt = distanceInFt / timeDuration;
+                double fixCount = distanceInFt / speedInFps * frequency;
+                double intervalInFt = distanceInFt / fixCount;
                 // Timestamps restart at the current time for every waypoint, so fixes of
                 // consecutive legs overlap in time rather than continue on.
                 DateTime fixTimeStamp = DateTime.Now;
