@@ -26,22 +26,22 @@ namespace SelleTia.Simulator
             var gpsLines = gpsText.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var line in gpsLines)
             {
-                var gpsData = line.Split(',');
+                var fields = line.Split(',');
                 // Shorter lines are ignored rather than failing on a missing field.
-                if (gpsData.Length >= 10)
+                if (fields.Length >= 10)
                 {
-                    if (gpsData[0] == "$GPGGA" || gpsData[0] == "$GNGGA")
+                    if (fields[0] == "$GPGGA" || fields[0] == "$GNGGA")
                     {
                         GPSData data = new GPSData(true)
                         {
-                            FixTime = gpsData[1],
-                            Latitude = gpsData[2],
-                            LatitudeHemisphere = gpsData[3],
-                            Longitude = gpsData[4],
-                            LongitudeHemisphere = gpsData[5],
-                            FixQuality = fixQuality = gpsData[6],
-                            Satellites = gpsData[7],
-                            Altitude = altitude=gpsData[9],
+                            FixTime = fields[1],
+                            Latitude = fields[2],
+                            LatitudeHemisphere = fields[3],
+                            Longitude = fields[4],
+                            LongitudeHemisphere = fields[5],
+                            FixQuality = fixQuality = fields[6],
+                            Satellites = fields[7],
+                            Altitude = altitude=fields[9],
                             ReadFlag = false,
                             EntryDateTime = DateTime.Now
                         };
@@ -55,21 +55,21 @@ namespace SelleTia.Simulator
                     }
                 }
 
-                if (gpsData.Length >= 10)
+                if (fields.Length >= 10)
                 {
-                    if (gpsData[0] == "$GPRMC" || gpsData[0] == "$GNRMC")
+                    if (fields[0] == "$GPRMC" || fields[0] == "$GNRMC")
                     {
                         GPSData data = new GPSData(true)
                         {
-                            FixTime = gpsData[1],
-                            GPSFix = gpsData[2],
-                            Latitude = gpsData[3],
-                            LatitudeHemisphere = gpsData[4],
-                            Longitude = gpsData[5],
-                            LongitudeHemisphere = gpsData[6],
-                            Speed = gpsData[7],
-                            Course = gpsData[8],
-                            FixDate = gpsData[9],
+                            FixTime = fields[1],
+                            GPSFix = fields[2],
+                            Latitude = fields[3],
+                            LatitudeHemisphere = fields[4],
+                            Longitude = fields[5],
+                            LongitudeHemisphere = fields[6],
+                            Speed = fields[7],
+                            Course = fields[8],
+                            FixDate = fields[9],
                             ReadFlag = false,
                             FixQuality = fixQuality,
                             Altitude = altitude,
