@@ -220,7 +220,7 @@ namespace SelleTia
                                 currentSegment.Points.RemoveRange(currentSegment.Points.Count - len1, len1);
                                 currentSegment.Points.Add(intersectionP);
 
-                                var i2 = 0;
+                                var insertIndex = 0;
 
                                 foreach (var point in tempPoint)
                                 {
@@ -229,7 +229,7 @@ namespace SelleTia
                                     // which is in percent; e.g. 10 ft before a start at 100 ft
                                     // with gradient 1 gives 99.9 ft.
                                     newPoint.Y = nextSegment.Points.First().Y - (nextSegment.Points.First().X - newPoint.X) * nextSegment.Gradient / 100;
-                                    nextSegment.Points.Insert(i2++, newPoint);
+                                    nextSegment.Points.Insert(insertIndex++, newPoint);
                                 }
                             }
                             else if (currentSegment.Points.Last().X <= intersectionP.X && nextSegment.Points.First().X >= intersectionP.X)
