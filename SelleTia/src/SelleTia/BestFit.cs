@@ -216,13 +216,13 @@ namespace SelleTia
                                     throw new ApplicationException("No Solution");
                                 }
                                 len1 = currentSegment.Points.Count - len1;
-                                var tempPoint = currentSegment.Points.Skip(currentSegment.Points.Count - len1).ToList();
+                                var movedPoints = currentSegment.Points.Skip(currentSegment.Points.Count - len1).ToList();
                                 currentSegment.Points.RemoveRange(currentSegment.Points.Count - len1, len1);
                                 currentSegment.Points.Add(intersectionP);
 
                                 var insertIndex = 0;
 
-                                foreach (var point in tempPoint)
+                                foreach (var point in movedPoints)
                                 {
                                     var newPoint = point;
                                     // Re-heights a moved point along the next segment's gradient,
@@ -244,10 +244,10 @@ namespace SelleTia
                                         break;
                                     len1++;
                                 }
-                                var tempPoint = nextSegment.Points.Take(len1).ToList();
+                                var movedPoints = nextSegment.Points.Take(len1).ToList();
                                 nextSegment.Points.RemoveRange(0, len1);
 
-                                foreach (var point in tempPoint)
+                                foreach (var point in movedPoints)
                                 {
                                     var newPoint = point;
                                     newPoint.Y = currentSegment.Points.Last().Y + (newPoint.X - currentSegment.Points.Last().X) * currentSegment.Gradient / 100;
