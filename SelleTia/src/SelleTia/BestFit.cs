@@ -297,15 +297,15 @@ namespace SelleTia
         bool IsCloseFit(PointD[] ptTarget, PointD[] ptBestFit, double tolerancePercent, out double score)
         {
             var sts = false;
-            double battingAverage = 0;
+            double totalGap = 0;
             // A single-point window gives a zero span, making score divide by zero.
             var length = ptTarget.Last().X - ptTarget.First().X;
 
             for (int i = 0; i < ptTarget.Length; i++)
             {
-                battingAverage += Math.Abs(ptTarget[i].Y - ptBestFit[i].Y);
+                totalGap += Math.Abs(ptTarget[i].Y - ptBestFit[i].Y);
             }
-            if (battingAverage > (length * tolerancePercent / 100))
+            if (totalGap > (length * tolerancePercent / 100))
             {
                 sts = false;
             }
@@ -313,7 +313,7 @@ namespace SelleTia
             {
                 sts = true;
             }
-            score = battingAverage / length;
+            score = totalGap / length;
             return sts;
         }
 
