@@ -53,14 +53,14 @@ namespace KDTreeDLL
         /// </summary>
         public static HRect infiniteHRect(int d)
         {
-            var r = new HPoint(d);
-            var r2 = new HPoint(d);
+            var vmin = new HPoint(d);
+            var vmax = new HPoint(d);
             for (int i = 0; i < d; ++i)
             {
-                r.coord[i] = double.NegativeInfinity;
-                r2.coord[i] = double.PositiveInfinity;
+                vmin.coord[i] = double.NegativeInfinity;
+                vmax.coord[i] = double.PositiveInfinity;
             }
-            return new HRect(r, r2);
+            return new HRect(vmin, vmax);
         }
 
         protected HRect intersection(HRect r)
