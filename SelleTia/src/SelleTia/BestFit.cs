@@ -121,9 +121,8 @@ namespace SelleTia
                                 PointD[] tmpBestFit = bestFit.ToArray();
 
                                 var mingradient = MinGradient / 100d;
-                                var ptAccIntercept = accIntercept;
 
-                                var foundFit = OptimizeSlope(minDepthProfile.Take(len - pass).ToArray(), maxDepthProfile.Take(len - pass).ToArray(), ref tmpBestFit, ref mingradient, ptAccIntercept);
+                                var foundFit = OptimizeSlope(minDepthProfile.Take(len - pass).ToArray(), maxDepthProfile.Take(len - pass).ToArray(), ref tmpBestFit, ref mingradient, accIntercept);
 
                                 if (foundFit)
                                 {
@@ -217,20 +216,20 @@ namespace SelleTia
                                     throw new ApplicationException("No Solution");
                                 }
                                 len1 = currentSegment.Points.Count - len1;
-                                var tempPoint = currentSegment.Points.Skip(currentSegment.Points.Count - len1).ToList();
+                                var movedPoints = currentSegment.Points.Skip(currentSegment.Points.Count - len1).ToList();
                                 currentSegment.Points.RemoveRange(currentSegment.Points.Count - len1, len1);
                                 currentSegment.Points.Add(intersectionP);
 
-                                var i2 = 0;
+                                var insertIndex = 0;
 
-                                foreach (var point in tempPoint)
+                                foreach (var point in movedPoints)
                                 {
                                     var newPoint = point;
                                     // Re-heights a moved point along the next segment's gradient,
                                     // which is in percent; e.g. 10 ft before a start at 100 ft
                                     // with gradient 1 gives 99.9 ft.
                                     newPoint.Y = nextSegment.Points.First().Y - (nextSegment.Points.First().X - newPoint.X) * nextSegment.Gradient / 100;
-                                    nextSegment.Points.Insert(i2++, newPoint);
+                                    nextSegment.Points.Insert(insertIndex++, newPoint);
                                 }
                             }
                             else if (currentSegment.Points.Last().X <= intersectionP.X && nextSegment.Points.First().X >= intersectionP.X)
@@ -245,10 +244,10 @@ namespace SelleTia
                                         break;
                                     len1++;
                                 }
-                                var tempPoint = nextSegment.Points.Take(len1).ToList();
+                                var movedPoints = nextSegment.Points.Take(len1).ToList();
                                 nextSegment.Points.RemoveRange(0, len1);
 
-                                foreach (var point in tempPoint)
+                                foreach (var point in movedPoints)
                                 {
                                     var newPoint = point;
                                     newPoint.Y = currentSegment.Points.Last().Y + (newPoint.X - currentSegment.Points.Last().X) * currentSegment.Gradient / 100;
@@ -298,15 +297,15 @@ namespace SelleTia
         bool IsCloseFit(PointD[] ptTarget, PointD[] ptBestFit, double tolerancePercent, out double score)
         {
             var sts = false;
-            double battingAverage = 0;
+            double totalGap = 0;
             // A single-point window gives a zero span, making score divide by zero.
             var length = ptTarget.Last().X - ptTarget.First().X;
 
             for (int i = 0; i < ptTarget.Length; i++)
             {
-                battingAverage += Math.Abs(ptTarget[i].Y - ptBestFit[i].Y);
+                totalGap += Math.Abs(ptTarget[i].Y - ptBestFit[i].Y);
             }
-            if (battingAverage > (length * tolerancePercent / 100))
+            if (totalGap > (length * tolerancePercent / 100))
             {
                 sts = false;
             }
@@ -314,7 +313,7 @@ namespace SelleTia
             {
                 sts = true;
             }
-            score = battingAverage / length;
+            score = totalGap / length;
             return sts;
         }
 

@@ -72,7 +72,7 @@ namespace VelbeTra
             {
                 return null;
             }
-            double totalbl = 0.0;
+            double cut = 0.0;
 
             for (int i = 1; i < TerrainProfile?.Count(); i++)
             {
@@ -86,9 +86,9 @@ namespace VelbeTra
                 // proposed line at both terrain X values.
                 var ptOut1 = ProposedProfile.Where(p => p.X <= TerrainProfile[i - 1].X).LastOrDefault();
                 var ptOut2 = ProposedProfile.Where(p => p.X >= TerrainProfile[i].X).FirstOrDefault();
-                var liness = new Segment(ptOut1, ptOut2);
-                var inPt1 = liness.FindPointAt(TerrainProfile[i - 1].X);
-                var inPt2 = liness.FindPointAt(TerrainProfile[i].X);
+                var proposedLine = new Segment(ptOut1, ptOut2);
+                var inPt1 = proposedLine.FindPointAt(TerrainProfile[i - 1].X);
+                var inPt2 = proposedLine.FindPointAt(TerrainProfile[i].X);
 
                 // Only spans where the terrain is above the proposed line at either end hold soil
                 // to dig.
@@ -97,10 +97,10 @@ namespace VelbeTra
                     // The order runs terrain start, terrain end, proposed end, proposed start, so
                     // edges 0-1 and 2-3 cross wherever the lines cross.
                     var polygons = SmartSlope.Polygon.Create(new[] { TerrainProfile[i - 1], TerrainProfile[i], inPt2, inPt1 });
-                    totalbl += GetPolygonsVolumeBelowTerrain(polygons, new Segment(TerrainProfile[i - 1], TerrainProfile[i]), implementWidth);
+                    cut += GetPolygonsVolumeBelowTerrain(polygons, new Segment(TerrainProfile[i - 1], TerrainProfile[i]), implementWidth);
                 }
             }
-            return totalbl;
+            return cut;
         }
     }
 }

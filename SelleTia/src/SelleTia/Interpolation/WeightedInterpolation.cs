@@ -170,7 +170,7 @@ namespace SelleTia.Interpolation
                 // returns.
                 int width = (int)Math.Round(((double)_GridExtents.Width / CellSize));
                 int height = (int)Math.Round(((double)_GridExtents.Height / CellSize));
-                double restHeading = GeoUtils.GetHeading(_GridExtents.BottomLeft, _GridExtents.BottomRight);
+                double eastHeading = GeoUtils.GetHeading(_GridExtents.BottomLeft, _GridExtents.BottomRight);
                 double northHeading = GeoUtils.GetHeading(_GridExtents.BottomLeft, _GridExtents.TopLeft);
                 _GridMatrix = new double[height, width];
                 double currentLat = 0;
@@ -193,11 +193,11 @@ namespace SelleTia.Interpolation
                     {
                         if (w == 0)
                         {
-                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert(w + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), restHeading);
+                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert(w + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), eastHeading);
                         }
                         else
                         {
-                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert((w * CellSize) + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), restHeading);
+                            tempPoint = GeoUtils.GetDestination(_GridExtents.BottomLeft, Distance.Convert((w * CellSize) + (CellSize / 2), Distance.DefaultUnits, DistanceUnits.Kilometer), eastHeading);
                         }
                         currentLon = tempPoint.Longitude;
                         currentCoordinates.Latitude = currentLat;
@@ -218,11 +218,11 @@ namespace SelleTia.Interpolation
         private double GetCellElevation(Coordinates point)
         {
             double distanceFromWest = (double)GeoUtils.GetDistance(point, new Coordinates(point.Latitude, _GridExtents.BottomLeft.Longitude));
-            double distanceFromNorth = (double)GeoUtils.GetDistance(point, new Coordinates(_GridExtents.BottomLeft.Latitude, point.Longitude));
+            double distanceFromSouth = (double)GeoUtils.GetDistance(point, new Coordinates(_GridExtents.BottomLeft.Latitude, point.Longitude));
             // Rounding to the nearest index can land one past the last row or column at the far
             // edge.
             int x = (int)Math.Round((distanceFromWest / CellSize));
-            int y = (int)Math.Round((distanceFromNorth / CellSize));
+            int y = (int)Math.Round((distanceFromSouth / CellSize));
             return _GridMatrix[y, x];
         }
 
@@ -260,7 +260,7 @@ namespace SelleTia.Interpolation
         public Distance GetValue(Coordinates point)
         {
             // Passes -1 through as a Distance when no estimate can be made.
-            return (Distance)GetIdwElevation(point, NeighbourCount, NeighbourDistance, Power);
+            return GetIdwElevation(point, NeighbourCount, NeighbourDistance, Power);
         }
 
         public Distance[] GetValues(Coordinates point)
