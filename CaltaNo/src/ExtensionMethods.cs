@@ -351,8 +351,8 @@ namespace CaltaNo
 		public static void Collapse(this View view, Boolean doVertical)
 		{
 			// The slide starts from the last measured size, not the current layout size.
-			int index = doVertical ? view.MeasuredHeight : view.MeasuredWidth;
-			ValueAnimator animator = view.SlideAnimator(index, 0, doVertical);
+			int size = doVertical ? view.MeasuredHeight : view.MeasuredWidth;
+			ValueAnimator animator = view.SlideAnimator(size, 0, doVertical);
 
 			// Respond to the animation end by collapsing
 			animator.Start();
