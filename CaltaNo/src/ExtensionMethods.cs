@@ -823,8 +823,7 @@ namespace CaltaNo
         {
             var serializer = new XmlSerializer(type);
             var sr = new System.IO.StringReader(xml);
-            var deserializedObject = serializer.Deserialize(sr);
-            return deserializedObject;
+            return serializer.Deserialize(sr);
         }
         #endregion
 

@@ -90,8 +90,7 @@ namespace CaltaNo.Comms
         /// <returns>System.String.</returns>
         public string GetUpdateUrl(string id)
         {
-            var url = $"{Preferences.GetString("pref_FirmwareServerUrl", FirmwareServerUrl)}update/{id}";
-            return url;
+            return $"{Preferences.GetString("pref_FirmwareServerUrl", FirmwareServerUrl)}update/{id}";
         }
     }
 }
