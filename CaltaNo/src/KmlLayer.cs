@@ -125,8 +125,8 @@ namespace CaltaNo
                 if (p != null)
                 {
                     // Shapes take visibility from IsEnabled at load time.
-                    var gMaProvider = p.Geometry.ToGMapShapes(this.IsEnabled, color);
-                    Shapes.AddRange(gMaProvider);
+                    var shapes = p.Geometry.ToGMapShapes(this.IsEnabled, color);
+                    Shapes.AddRange(shapes);
                 }
             }
         }
