@@ -18,7 +18,7 @@ namespace CaltaNo
         {
             // Null or empty tracks return without writing anything, so no file is created.
             if (track == null || (track != null && track.Points.Count == 0)) return;
-            var kml = new Document();
+            var document = new Document();
 
             var sh = new Folder();
             sh.Name = "Points";
@@ -41,7 +41,7 @@ namespace CaltaNo
                 // Track line, so the pins and the line stay aligned point for point.
                 cc.Add(sp.Coordinate);
             }
-            kml.AddFeature(sh);
+            document.AddFeature(sh);
 
 
             var l = new LineString();
@@ -50,12 +50,12 @@ namespace CaltaNo
             var p = new Placemark();
             p.Name = "Track";
             p.Geometry = l;
-            kml.AddFeature(p);
+            document.AddFeature(p);
 
-            var k = new SharpKml.Dom.Kml();
-            k.Feature = kml;
+            var kml = new SharpKml.Dom.Kml();
+            kml.Feature = document;
             SharpKml.Base.Serializer serializer = new SharpKml.Base.Serializer();
-            serializer.Serialize(k);
+            serializer.Serialize(kml);
             WriteToFile(serializer.Xml);
         }
 
