@@ -20,8 +20,8 @@ namespace CaltaNo
             if (track == null || (track != null && track.Points.Count == 0)) return;
             var document = new Document();
 
-            var sh = new Folder();
-            sh.Name = "Points";
+            var pointsFolder = new Folder();
+            pointsFolder.Name = "Points";
             var cc = new CoordinateCollection();
             for (int i = 0; i < track.Points.Count; i++)
             {
@@ -36,12 +36,12 @@ namespace CaltaNo
                     Geometry = sp,
                     Description = new Description() { Text = "Defined Gradient:" + track.Points[i].DefinedGrade.ToString()}
                 };
-                sh.AddFeature(pin);
+                pointsFolder.AddFeature(pin);
                 // The same coordinate goes into the pin and into the collection that becomes the
                 // Track line, so the pins and the line stay aligned point for point.
                 cc.Add(sp.Coordinate);
             }
-            document.AddFeature(sh);
+            document.AddFeature(pointsFolder);
 
 
             var l = new LineString();
