@@ -108,8 +108,8 @@ namespace CaltaNo
                     // A 0.3 m radius circle is drawn for each point.
                     col.InvokeRadius(0.3);
                     col.InvokeStrokeWidth(8);
-                    col.InvokeFillColor((int)layerColor);
-                    col.InvokeStrokeColor((int)layerColor);
+                    col.InvokeFillColor(layerColor);
+                    col.InvokeStrokeColor(layerColor);
 
                     lock(_Lock)
                     {
@@ -126,7 +126,7 @@ namespace CaltaNo
                 var bounds = Shapes.ToGmapBounds();
                 Shapes.Clear();
                 var recOp = new PolylineOptions();
-                recOp.InvokeColor((int)layerColor);
+                recOp.InvokeColor(layerColor);
                 recOp.InvokeWidth(8);
                 recOp.Add(bounds.Southwest);
                 recOp.Add(new LatLng(bounds.Northeast.Latitude, bounds.Southwest.Longitude));

@@ -133,11 +133,11 @@ namespace CaltaNo
 
             int[] colors =
             {
-                (int)Android.Graphics.Color.Red,
-				(int)Android.Graphics.Color.Pink,
-                (int)Android.Graphics.Color.White,
-                (int)Android.Graphics.Color.LightBlue,
-                (int)Android.Graphics.Color.Blue
+                Android.Graphics.Color.Red,
+				Android.Graphics.Color.Pink,
+                Android.Graphics.Color.White,
+                Android.Graphics.Color.LightBlue,
+                Android.Graphics.Color.Blue
 
             };
 
@@ -170,7 +170,7 @@ namespace CaltaNo
             var latLngBounds = boundBuilder.Build();
             var color = Utility.GetRandomColor(0);
             var polylineOptions = new PolylineOptions();
-            polylineOptions.InvokeColor((int)color);
+            polylineOptions.InvokeColor(color);
             polylineOptions.InvokeWidth(8);
             polylineOptions.Add(latLngBounds.Southwest);
             // The outline goes southwest, northwest, northeast, southeast and back to southwest to

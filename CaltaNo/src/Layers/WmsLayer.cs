@@ -43,7 +43,7 @@ namespace CaltaNo.Layers
             {
                 Color color = Utility.GetRandomColor(100);
                 PolylineOptions polyline = new PolylineOptions();
-                polyline.InvokeColor((int)color);
+                polyline.InvokeColor(color);
                 polyline.InvokeWidth(4);
                 // The outline goes SW, NW, NE, SE and back to SW to close the rectangle.
                 polyline.Add(boundingBox.Southwest);
