@@ -25,7 +25,7 @@ namespace CaltaNo
         }
         public override object Clone()
         {
-            return MemberwiseClone() as XyzpLayer;
+            return MemberwiseClone();
         }
         [System.Obsolete]
         public override bool LoadFromFile(string filePath)

@@ -20,7 +20,7 @@ namespace CaltaNo.Layers
         public override object Clone()
         {
             // A shallow copy, so the clone shares the Shapes collection.
-            return this.MemberwiseClone() as WmsLayer;
+            return this.MemberwiseClone();
         }
 
         public override bool LoadFromFile(string filePath)
