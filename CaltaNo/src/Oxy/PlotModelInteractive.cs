@@ -192,7 +192,7 @@ namespace CaltaNo.Oxy
         /// </summary>
         public void ClearAllAnchors()
         {
-            (ActiveLineSeries as DataPointSeries)?.Points.Clear();
+            ActiveLineSeries?.Points.Clear();
             ClearAllAnchorsOnPlot();
 
             ActiveSeriesAnchors?.Clear();
@@ -302,8 +302,8 @@ namespace CaltaNo.Oxy
                     anchor.Text = "";
                 }
 
-                (anchor as PlotElement).FontWeight = OxyPlot.FontWeights.Bold;
-                (anchor as PlotElement).FontSize = DefaultFontSize + 2;
+                anchor.FontWeight = OxyPlot.FontWeights.Bold;
+                anchor.FontSize = DefaultFontSize + 2;
 
                 anchor.TextVerticalAlignment = VerticalAlignment.Bottom;
             }
