@@ -44,7 +44,7 @@ namespace CaltaNo.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var wmsFragment = inflater.Inflate(Resource.Layout.dialog_wms_layout, container, false);
+            var view = inflater.Inflate(Resource.Layout.dialog_wms_layout, container, false);
             Dialog.SetTitle("Add WMS Layer");
 
 
@@ -53,25 +53,25 @@ namespace CaltaNo.Fragments
             // Throws unless the caller set a target fragment that implements IDialogListener.
             _dialogCallback = (IDialogListener)TargetFragment;
             /////////WMSLAYOUT
-            vwsWms = wmsFragment.FindViewById<ViewSwitcher>(Resource.Id.vwsWms);
+            vwsWms = view.FindViewById<ViewSwitcher>(Resource.Id.vwsWms);
 
-            btnWmsGo = wmsFragment.FindViewById<Button>(Resource.Id.btnWmsGo);
+            btnWmsGo = view.FindViewById<Button>(Resource.Id.btnWmsGo);
             btnWmsGo.Click += BtnWmsGo_Click;
 
-            btnWmsClear = wmsFragment.FindViewById<Button>(Resource.Id.btnWmsClear);
+            btnWmsClear = view.FindViewById<Button>(Resource.Id.btnWmsClear);
             btnWmsClear.Click += (sender, e) => {
                 edtWmsServer.Text = string.Empty;
                 UpdateOnlineLayersSpinner(null);
             };
 
-            btnWmsClose = wmsFragment.FindViewById<Button>(Resource.Id.btnWmsClose);
+            btnWmsClose = view.FindViewById<Button>(Resource.Id.btnWmsClose);
             btnWmsClose.Click += (sender, e) => { Dismiss(); };
 
-            btnWmsAddLayer = wmsFragment.FindViewById<Button>(Resource.Id.btnWmsAddLayer);
+            btnWmsAddLayer = view.FindViewById<Button>(Resource.Id.btnWmsAddLayer);
             btnWmsAddLayer.Click += BtnWmsAddLayer_Click;
 
             /////OfflineWms
-            btnToggleWmsOnline = wmsFragment.FindViewById<ToggleButton>(Resource.Id.btnToggleWmsOnline);
+            btnToggleWmsOnline = view.FindViewById<ToggleButton>(Resource.Id.btnToggleWmsOnline);
             btnToggleWmsOnline.Click += (sender, e) => {
                 // The assignment inside the parentheses evaluates to true, so this forces Online
                 // on and Offline off. Together they act as a two-way switch even when the user
@@ -82,7 +82,7 @@ namespace CaltaNo.Fragments
                 vwsWms.DisplayedChild = 0;
             };
 
-            btnToggleWmsOffline = wmsFragment.FindViewById<ToggleButton>(Resource.Id.btnToggleWmsOffline);
+            btnToggleWmsOffline = view.FindViewById<ToggleButton>(Resource.Id.btnToggleWmsOffline);
             btnToggleWmsOffline.Click += (sender, e) => {
                 btnToggleWmsOnline.Checked = !(btnToggleWmsOffline.Checked = true);
                 vwsWms.DisplayedChild = 1;
@@ -91,15 +91,15 @@ namespace CaltaNo.Fragments
                 LoadOfflineLayersFromCache();
             };
 
-            edtWmsServer = wmsFragment.FindViewById<AutoCompleteTextView>(Resource.Id.edtWmsServer);
-            spnOnlineLayers = wmsFragment.FindViewById<Spinner>(Resource.Id.spnOnlineLayers);
-            spnOfflineLayers = wmsFragment.FindViewById<Spinner>(Resource.Id.spnOfflineLayers);
+            edtWmsServer = view.FindViewById<AutoCompleteTextView>(Resource.Id.edtWmsServer);
+            spnOnlineLayers = view.FindViewById<Spinner>(Resource.Id.spnOnlineLayers);
+            spnOfflineLayers = view.FindViewById<Spinner>(Resource.Id.spnOfflineLayers);
 
-            btnDeleteCache = wmsFragment.FindViewById<Button>(Resource.Id.btnDeleteCache);
+            btnDeleteCache = view.FindViewById<Button>(Resource.Id.btnDeleteCache);
             btnDeleteCache.Click += (sender, e) => { DeleteAllLayersFromCache(); };
 
             LoadWmsServers();
-            return wmsFragment;
+            return view;
         }
 
         public override void OnResume()
