@@ -351,8 +351,8 @@ namespace CaltaNo
 		public static void Collapse(this View view, Boolean doVertical)
 		{
 			// The slide starts from the last measured size, not the current layout size.
-			int index = doVertical ? view.MeasuredHeight : view.MeasuredWidth;
-			ValueAnimator animator = view.SlideAnimator(index, 0, doVertical);
+			int size = doVertical ? view.MeasuredHeight : view.MeasuredWidth;
+			ValueAnimator animator = view.SlideAnimator(size, 0, doVertical);
 
 			// Respond to the animation end by collapsing
 			animator.Start();
@@ -823,8 +823,7 @@ namespace CaltaNo
         {
             var serializer = new XmlSerializer(type);
             var sr = new System.IO.StringReader(xml);
-            var deserializedObject = serializer.Deserialize(sr);
-            return deserializedObject;
+            return serializer.Deserialize(sr);
         }
         #endregion
 

@@ -18,10 +18,10 @@ namespace CaltaNo
         {
             // Null or empty tracks return without writing anything, so no file is created.
             if (track == null || (track != null && track.Points.Count == 0)) return;
-            var kml = new Document();
+            var document = new Document();
 
-            var sh = new Folder();
-            sh.Name = "Points";
+            var pointsFolder = new Folder();
+            pointsFolder.Name = "Points";
             var cc = new CoordinateCollection();
             for (int i = 0; i < track.Points.Count; i++)
             {
@@ -36,12 +36,12 @@ namespace CaltaNo
                     Geometry = sp,
                     Description = new Description() { Text = "Defined Gradient:" + track.Points[i].DefinedGrade.ToString()}
                 };
-                sh.AddFeature(pin);
+                pointsFolder.AddFeature(pin);
                 // The same coordinate goes into the pin and into the collection that becomes the
                 // Track line, so the pins and the line stay aligned point for point.
                 cc.Add(sp.Coordinate);
             }
-            kml.AddFeature(sh);
+            document.AddFeature(pointsFolder);
 
 
             var l = new LineString();
@@ -50,12 +50,12 @@ namespace CaltaNo
             var p = new Placemark();
             p.Name = "Track";
             p.Geometry = l;
-            kml.AddFeature(p);
+            document.AddFeature(p);
 
-            var k = new SharpKml.Dom.Kml();
-            k.Feature = kml;
+            var kml = new SharpKml.Dom.Kml();
+            kml.Feature = document;
             SharpKml.Base.Serializer serializer = new SharpKml.Base.Serializer();
-            serializer.Serialize(k);
+            serializer.Serialize(kml);
             WriteToFile(serializer.Xml);
         }
 

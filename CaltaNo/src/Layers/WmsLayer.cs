@@ -20,7 +20,7 @@ namespace CaltaNo.Layers
         public override object Clone()
         {
             // A shallow copy, so the clone shares the Shapes collection.
-            return this.MemberwiseClone() as WmsLayer;
+            return this.MemberwiseClone();
         }
 
         public override bool LoadFromFile(string filePath)
@@ -43,7 +43,7 @@ namespace CaltaNo.Layers
             {
                 Color color = Utility.GetRandomColor(100);
                 PolylineOptions polyline = new PolylineOptions();
-                polyline.InvokeColor((int)color);
+                polyline.InvokeColor(color);
                 polyline.InvokeWidth(4);
                 // The outline goes SW, NW, NE, SE and back to SW to close the rectangle.
                 polyline.Add(boundingBox.Southwest);
