@@ -590,10 +590,9 @@ namespace CaltaNo
                 case Resource.Id.mnu_connect_wifi: // Open Controller WiFi
                     if (this._WifiService == null)
                     {
-                        // e tracks whether the service is usable. The non-AutoBotz WifiService is
-                        // treated as usable without a Connect call here, and the menu item is
-                        // turned back on only by a device-state change.
-                        var e = false;
+                        // The non-AutoBotz WifiService is treated as usable without a Connect call
+                        // here, and the menu item is turned back on only by a device-state change.
+                        var serviceUsable = false;
                         this.mnuItemWifiConnect.SetEnabled(false);
 
                         if (App.UseAutoBotzController)
@@ -601,16 +600,16 @@ namespace CaltaNo
                             _WifiService = new AlrenoWifiService(this, App.LogAnalytics);
                             this._WifiService.OnDeviceStateChanged += _WifiService_OnDeviceStateChanged;
                             this._WifiService.OnFirmwareVersionUpdate += _WifiService_OnFirmwareVersionUpdate;
-                            e = this._WifiService.Connect();
+                            serviceUsable = this._WifiService.Connect();
                         }
                         else
                         {
                             this._WifiService = new WifiService(this, new MyHandler(this), App.LogAnalytics);
                             this._WifiService.OnDeviceStateChanged += _WifiService_OnDeviceStateChanged;
-                            e = true;
+                            serviceUsable = true;
                         }
 
-                        if (e)
+                        if (serviceUsable)
                         {
                             this._WifiService.OnAutoPresetsTableUpated += _WifiService_OnAutoPresetsTableUpated;
                             this._WifiService.OnGnssUpdated += _WifiService_OnGnssUpdated;
