@@ -990,18 +990,18 @@ namespace CaltaNo
 
             if (App.DeviceType != DeviceType.Large)
             {
-                var flag = sPref.GetBoolean("pref_ShowGnssFrag", true);
-                var reCreateFlag1 = this.ShowHideView(this._LayGps, flag);
+                var show = sPref.GetBoolean("pref_ShowGnssFrag", true);
+                var reCreateForGps = this.ShowHideView(this._LayGps, show);
 
-                flag = sPref.GetBoolean("pref_ShowMapFrag", true);
-                var reCreateFlag2 = this.ShowHideView(this._LayMap, flag);
+                show = sPref.GetBoolean("pref_ShowMapFrag", true);
+                var reCreateForMap = this.ShowHideView(this._LayMap, show);
 
-                flag = sPref.GetBoolean("pref_ShowModeFrag", true);
-                var reCreateFlag3 = this.ShowHideView(this._LayModes, flag);
+                show = sPref.GetBoolean("pref_ShowModeFrag", true);
+                var reCreateForModes = this.ShowHideView(this._LayModes, show);
 
                 // The activity is recreated only when a hidden frame becomes visible again. Hiding
                 // a frame needs no recreate.
-                if (reCreateFlag1 || reCreateFlag2 || reCreateFlag3)
+                if (reCreateForGps || reCreateForMap || reCreateForModes)
                     this.Recreate();
             }
         }
