@@ -1185,15 +1185,15 @@ namespace CaltaNo
         {
             if (this._permissionStack.Count > 0)
             {
-                var st = this._permissionStack.Pop();
+                var permission = this._permissionStack.Pop();
                 // Below API 23 permissions are granted at install, so entries are skipped rather
                 // than requested. IsRequired gets the running SDK level, so entries outside their
                 // level range are skipped as well.
-                if ((int)Build.VERSION.SdkInt >= 23 && st.IsRequired((int)Build.VERSION.SdkInt))
+                if ((int)Build.VERSION.SdkInt >= 23 && permission.IsRequired((int)Build.VERSION.SdkInt))
                 {
-                    if (this.CheckSelfPermission(st.Type) != Android.Content.PM.Permission.Granted)
+                    if (this.CheckSelfPermission(permission.Type) != Android.Content.PM.Permission.Granted)
                     {
-                        this.RequestPermissions(new string[] { st.Type }, st.RequestId);
+                        this.RequestPermissions(new string[] { permission.Type }, permission.RequestId);
                     }
                     else
                     {
