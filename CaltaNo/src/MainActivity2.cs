@@ -73,7 +73,7 @@ namespace CaltaNo
         private Notification.Builder _NotBuilder;
         private NotificationManager _NotManager;
         private const int _NotId = 1;
-        private IPreference _Fragment;
+        private IPreference _SelectedFragment;
         private ISharedPreferences _SharedPrefs;
 
         private Reciever _Reciever;
@@ -1047,23 +1047,23 @@ namespace CaltaNo
             
             tab.TabSelected += (sender, e) =>
             {
-                // _Fragment holds the tab shown before, so it is hidden first and the tab shown
-                // only gets a show step.
-                if (this._Fragment != null)
-                    e.FragmentTransaction.Hide(this._Fragment as Fragment);
+                // _SelectedFragment holds the tab shown before, so it is hidden first and the tab
+                // shown only gets a show step.
+                if (this._SelectedFragment != null)
+                    e.FragmentTransaction.Hide(this._SelectedFragment as Fragment);
 
                 e.FragmentTransaction.Show(fragment as Fragment);
-                this._Fragment = fragment;
-                if (this._Fragment is DitchModeFragment)
+                this._SelectedFragment = fragment;
+                if (this._SelectedFragment is DitchModeFragment)
                 {
                     FragmentManager.BeginTransaction().Hide(_GpsStatFrag).Commit();
                 }
-                else if (this._Fragment is SurveyModeFragment)
+                else if (this._SelectedFragment is SurveyModeFragment)
                 {
                     if (this._GpsStatFrag != null)
                         FragmentManager.BeginTransaction().Show(_GpsStatFrag).Commit();
                 }
-                else if (this._Fragment is MapModeFragment)
+                else if (this._SelectedFragment is MapModeFragment)
                 {
                     FragmentManager.BeginTransaction().Hide(_GpsStatFrag).Commit();
                 }
