@@ -190,8 +190,8 @@ namespace CaltaNo
     {
         ISharedPreferences sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(this.Activity);
 
-        int incPass = int.Parse(sharedPreferences.GetString("pref_DitchInchesPerArrow", Resources.GetInteger(Resource.Integer.pref_DitchInchesPerArrow_default).ToString()));
-        UnitPerArrow = new Distance(incPass, App.MinorUnit);
+        int inchesPerArrow = int.Parse(sharedPreferences.GetString("pref_DitchInchesPerArrow", Resources.GetInteger(Resource.Integer.pref_DitchInchesPerArrow_default).ToString()));
+        UnitPerArrow = new Distance(inchesPerArrow, App.MinorUnit);
 
         int depthDeltaInch = int.Parse(sharedPreferences.GetString("pref_DitchElevationDelta", Resources.GetInteger(Resource.Integer.pref_DitchElevationDelta_default).ToString()));
         ElevationDelta = new Distance(depthDeltaInch, App.MinorUnit);
