@@ -674,10 +674,10 @@ namespace CaltaNo
             //Check if we travelled farther than current map offset only when we will draw in map            
             if (!_PreviousPosition.IsNull)
             {
-                Distance d = GeoUtils.GetDistance(_PreviousPosition, _CurrentPosition);
+                Distance distanceFromPrevious = GeoUtils.GetDistance(_PreviousPosition, _CurrentPosition);
 
                 //New location is farther than offset in interval
-                if (d >= _MapOffset) { isOffsetReached = true; } else { isOffsetReached = false; }
+                if (distanceFromPrevious >= _MapOffset) { isOffsetReached = true; } else { isOffsetReached = false; }
             }
 
             // Positive means the target is above the current altitude. For example, a target of
@@ -731,14 +731,14 @@ namespace CaltaNo
                     if (IsDitching && _DoSendCmd)
                     {
                         //send target height values, but we need to account for the blade height prefs specified by user
-                        double v = (currTargetElev + GpsHeight).ConvertTo(DistanceUnits.Inches);
+                        double targetInches = (currTargetElev + GpsHeight).ConvertTo(DistanceUnits.Inches);
                         // Sends TARGET only when the value changes, so a steady target produces no
                         // traffic. AllowAutoCommands(true) zeroes _lastTargetElev so that the
                         // first fix after a hold always resends, even if the target is unchanged.
-                        if (v != _lastTargetElev)
+                        if (targetInches != _lastTargetElev)
                         {
-                            _WifiService.SendCommand(ControllerCommand.GRADER_CONTROL, GraderControlAction.TARGET, v);
-                            _lastTargetElev = v;
+                            _WifiService.SendCommand(ControllerCommand.GRADER_CONTROL, GraderControlAction.TARGET, targetInches);
+                            _lastTargetElev = targetInches;
                         }
                     }
                 }//lock                
