@@ -388,9 +388,7 @@ namespace CaltaNo
     }
     protected void HandleUnhandledException(object sender, UnhandledExceptionEventArgs args)
     {
-        Exception e = (Exception)args.ExceptionObject;
-
-        this.HandleGlobalException(sender, e);
+        this.HandleGlobalException(sender, (Exception)args.ExceptionObject);
     }
 
     void AndroidEnvironment_UnhandledExceptionRaiser(object sender, Android.Runtime.RaiseThrowableEventArgs e)
@@ -620,8 +618,7 @@ namespace CaltaNo
             }
 
             //Since we are ditching, calculate
-            Coordinates newPos = e.GpsData.Position;
-            _CurrentPosition = newPos;
+            _CurrentPosition = e.GpsData.Position;
 
             if (IsDitching)
             {                
