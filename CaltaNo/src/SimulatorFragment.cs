@@ -242,7 +242,6 @@ namespace CaltaNo
                 int msgCount = _Simulator.Parse(this.txtNmea.Text);
                 System.Console.WriteLine("Number of GNSS messages:" + msgCount.ToString());
             }
-            var g = _Simulator.GpsDataPoints;
             // The handler is attached to the newly built simulator only, so events from the
             // replaced one stop reaching listeners.
             _Simulator.onGpsData += onGpsData;
