@@ -288,7 +288,7 @@ namespace CaltaNo
                 if (this._Nmea != null)
                 {
                     
-                    EndPosition = (Coordinates)_CurrentPosition;
+                    EndPosition = _CurrentPosition;
                     btnToggle!.SetText(Resource.String.objStartSurvey);                   
                     IsSurveying = false;                   
                     CalculateSurvey();
@@ -301,7 +301,7 @@ namespace CaltaNo
             {
                 if (this._Nmea != null)
                 {
-                    StartPosition = (Coordinates)_CurrentPosition;
+                    StartPosition = _CurrentPosition;
 
                     // Only the first Start after a final save creates a serializer and a track.
                     // The file name carries the local day-month-year and hour-minute.
