@@ -55,7 +55,7 @@ namespace CaltaNo
         private Distance MapMarkerOffset = (Distance)0d;
         private SmartFitFragment2 _SmartFitFrag;
         private Distance _BladeHeight;
-        private ISlopeHandler _ImplementSlope;
+        private ISlopeHandler _SlopeHandler;
         private ITrackSerializer _Serializer;
         private Track _Track;
         private MediaPlayerHelper _MediaPlayer;
@@ -350,7 +350,7 @@ namespace CaltaNo
             OnBtnResetClick(sender, null);
             _Map?.Clear();
             SaveWork();
-            _ImplementSlope?.ClearGraphSlope();
+            _SlopeHandler?.ClearGraphSlope();
         }
 
         private void onBtnSmartSlope(object? Sender, EventArgs e)
@@ -363,13 +363,13 @@ namespace CaltaNo
         private void onBtnImplementSlope(object? Sender, EventArgs e)
         {
             List<Coordinates> proposedTrack = _SmartFitFrag.ProposedTrack.Select(p => new Coordinates(p.Latitude, p.Longitude, p.Altitude)).ToList(); //deep copy of the proposed track
-            _ImplementSlope = (this.Activity as ISlopeHandler);
+            _SlopeHandler = (this.Activity as ISlopeHandler);
             if (App.IsAutoNudgeEnabled)
                 PromptForNudgeMode(proposedTrack);
             else
-                _ImplementSlope!.ImplementSlope(new LinearInterpolation(proposedTrack, (Distance)"1m"));
+                _SlopeHandler!.ImplementSlope(new LinearInterpolation(proposedTrack, (Distance)"1m"));
             // The graph is drawn straight away, even if the nudge prompt is later cancelled.
-            _ImplementSlope!.GraphSlope(_SmartFitFrag.ProposedProfile, proposedTrack, _SmartFitFrag.TerrainProfile);
+            _SlopeHandler!.GraphSlope(_SmartFitFrag.ProposedProfile, proposedTrack, _SmartFitFrag.TerrainProfile);
         }
 
         private void PromptForNudgeMode(List<Coordinates> proposedTrack)
@@ -378,13 +378,13 @@ namespace CaltaNo
             builder.SetTitle("Action needed!");
             builder.SetMessage("How would like to implement the solution?");
             builder.SetNeutralButton("Cancel", (a, b) => { });
-            builder.SetPositiveButton("Manual-Nudge", (a, b) => { _ImplementSlope!.ImplementSlope(new LinearInterpolation(proposedTrack, (Distance)"1m")); });
+            builder.SetPositiveButton("Manual-Nudge", (a, b) => { _SlopeHandler!.ImplementSlope(new LinearInterpolation(proposedTrack, (Distance)"1m")); });
             builder.SetNegativeButton("Auto-Nudge", (a, b) =>
             {
                 // Zip pairs terrain and proposed points by index and stops at the shorter list.
                 // Each terrain position carries the proposed altitude as its weight.
                 var weightedTrack = _SmartFitFrag.TerrainPoints.Zip(_SmartFitFrag.ProposedTrack, (t, p) => new WeightedCoordinates<Distance>(new Coordinates(t.Latitude, t.Longitude, t.Altitude), p.Altitude)).ToList();
-                _ImplementSlope!.ImplementSlope(new MultiWeightLinearInterpolation(weightedTrack, (Distance)"1m"));
+                _SlopeHandler!.ImplementSlope(new MultiWeightLinearInterpolation(weightedTrack, (Distance)"1m"));
             });
             builder.Show();
         }
