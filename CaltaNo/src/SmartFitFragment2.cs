@@ -390,11 +390,11 @@ namespace CaltaNo
             // The depth is entered in App.MinorUnit and converted to App.SemiMajorUnit before it
             // is subtracted from the terrain heights. The dashed line therefore sits that depth
             // below the ground at every profile point.
-            var tmpVar = new Distance() { Value = Convert.ToDouble(edtDepthGuidance.Text), Units = App.MinorUnit };
-            tmpVar = tmpVar.Convert(App.SemiMajorUnit);
+            var depthGuidance = new Distance() { Value = Convert.ToDouble(edtDepthGuidance.Text), Units = App.MinorUnit };
+            depthGuidance = depthGuidance.Convert(App.SemiMajorUnit);
             if (_SlopeEngine.TerrainProfile != null)
                 foreach (var o in _SlopeEngine.TerrainProfile)
-                    depthGuidingProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, (double)(o.Y - tmpVar)));
+                    depthGuidingProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, (double)(o.Y - depthGuidance)));
 
             tmpPlotModel.Series.Add(depthGuidingProfileSeries);
 
@@ -614,10 +614,10 @@ namespace CaltaNo
                     // anchor, with the sign flipped because it is extended backwards. For example,
                     // with a first anchor at X = 10 and a grade of g, the height changes by
                     // GeoUtils.GetHeight(-g, 10).
-                    var f = GeoUtils.GetHeight(-_PlotModel.ActiveSeriesAnchors.Skip(1).First().Grade, p.X);
+                    var heightChange = GeoUtils.GetHeight(-_PlotModel.ActiveSeriesAnchors.Skip(1).First().Grade, p.X);
 
                     p.X = 0;
-                    p.Y += f;
+                    p.Y += heightChange;
 
                     // Only the drawn series point is replaced here. The anchor's own X and Y were
                     // adjusted just above.
@@ -630,9 +630,9 @@ namespace CaltaNo
                     var p = _PlotModel.ActiveSeriesAnchors.Last();
                     // The last anchor is extended forward to the end of the terrain along its own
                     // grade. The distance covered is the terrain's last X minus the anchor's X.
-                    var f = GeoUtils.GetHeight(p.Grade, _SlopeEngine.TerrainProfile.Last().X - p.X);
+                    var heightChange = GeoUtils.GetHeight(p.Grade, _SlopeEngine.TerrainProfile.Last().X - p.X);
 
-                    p.Y += f;
+                    p.Y += heightChange;
                     p.X = _SlopeEngine.TerrainProfile.Last().X;
 
                     _CustomSeries.Points[_CustomSeries.Points.Count - 1] = p.ToDataPoint();
