@@ -314,7 +314,7 @@ namespace CaltaNo
             imgSlopeSolution.SetImageResource((IsSolution) ? Resource.Drawable.grnCheckMark : Resource.Drawable.redX);
             lblVolume.Text = this.GetVolume();
 
-            var tmpPlotModel = new PlotModelInteractive()
+            var plotModel = new PlotModelInteractive()
             {
                 Title = "Smart Slope",
                 Background = OxyPlot.OxyColors.Black,
@@ -322,7 +322,7 @@ namespace CaltaNo
             };
 
             // First and Last throw if the terrain profile is empty.
-            tmpPlotModel.Axes.Add(new LinearAxis()
+            plotModel.Axes.Add(new LinearAxis()
             {
                 Position = AxisPosition.Bottom,
                 Minimum = _SlopeEngine.TerrainProfile.First().X,
@@ -331,15 +331,15 @@ namespace CaltaNo
 
             // The vertical range runs from the lowest proposed point up to the highest terrain
             // point, so both the grade and the ground stay in view.
-            tmpPlotModel.Axes.Add(new LinearAxis()
+            plotModel.Axes.Add(new LinearAxis()
             {
                 Position = AxisPosition.Left,
                 Maximum = _SlopeEngine.TerrainProfile.OrderBy(o => o.Y).Last().Y,
                 Minimum = _SlopeEngine.ProposedProfile.OrderBy(o => o.Y).First().Y
             });
 
-            tmpPlotModel.OnSelectedAnchorChange += PlotModelSelectedAnchorChange;
-            tmpPlotModel.OnAnchorsUpdated += PlotModelAnchorsUpdated;
+            plotModel.OnSelectedAnchorChange += PlotModelSelectedAnchorChange;
+            plotModel.OnAnchorsUpdated += PlotModelAnchorsUpdated;
 
             // -- Terrain
             LineSeries terrainProfileSeries = new LineSeries("TerrainProfile")
@@ -357,7 +357,7 @@ namespace CaltaNo
                 foreach (var o in _SlopeEngine.TerrainProfile)
                     terrainProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, o.Y));
 
-            tmpPlotModel.Series.Add(terrainProfileSeries);
+            plotModel.Series.Add(terrainProfileSeries);
 
             // -- Proposed Track
             LineSeries proposedProfileSeries = new LineSeries("BestFitProfile")
@@ -374,7 +374,7 @@ namespace CaltaNo
                 foreach (var o in _SlopeEngine.ProposedProfile)
                     proposedProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, o.Y));
 
-            tmpPlotModel.Series.Add(proposedProfileSeries);
+            plotModel.Series.Add(proposedProfileSeries);
 
             // -- Depth Guiding
             LineSeries depthGuidingProfileSeries = new LineSeries("DepthGuidance")
@@ -396,7 +396,7 @@ namespace CaltaNo
                 foreach (var o in _SlopeEngine.TerrainProfile)
                     depthGuidingProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, (double)(o.Y - depthGuidance)));
 
-            tmpPlotModel.Series.Add(depthGuidingProfileSeries);
+            plotModel.Series.Add(depthGuidingProfileSeries);
 
             // -- User-Graded Profile
             _CustomSeries = new LineSeries(UserGradeSeriesName)
@@ -408,7 +408,7 @@ namespace CaltaNo
                 Color = OxyPlot.OxyColors.Purple,
                 StrokeThickness = 4.0d
             };
-            tmpPlotModel.Series.Add(_CustomSeries);
+            plotModel.Series.Add(_CustomSeries);
 
             // ProposedTrack and the two profiles are read by the listener. They are only refreshed
             // when a solution exists.
@@ -422,7 +422,7 @@ namespace CaltaNo
             btnGradeEditor.Enabled = true;
             _btnApplySlope.Enabled = true;
 
-            return tmpPlotModel;
+            return plotModel;
         }
 
         private string GetVolume()
