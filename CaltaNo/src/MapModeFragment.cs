@@ -83,16 +83,16 @@ namespace CaltaNo
 		public void DrawWideTrack(List<Coordinates> position, Color color)
 		{
 			// Half of a 10 ft width, so the polygon reaches 5 ft on each side of the centre line.
-			Distance dist = new Distance(10, DistanceUnits.Feet) / 2;
-			var co1 = position.First();
+			Distance halfWidth = new Distance(10, DistanceUnits.Feet) / 2;
+			var start = position.First();
 			// Needs at least two coordinates; only the first two are used to build one rectangular
 			// segment.
-			var co2 = position.ElementAt(1);
-			var heading = GeoUtils.GetHeading(co1,co2);
-			var co3 = GeoUtils.GetDestination(co1, dist, GeoUtils.AddOffSetToHeading(heading, -90));
-			var co4 = GeoUtils.GetDestination(co1, dist, GeoUtils.AddOffSetToHeading(heading, 90));
-			var co5 = GeoUtils.GetDestination(co2, dist, GeoUtils.AddOffSetToHeading(heading, -90));
-			var co6 = GeoUtils.GetDestination(co2, dist, GeoUtils.AddOffSetToHeading(heading, 90));
+			var end = position.ElementAt(1);
+			var heading = GeoUtils.GetHeading(start,end);
+			var leftStart = GeoUtils.GetDestination(start, halfWidth, GeoUtils.AddOffSetToHeading(heading, -90));
+			var rightStart = GeoUtils.GetDestination(start, halfWidth, GeoUtils.AddOffSetToHeading(heading, 90));
+			var leftEnd = GeoUtils.GetDestination(end, halfWidth, GeoUtils.AddOffSetToHeading(heading, -90));
+			var rightEnd = GeoUtils.GetDestination(end, halfWidth, GeoUtils.AddOffSetToHeading(heading, 90));
 
 			var options = new PolygonOptions();
 			options.InvokeFillColor((int) color);
@@ -101,12 +101,12 @@ namespace CaltaNo
 			options.InvokeZIndex(5);
 			// Corners go in the order left-start, right-start, right-end, left-end, so the outline
 			// does not cross itself.
-			options.Add(co3.ToLatLng(), co4.ToLatLng(), co6.ToLatLng(), co5.ToLatLng());
-			var p = _Map.AddPolygon(options);
-			_MapObjects.Add(p);
+			options.Add(leftStart.ToLatLng(), rightStart.ToLatLng(), rightEnd.ToLatLng(), leftEnd.ToLatLng());
+			var polygon = _Map.AddPolygon(options);
+			_MapObjects.Add(polygon);
 
 			var bounds = new LatLngBounds.Builder();
-			foreach (var point in p.Points) {
+			foreach (var point in polygon.Points) {
 				bounds.Include(point);
 			}
 			// Zero padding fits the camera exactly to the drawn rectangle.
