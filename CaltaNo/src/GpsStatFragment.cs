@@ -51,10 +51,10 @@ namespace CaltaNo
             _Nmea.onNmeaError += new ErrorEventHandler(_Nmea_onNmeaError);
             _Notifier = Activity as INotifyUser;
 
-            var o = Resources.Configuration;
+            var config = Resources.Configuration;
             // Layouts at least 600dp wide are treated as tablets, and only they show the satellite
             // count.
-            _IsMobileLayout = (o.SmallestScreenWidthDp < 600);
+            _IsMobileLayout = (config.SmallestScreenWidthDp < 600);
 
             _SoundNoRtk = MediaPlayer.Create(Activity, Resource.Raw.nortk);
 			txtGpsValid = view.FindViewById<TextView>(Resource.Id.txtGpsValid);
