@@ -120,7 +120,7 @@ namespace CaltaNo
                 }
                 plotModel.Series.Add(sTerrain);
                 //Series Target
-                var sdown = new LineSeries
+                var sTarget = new LineSeries
                 {
                     Title = "Slope-IQ Profile",
                     MarkerType = MarkerType.None,
@@ -134,10 +134,10 @@ namespace CaltaNo
                 {
                     foreach (var pt in TargetProfile)
                     {
-                        sdown.Points.Add(new DataPoint(pt.X, pt.Y));
+                        sTarget.Points.Add(new DataPoint(pt.X, pt.Y));
                     }
                 }
-                plotModel.Series.Add(sdown);
+                plotModel.Series.Add(sTarget);
 
             }
             _LocationMarker = new PointAnnotation()
