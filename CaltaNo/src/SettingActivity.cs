@@ -286,70 +286,70 @@ namespace CaltaNo
         {
             var sharedPref = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(this);
 
-            GetPreference(sharedPref, PREF_KEY_LOGRTKFIX, true);
+            LoadPreference(sharedPref, PREF_KEY_LOGRTKFIX, true);
 
-            GetPreference(sharedPref, PREF_KEY_INCHESPERARROW, Resources.GetString(Resource.String.def_inchesPerArrow));
+            LoadPreference(sharedPref, PREF_KEY_INCHESPERARROW, Resources.GetString(Resource.String.def_inchesPerArrow));
 
-            GetPreference(sharedPref, PREF_KEY_ELEVATIONDELTA, Resources.GetString(Resource.String.def_elevationDelta));
+            LoadPreference(sharedPref, PREF_KEY_ELEVATIONDELTA, Resources.GetString(Resource.String.def_elevationDelta));
 
-            GetPreference(sharedPref, PREF_KEY_CRSRAISE, Resources.GetString(Resource.String.def_crsRaiseAdjust));
+            LoadPreference(sharedPref, PREF_KEY_CRSRAISE, Resources.GetString(Resource.String.def_crsRaiseAdjust));
 
-            GetPreference(sharedPref, PREF_KEY_CRSLOWER, Resources.GetString(Resource.String.def_crsLowerAdjust));
+            LoadPreference(sharedPref, PREF_KEY_CRSLOWER, Resources.GetString(Resource.String.def_crsLowerAdjust));
 
-            GetPreference(sharedPref, PREF_KEY_AUTOMIN, Resources.GetString(Resource.String.def_autoMin));
+            LoadPreference(sharedPref, PREF_KEY_AUTOMIN, Resources.GetString(Resource.String.def_autoMin));
 
-            GetPreference(sharedPref, PREF_KEY_AUTOMAX, Resources.GetString(Resource.String.def_autoMax));
+            LoadPreference(sharedPref, PREF_KEY_AUTOMAX, Resources.GetString(Resource.String.def_autoMax));
 
-            GetPreference(sharedPref, PREF_KEY_MAPOFFSET, Resources.GetString(Resource.String.def_mapOffset));
+            LoadPreference(sharedPref, PREF_KEY_MAPOFFSET, Resources.GetString(Resource.String.def_mapOffset));
 
-            GetPreference(sharedPref, PREF_KEY_DRAWONMAP, true);
+            LoadPreference(sharedPref, PREF_KEY_DRAWONMAP, true);
 
-            GetPreference(sharedPref, PREF_KEY_SENDCMD, true);
+            LoadPreference(sharedPref, PREF_KEY_SENDCMD, true);
 
-            GetPreference(sharedPref, PREF_KEY_USEABZHW, Resources.GetBoolean(Resource.Boolean.def_useABZhw));
+            LoadPreference(sharedPref, PREF_KEY_USEABZHW, Resources.GetBoolean(Resource.Boolean.def_useABZhw));
 
-            GetPreference(sharedPref, PREF_KEY_OVERDEPTHMARKER, true);
+            LoadPreference(sharedPref, PREF_KEY_OVERDEPTHMARKER, true);
 
-            GetPreference(sharedPref, PREF_KEY_BLADEHEIGHT, Resources.GetString(Resource.String.def_bladeHeight));
+            LoadPreference(sharedPref, PREF_KEY_BLADEHEIGHT, Resources.GetString(Resource.String.def_bladeHeight));
 
-            GetPreference(sharedPref, PREF_KEY_GPSHEIGHT, Resources.GetString(Resource.String.def_gpsBlade));
+            LoadPreference(sharedPref, PREF_KEY_GPSHEIGHT, Resources.GetString(Resource.String.def_gpsBlade));
 
-            GetPreference(sharedPref, PREF_KEY_SHOWMAPFRAG, true);
-            GetPreference(sharedPref, PREF_KEY_SHOWGNSSFRAG, true);
-            GetPreference(sharedPref, PREF_KEY_SHOWMODEFRAG, true);
+            LoadPreference(sharedPref, PREF_KEY_SHOWMAPFRAG, true);
+            LoadPreference(sharedPref, PREF_KEY_SHOWGNSSFRAG, true);
+            LoadPreference(sharedPref, PREF_KEY_SHOWMODEFRAG, true);
 
-            GetPreference(sharedPref, PREF_KEY_MEASUREMENTSYSTEM, Resources.GetString(Resource.String.def_measurementSystem));
+            LoadPreference(sharedPref, PREF_KEY_MEASUREMENTSYSTEM, Resources.GetString(Resource.String.def_measurementSystem));
 
-            GetPreference(sharedPref, PREF_KEY_LOGFORMAT, Resources.GetString(Resource.String.def_logFormat));
+            LoadPreference(sharedPref, PREF_KEY_LOGFORMAT, Resources.GetString(Resource.String.def_logFormat));
 
-            GetPreference(sharedPref, PREF_KEY_GRADEALERT, false);
+            LoadPreference(sharedPref, PREF_KEY_GRADEALERT, false);
 
-            GetPreference(sharedPref, PREF_KEY_LOGALERT, false);
+            LoadPreference(sharedPref, PREF_KEY_LOGALERT, false);
 
-            GetPreference(sharedPref, PREF_KEY_GNSSDELAYALERT, Resources.GetString(Resource.String.def_gnssDelayAlert));
+            LoadPreference(sharedPref, PREF_KEY_GNSSDELAYALERT, Resources.GetString(Resource.String.def_gnssDelayAlert));
 
-            GetPreference(sharedPref, PREF_KEY_PID_Kp, Resources.GetString(Resource.String.PidKp));
+            LoadPreference(sharedPref, PREF_KEY_PID_Kp, Resources.GetString(Resource.String.PidKp));
 
-            GetPreference(sharedPref, PREF_KEY_PID_Ki, Resources.GetString(Resource.String.PidKi));
+            LoadPreference(sharedPref, PREF_KEY_PID_Ki, Resources.GetString(Resource.String.PidKi));
 
-            GetPreference(sharedPref, PREF_KEY_PID_Kd, Resources.GetString(Resource.String.PidKd));
+            LoadPreference(sharedPref, PREF_KEY_PID_Kd, Resources.GetString(Resource.String.PidKd));
 
-            GetPreference(sharedPref, PREF_KEY_AP_SSID, Resources.GetString(Resource.String.SoftApSsid));
+            LoadPreference(sharedPref, PREF_KEY_AP_SSID, Resources.GetString(Resource.String.SoftApSsid));
 
-            GetPreference(sharedPref, PREF_KEY_AP_Password, Resources.GetString(Resource.String.SoftApPassword));
+            LoadPreference(sharedPref, PREF_KEY_AP_Password, Resources.GetString(Resource.String.SoftApPassword));
 
-            GetPreference(sharedPref, PREF_KEY_DITCHMAXCUT, Resources.GetString(Resource.String.def_ditchMaxCut));
+            LoadPreference(sharedPref, PREF_KEY_DITCHMAXCUT, Resources.GetString(Resource.String.def_ditchMaxCut));
 
-            GetPreference(sharedPref, PREF_KEY_SWATH_WIDTH, Resources.GetString(Resource.String.def_swathWidth));
+            LoadPreference(sharedPref, PREF_KEY_SWATH_WIDTH, Resources.GetString(Resource.String.def_swathWidth));
 
-            GetPreference(sharedPref, PREF_KEY_ENABLE_AUTONUDGE, Resources.GetBoolean(Resource.Boolean.def_EnableAutoNudge));
+            LoadPreference(sharedPref, PREF_KEY_ENABLE_AUTONUDGE, Resources.GetBoolean(Resource.Boolean.def_EnableAutoNudge));
         }
 
         /// <summary>
         /// Sets the summary of a text-valued preference to its stored string, or to defaultValue
         /// when nothing is stored.
         /// </summary>
-        private void GetPreference(ISharedPreferences sharedPref, string key, string defaultValue)
+        private void LoadPreference(ISharedPreferences sharedPref, string key, string defaultValue)
         {
             var pref = FindPreference(key);
             if (pref != null || pref is EditTextPreference)
@@ -363,7 +363,7 @@ namespace CaltaNo
         /// The cast throws if the key belongs to a preference that is not a check box, so only
         /// boolean keys may be passed.
         /// </summary>
-        private void GetPreference(ISharedPreferences sharedPref, string key, bool defaultValue)
+        private void LoadPreference(ISharedPreferences sharedPref, string key, bool defaultValue)
         {
             var pref = (CheckBoxPreference)FindPreference(key);
             if (pref != null)
