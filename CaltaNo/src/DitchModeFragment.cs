@@ -190,8 +190,8 @@ namespace CaltaNo
     {
         ISharedPreferences sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(this.Activity);
 
-        int incPass = int.Parse(sharedPreferences.GetString("pref_DitchInchesPerArrow", Resources.GetInteger(Resource.Integer.pref_DitchInchesPerArrow_default).ToString()));
-        UnitPerArrow = new Distance(incPass, App.MinorUnit);
+        int inchesPerArrow = int.Parse(sharedPreferences.GetString("pref_DitchInchesPerArrow", Resources.GetInteger(Resource.Integer.pref_DitchInchesPerArrow_default).ToString()));
+        UnitPerArrow = new Distance(inchesPerArrow, App.MinorUnit);
 
         int depthDeltaInch = int.Parse(sharedPreferences.GetString("pref_DitchElevationDelta", Resources.GetInteger(Resource.Integer.pref_DitchElevationDelta_default).ToString()));
         ElevationDelta = new Distance(depthDeltaInch, App.MinorUnit);
@@ -388,9 +388,7 @@ namespace CaltaNo
     }
     protected void HandleUnhandledException(object sender, UnhandledExceptionEventArgs args)
     {
-        Exception e = (Exception)args.ExceptionObject;
-
-        this.HandleGlobalException(sender, e);
+        this.HandleGlobalException(sender, (Exception)args.ExceptionObject);
     }
 
     void AndroidEnvironment_UnhandledExceptionRaiser(object sender, Android.Runtime.RaiseThrowableEventArgs e)
@@ -620,8 +618,7 @@ namespace CaltaNo
             }
 
             //Since we are ditching, calculate
-            Coordinates newPos = e.GpsData.Position;
-            _CurrentPosition = newPos;
+            _CurrentPosition = e.GpsData.Position;
 
             if (IsDitching)
             {                
@@ -674,10 +671,10 @@ namespace CaltaNo
             //Check if we travelled farther than current map offset only when we will draw in map            
             if (!_PreviousPosition.IsNull)
             {
-                Distance d = GeoUtils.GetDistance(_PreviousPosition, _CurrentPosition);
+                Distance distanceFromPrevious = GeoUtils.GetDistance(_PreviousPosition, _CurrentPosition);
 
                 //New location is farther than offset in interval
-                if (d >= _MapOffset) { isOffsetReached = true; } else { isOffsetReached = false; }
+                if (distanceFromPrevious >= _MapOffset) { isOffsetReached = true; } else { isOffsetReached = false; }
             }
 
             // Positive means the target is above the current altitude. For example, a target of
@@ -731,14 +728,14 @@ namespace CaltaNo
                     if (IsDitching && _DoSendCmd)
                     {
                         //send target height values, but we need to account for the blade height prefs specified by user
-                        double v = (currTargetElev + GpsHeight).ConvertTo(DistanceUnits.Inches);
+                        double targetInches = (currTargetElev + GpsHeight).ConvertTo(DistanceUnits.Inches);
                         // Sends TARGET only when the value changes, so a steady target produces no
                         // traffic. AllowAutoCommands(true) zeroes _lastTargetElev so that the
                         // first fix after a hold always resends, even if the target is unchanged.
-                        if (v != _lastTargetElev)
+                        if (targetInches != _lastTargetElev)
                         {
-                            _WifiService.SendCommand(ControllerCommand.GRADER_CONTROL, GraderControlAction.TARGET, v);
-                            _lastTargetElev = v;
+                            _WifiService.SendCommand(ControllerCommand.GRADER_CONTROL, GraderControlAction.TARGET, targetInches);
+                            _lastTargetElev = targetInches;
                         }
                     }
                 }//lock                

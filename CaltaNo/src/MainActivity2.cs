@@ -73,7 +73,7 @@ namespace CaltaNo
         private Notification.Builder _NotBuilder;
         private NotificationManager _NotManager;
         private const int _NotId = 1;
-        private IPreference _Fragment;
+        private IPreference _SelectedFragment;
         private ISharedPreferences _SharedPrefs;
 
         private Reciever _Reciever;
@@ -590,10 +590,9 @@ namespace CaltaNo
                 case Resource.Id.mnu_connect_wifi: // Open Controller WiFi
                     if (this._WifiService == null)
                     {
-                        // e tracks whether the service is usable. The non-AutoBotz WifiService is
-                        // treated as usable without a Connect call here, and the menu item is
-                        // turned back on only by a device-state change.
-                        var e = false;
+                        // The non-AutoBotz WifiService is treated as usable without a Connect call
+                        // here, and the menu item is turned back on only by a device-state change.
+                        var serviceUsable = false;
                         this.mnuItemWifiConnect.SetEnabled(false);
 
                         if (App.UseAutoBotzController)
@@ -601,16 +600,16 @@ namespace CaltaNo
                             _WifiService = new AlrenoWifiService(this, App.LogAnalytics);
                             this._WifiService.OnDeviceStateChanged += _WifiService_OnDeviceStateChanged;
                             this._WifiService.OnFirmwareVersionUpdate += _WifiService_OnFirmwareVersionUpdate;
-                            e = this._WifiService.Connect();
+                            serviceUsable = this._WifiService.Connect();
                         }
                         else
                         {
                             this._WifiService = new WifiService(this, new MyHandler(this), App.LogAnalytics);
                             this._WifiService.OnDeviceStateChanged += _WifiService_OnDeviceStateChanged;
-                            e = true;
+                            serviceUsable = true;
                         }
 
-                        if (e)
+                        if (serviceUsable)
                         {
                             this._WifiService.OnAutoPresetsTableUpated += _WifiService_OnAutoPresetsTableUpated;
                             this._WifiService.OnGnssUpdated += _WifiService_OnGnssUpdated;
@@ -991,18 +990,18 @@ namespace CaltaNo
 
             if (App.DeviceType != DeviceType.Large)
             {
-                var flag = sPref.GetBoolean("pref_ShowGnssFrag", true);
-                var reCreateFlag1 = this.ShowHideView(this._LayGps, flag);
+                var show = sPref.GetBoolean("pref_ShowGnssFrag", true);
+                var reCreateForGps = this.ShowHideView(this._LayGps, show);
 
-                flag = sPref.GetBoolean("pref_ShowMapFrag", true);
-                var reCreateFlag2 = this.ShowHideView(this._LayMap, flag);
+                show = sPref.GetBoolean("pref_ShowMapFrag", true);
+                var reCreateForMap = this.ShowHideView(this._LayMap, show);
 
-                flag = sPref.GetBoolean("pref_ShowModeFrag", true);
-                var reCreateFlag3 = this.ShowHideView(this._LayModes, flag);
+                show = sPref.GetBoolean("pref_ShowModeFrag", true);
+                var reCreateForModes = this.ShowHideView(this._LayModes, show);
 
                 // The activity is recreated only when a hidden frame becomes visible again. Hiding
                 // a frame needs no recreate.
-                if (reCreateFlag1 || reCreateFlag2 || reCreateFlag3)
+                if (reCreateForGps || reCreateForMap || reCreateForModes)
                     this.Recreate();
             }
         }
@@ -1048,23 +1047,23 @@ namespace CaltaNo
             
             tab.TabSelected += (sender, e) =>
             {
-                // _Fragment holds the tab shown before, so it is hidden first and the tab shown
-                // only gets a show step.
-                if (this._Fragment != null)
-                    e.FragmentTransaction.Hide(this._Fragment as Fragment);
+                // _SelectedFragment holds the tab shown before, so it is hidden first and the tab
+                // shown only gets a show step.
+                if (this._SelectedFragment != null)
+                    e.FragmentTransaction.Hide(this._SelectedFragment as Fragment);
 
                 e.FragmentTransaction.Show(fragment as Fragment);
-                this._Fragment = fragment;
-                if (this._Fragment is DitchModeFragment)
+                this._SelectedFragment = fragment;
+                if (this._SelectedFragment is DitchModeFragment)
                 {
                     FragmentManager.BeginTransaction().Hide(_GpsStatFrag).Commit();
                 }
-                else if (this._Fragment is SurveyModeFragment)
+                else if (this._SelectedFragment is SurveyModeFragment)
                 {
                     if (this._GpsStatFrag != null)
                         FragmentManager.BeginTransaction().Show(_GpsStatFrag).Commit();
                 }
-                else if (this._Fragment is MapModeFragment)
+                else if (this._SelectedFragment is MapModeFragment)
                 {
                     FragmentManager.BeginTransaction().Hide(_GpsStatFrag).Commit();
                 }
@@ -1186,15 +1185,15 @@ namespace CaltaNo
         {
             if (this._permissionStack.Count > 0)
             {
-                var st = this._permissionStack.Pop();
+                var permission = this._permissionStack.Pop();
                 // Below API 23 permissions are granted at install, so entries are skipped rather
                 // than requested. IsRequired gets the running SDK level, so entries outside their
                 // level range are skipped as well.
-                if ((int)Build.VERSION.SdkInt >= 23 && st.IsRequired((int)Build.VERSION.SdkInt))
+                if ((int)Build.VERSION.SdkInt >= 23 && permission.IsRequired((int)Build.VERSION.SdkInt))
                 {
-                    if (this.CheckSelfPermission(st.Type) != Android.Content.PM.Permission.Granted)
+                    if (this.CheckSelfPermission(permission.Type) != Android.Content.PM.Permission.Granted)
                     {
-                        this.RequestPermissions(new string[] { st.Type }, st.RequestId);
+                        this.RequestPermissions(new string[] { permission.Type }, permission.RequestId);
                     }
                     else
                     {

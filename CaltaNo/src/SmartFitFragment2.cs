@@ -314,7 +314,7 @@ namespace CaltaNo
             imgSlopeSolution.SetImageResource((IsSolution) ? Resource.Drawable.grnCheckMark : Resource.Drawable.redX);
             lblVolume.Text = this.GetVolume();
 
-            var tmpPlotModel = new PlotModelInteractive()
+            var plotModel = new PlotModelInteractive()
             {
                 Title = "Smart Slope",
                 Background = OxyPlot.OxyColors.Black,
@@ -322,7 +322,7 @@ namespace CaltaNo
             };
 
             // First and Last throw if the terrain profile is empty.
-            tmpPlotModel.Axes.Add(new LinearAxis()
+            plotModel.Axes.Add(new LinearAxis()
             {
                 Position = AxisPosition.Bottom,
                 Minimum = _SlopeEngine.TerrainProfile.First().X,
@@ -331,15 +331,15 @@ namespace CaltaNo
 
             // The vertical range runs from the lowest proposed point up to the highest terrain
             // point, so both the grade and the ground stay in view.
-            tmpPlotModel.Axes.Add(new LinearAxis()
+            plotModel.Axes.Add(new LinearAxis()
             {
                 Position = AxisPosition.Left,
                 Maximum = _SlopeEngine.TerrainProfile.OrderBy(o => o.Y).Last().Y,
                 Minimum = _SlopeEngine.ProposedProfile.OrderBy(o => o.Y).First().Y
             });
 
-            tmpPlotModel.OnSelectedAnchorChange += PlotModelSelectedAnchorChange;
-            tmpPlotModel.OnAnchorsUpdated += PlotModelAnchorsUpdated;
+            plotModel.OnSelectedAnchorChange += PlotModelSelectedAnchorChange;
+            plotModel.OnAnchorsUpdated += PlotModelAnchorsUpdated;
 
             // -- Terrain
             LineSeries terrainProfileSeries = new LineSeries("TerrainProfile")
@@ -357,7 +357,7 @@ namespace CaltaNo
                 foreach (var o in _SlopeEngine.TerrainProfile)
                     terrainProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, o.Y));
 
-            tmpPlotModel.Series.Add(terrainProfileSeries);
+            plotModel.Series.Add(terrainProfileSeries);
 
             // -- Proposed Track
             LineSeries proposedProfileSeries = new LineSeries("BestFitProfile")
@@ -374,7 +374,7 @@ namespace CaltaNo
                 foreach (var o in _SlopeEngine.ProposedProfile)
                     proposedProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, o.Y));
 
-            tmpPlotModel.Series.Add(proposedProfileSeries);
+            plotModel.Series.Add(proposedProfileSeries);
 
             // -- Depth Guiding
             LineSeries depthGuidingProfileSeries = new LineSeries("DepthGuidance")
@@ -390,13 +390,13 @@ namespace CaltaNo
             // The depth is entered in App.MinorUnit and converted to App.SemiMajorUnit before it
             // is subtracted from the terrain heights. The dashed line therefore sits that depth
             // below the ground at every profile point.
-            var tmpVar = new Distance() { Value = Convert.ToDouble(edtDepthGuidance.Text), Units = App.MinorUnit };
-            tmpVar = tmpVar.Convert(App.SemiMajorUnit);
+            var depthGuidance = new Distance() { Value = Convert.ToDouble(edtDepthGuidance.Text), Units = App.MinorUnit };
+            depthGuidance = depthGuidance.Convert(App.SemiMajorUnit);
             if (_SlopeEngine.TerrainProfile != null)
                 foreach (var o in _SlopeEngine.TerrainProfile)
-                    depthGuidingProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, (double)(o.Y - tmpVar)));
+                    depthGuidingProfileSeries.Points.Add(new OxyPlot.DataPoint(o.X, (double)(o.Y - depthGuidance)));
 
-            tmpPlotModel.Series.Add(depthGuidingProfileSeries);
+            plotModel.Series.Add(depthGuidingProfileSeries);
 
             // -- User-Graded Profile
             _CustomSeries = new LineSeries(UserGradeSeriesName)
@@ -408,7 +408,7 @@ namespace CaltaNo
                 Color = OxyPlot.OxyColors.Purple,
                 StrokeThickness = 4.0d
             };
-            tmpPlotModel.Series.Add(_CustomSeries);
+            plotModel.Series.Add(_CustomSeries);
 
             // ProposedTrack and the two profiles are read by the listener. They are only refreshed
             // when a solution exists.
@@ -422,7 +422,7 @@ namespace CaltaNo
             btnGradeEditor.Enabled = true;
             _btnApplySlope.Enabled = true;
 
-            return tmpPlotModel;
+            return plotModel;
         }
 
         private string GetVolume()
@@ -614,10 +614,10 @@ namespace CaltaNo
                     // anchor, with the sign flipped because it is extended backwards. For example,
                     // with a first anchor at X = 10 and a grade of g, the height changes by
                     // GeoUtils.GetHeight(-g, 10).
-                    var f = GeoUtils.GetHeight(-_PlotModel.ActiveSeriesAnchors.Skip(1).First().Grade, p.X);
+                    var heightChange = GeoUtils.GetHeight(-_PlotModel.ActiveSeriesAnchors.Skip(1).First().Grade, p.X);
 
                     p.X = 0;
-                    p.Y += f;
+                    p.Y += heightChange;
 
                     // Only the drawn series point is replaced here. The anchor's own X and Y were
                     // adjusted just above.
@@ -630,9 +630,9 @@ namespace CaltaNo
                     var p = _PlotModel.ActiveSeriesAnchors.Last();
                     // The last anchor is extended forward to the end of the terrain along its own
                     // grade. The distance covered is the terrain's last X minus the anchor's X.
-                    var f = GeoUtils.GetHeight(p.Grade, _SlopeEngine.TerrainProfile.Last().X - p.X);
+                    var heightChange = GeoUtils.GetHeight(p.Grade, _SlopeEngine.TerrainProfile.Last().X - p.X);
 
-                    p.Y += f;
+                    p.Y += heightChange;
                     p.X = _SlopeEngine.TerrainProfile.Last().X;
 
                     _CustomSeries.Points[_CustomSeries.Points.Count - 1] = p.ToDataPoint();
