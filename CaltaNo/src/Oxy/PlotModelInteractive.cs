@@ -86,9 +86,9 @@ namespace CaltaNo.Oxy
             // Panning is turned off so that drags move anchors instead of the view.
             Axes.ToList().ForEach(a => a.IsPanEnabled = false); //Disable panning when editing anchors
 
-            TouchStarted += PlotModelCustomisable_TouchStarted;
-            TouchDelta += PlotModelCustomisable_TouchDelta;
-            TouchCompleted += PlotModelCustomisable_TouchCompleted;
+            TouchStarted += PlotModelInteractive_TouchStarted;
+            TouchDelta += PlotModelInteractive_TouchDelta;
+            TouchCompleted += PlotModelInteractive_TouchCompleted;
 
             IsUserModeEnabled = true;
         }
@@ -97,9 +97,9 @@ namespace CaltaNo.Oxy
         {
             Axes.ToList().ForEach(a => a.IsPanEnabled = true); //Enable panning
 
-            TouchStarted -= PlotModelCustomisable_TouchStarted;
-            TouchDelta -= PlotModelCustomisable_TouchDelta;
-            TouchCompleted -= PlotModelCustomisable_TouchCompleted;
+            TouchStarted -= PlotModelInteractive_TouchStarted;
+            TouchDelta -= PlotModelInteractive_TouchDelta;
+            TouchCompleted -= PlotModelInteractive_TouchCompleted;
 
             IsUserModeEnabled = false;
         }
@@ -309,7 +309,7 @@ namespace CaltaNo.Oxy
             }
         }
 
-        private void PlotModelCustomisable_TouchStarted(object sender, OxyTouchEventArgs e)
+        private void PlotModelInteractive_TouchStarted(object sender, OxyTouchEventArgs e)
         {
             if (AnchorMode == Oxy.AnchorMode.New && _CurrentAnchor != null)
             {
@@ -317,7 +317,7 @@ namespace CaltaNo.Oxy
             }
         }
 
-        private void PlotModelCustomisable_TouchDelta(object sender, OxyTouchEventArgs e)
+        private void PlotModelInteractive_TouchDelta(object sender, OxyTouchEventArgs e)
         {
             if (AnchorMode == Oxy.AnchorMode.New || AnchorMode == Oxy.AnchorMode.Edit)
             {
@@ -329,7 +329,7 @@ namespace CaltaNo.Oxy
         /// Ending a drag commits the position, re-sorts the anchors and returns to select mode. A
         /// tap in select mode picks the nearest anchor.
         /// </summary>
-        private void PlotModelCustomisable_TouchCompleted(object sender, OxyTouchEventArgs e)
+        private void PlotModelInteractive_TouchCompleted(object sender, OxyTouchEventArgs e)
         {
             if (AnchorMode == Oxy.AnchorMode.New || AnchorMode == Oxy.AnchorMode.Edit)
             {
