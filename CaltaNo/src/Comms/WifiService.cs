@@ -285,15 +285,15 @@ namespace CaltaNo.Comms
                         _ImplementControl.ControlAction = (GraderControlAction)Enum.Parse(typeof(GraderControlAction), paras[0].ToString());
                         break;
                     case CalmeRo.Comm.ControllerCommand.LowerSensitivity:
-                        byte percentDownLow = (byte)paras[0];
+                        byte lowerSensitivity = (byte)paras[0];
 
-                        _Crs.LowerGraderCrs = (byte)(percentDownLow < 0 ? 0 : percentDownLow > 9 ? 9 : percentDownLow);
+                        _Crs.LowerGraderCrs = (byte)(lowerSensitivity < 0 ? 0 : lowerSensitivity > 9 ? 9 : lowerSensitivity);
 
                         break;
                     case CalmeRo.Comm.ControllerCommand.RaiseSensitivity:
-                        byte percentDownHigh = (byte)paras[0];
+                        byte raiseSensitivity = (byte)paras[0];
 
-                        _Crs.RaiseGraderCrs = (byte)(percentDownHigh < 0 ? 0 : percentDownHigh > 9 ? 9 : percentDownHigh);
+                        _Crs.RaiseGraderCrs = (byte)(raiseSensitivity < 0 ? 0 : raiseSensitivity > 9 ? 9 : raiseSensitivity);
 
                         break;
                     case CalmeRo.Comm.ControllerCommand.ChangeMinMax:
